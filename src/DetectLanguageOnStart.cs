@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DetectLanguageOnStart : MonoBehaviour
+{
+    /// <summary>
+    /// Has an empty body.
+    /// </summary>
+    public void Start() { }
+}

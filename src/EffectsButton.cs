@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to ProgressButton.
+/// </summary>
+public class EffectsButton : ProgressButton
+{
+}

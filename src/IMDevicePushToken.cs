@@ -1,0 +1,5 @@
+public class IMDevicePushToken
+{
+	public string deviceID;
+	public string deviceToken;
+}

@@ -1,0 +1,5 @@
+public class IMFriendMessagesDelete
+{
+	public string friendID;
+	public string deleteTime;
+}

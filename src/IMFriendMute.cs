@@ -1,0 +1,5 @@
+public class IMFriendMute
+{
+    public string friendID;
+    public bool isMute;
+}

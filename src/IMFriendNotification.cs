@@ -1,0 +1,5 @@
+public class IMFriendNotification
+{
+    public string friendID;
+    public bool isNotification;
+}

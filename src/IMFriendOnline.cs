@@ -1,0 +1,5 @@
+public class IMFriendOnline
+{
+    public string friendID;
+    public bool isOnline;
+}

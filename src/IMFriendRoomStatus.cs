@@ -1,0 +1,5 @@
+public class IMFriendRoomStatus
+{
+    public string friendID;
+    public string roomID;
+}

@@ -1,0 +1,5 @@
+public class IMFriendStatus
+{
+	public string friendID;
+	public int status;
+}

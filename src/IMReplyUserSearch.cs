@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public class IMReplyUserSearch
+{
+	public List<IMUserSearch> users;
+}

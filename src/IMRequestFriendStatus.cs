@@ -1,0 +1,5 @@
+public class IMRequestFriendStatus
+{
+	public string friendID;
+	public int status;
+}

@@ -1,0 +1,5 @@
+public class IMRequestMessages
+{
+	public string from;
+	public string to;
+}

@@ -1,0 +1,4 @@
+public class IMRequestPushNotificationSetting
+{
+	public int state;
+}

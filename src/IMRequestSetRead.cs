@@ -1,0 +1,5 @@
+public class IMRequestSetRead
+{
+	public string friendID;
+	public string readTime;
+}

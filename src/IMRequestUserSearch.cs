@@ -1,0 +1,4 @@
+public class IMRequestUserSearch
+{
+	public string text;
+}

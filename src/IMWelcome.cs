@@ -1,0 +1,6 @@
+public class IMWelcome
+{
+    public string time;
+    public string server;
+    public string version;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Asset loaded from Resources as "platesList". Entries are matched by model name.
+/// </summary>
+public class PlateListData : ScriptableObject {
+	public PlateData[] plates;
+}
