@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Sends functionName with a bool argument to the target when the chosen NGUI event fires.
 /// </summary>
-public class ButtonMessageParam : MonoBehaviour
+public class UIButtonMessageParam : MonoBehaviour
 {
 	public GameObject target;
 	public string functionName;

@@ -644,6 +644,10 @@ public class ChatManager : MonoBehaviour, IChatClientListener
 		var msg = message;
 		
 		Debug.Log(msg.ToString());
+		var addFriend = msg as AddFriendMessage;
+		var invite = msg as InviteMessage;
+		if(addFriend != null && addFriend.Sender != UserName) HandleAddFriendMessage(channelName, addFriend);
+		else if(invite != null && invite.Sender != UserName) HandleInviteMessage(invite);
 	}
 
 	public int GetUserStatus(string user)

@@ -4,18 +4,16 @@ using ExitGames.Client.Photon; // needed for Hashtable
 using UnityEngine;
 
 [Serializable]
-public class ChatMessage
+public partial class ChatMessage
 {
     /// <summary>
     /// Values for Type; ChatIcon treats INVITE rows as room-join invites.
+    /// Properties, not constants: LitJson writes constant fields and cannot set them back.
     /// </summary>
-    public const int INVITE = 1;
-    public const int CHAT = 2;
-    public const int ALERT = 3;
+    public static int INVITE { get { return 1; } }
+    public static int CHAT { get { return 2; } }
+    public static int ALERT { get { return 3; } }
 
-	public int Type = 2;
-	
-	public string Message;
 	public string SenderId;
 	public string SenderName;
 	public bool IsRequest =false;
@@ -35,13 +33,13 @@ public class ChatMessage
 
     public string badge;
 
-    public ChatMessage() { }
+    public ChatMessage() { Type = CHAT; }
 	
 	/// <summary>
 	/// Needs ChatFilter.Instance to be set already, because the text is filtered on receipt.
 	/// isClubCar, badge, msgInSeconds and msgInTime are optional keys.
 	/// </summary>
-	public ChatMessage(object msgHash, bool isRoom = false)
+	public ChatMessage(object msgHash, bool isRoom = false) : this()
 	{
 		Message = (string)((Hashtable)msgHash)["msg"];
 		Message = ChatFilter.Instance.ProcessText(Message);
@@ -91,15 +89,6 @@ public class ChatMessage
         return msgHash;
     }
 
-    /// <summary>
-    /// Overwrites Message. Not playing gives "Room Is Not Available", playing and full gives "Room
-    /// Is Full", and playing but not full gives an empty string.
-    /// </summary>
-    public object RefreshJoinMessage(bool isFull, bool isPlaying)
-    {
-        this.Message = isPlaying ? (isFull ? LocalizeTable.instance.Text("Room Is Full") : string.Empty) : LocalizeTable.instance.Text("Room Is Not Available");
-        return this.ToHash();
-    }
 	public ChatMessage(int type, string message)
 	{
 		Type = type;

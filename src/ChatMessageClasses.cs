@@ -4,20 +4,12 @@ using System.Text;
 using ExitGames.Client.Photon;
 using ExitGames.Client.Photon.Chat;
 
-public class ChatMessage : MessageClass
+public partial class ChatMessage : MessageClass
 {
-	public string TimeInSeconds;
-	
 	public int linesCount;
 	public int previewsLines;
-	
-	public string badge;
 
 	private byte[] data;
-
-	public ChatMessage()
-	{
-	}
 
 	public string getString()
 	{
@@ -40,6 +32,7 @@ public class ChatMessage : MessageClass
 	public void SetData(byte[] data)
 	{
 		this.data = data;
+		SetIsLoaded(false);
 	}
 
 	public override void DoThreadJob()
@@ -47,6 +40,7 @@ public class ChatMessage : MessageClass
 		if(data == null)
 		{
 			Message = "null";
+			SetIsLoaded(true);
 			return;
 		}
 
@@ -92,6 +86,7 @@ public class ChatMessageV2 : ChatMessage
 	{
 		if(GetData() == null)
 		{
+			SetIsLoaded(true);
 			return;
 		}
 		

@@ -13,6 +13,7 @@ public class Command : MonoBehaviour {
     public static Command Empty = new Command();
     public Manager manager {
         get {
+            if (_manager == null) Init();
             return _manager;
         }
         set {
@@ -77,9 +78,9 @@ public class Command : MonoBehaviour {
     }
 
     private void Init() {
-        manager = FindObjectOfType(typeof(Manager)) as Manager;
+        _manager = FindObjectOfType(typeof(Manager)) as Manager;
 
-        if (manager == null) {
+        if (_manager == null) {
             GameObject go = (GameObject)Resources.Load("manager", typeof(GameObject));
             manager = ((GameObject)Instantiate(go)).GetComponent<Manager>();
         }

@@ -130,7 +130,7 @@ public class CompetitionManager : MonoBehaviour {
         if (currentImageUrl != imageUrl)
         {
             currentImageUrl = imageUrl;
-            PlayerPrefsWrapper.GetString("LastCompetetionImage", currentImageUrl);
+            PlayerPrefsWrapper.SetString("LastCompetetionImage", currentImageUrl);
         }
 
         // Offset from the server's Now, so ServerTime keeps counting between polls.

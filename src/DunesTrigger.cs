@@ -68,7 +68,7 @@ public class DunesTrigger : MonoBehaviour
         if (dunesGui.gameObject.activeSelf)
         {
             timer += Time.deltaTime;
-            dunesGui.Set(timer.ToString("0.0"));
+            dunesGui.Set(timer.ToString("0.0"), "duneclimb");
         }
     }
 

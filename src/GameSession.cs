@@ -3572,4 +3572,61 @@ public class GameSession : Photon.MonoBehaviour
 	public ProgressButton vanishButton;
 
 	#endregion
+
+	#region RPC_RECEIVERS
+
+	[PunRPC]
+	void IHitHat(PhotonPlayer player, int hatsOff)
+	{
+		// Keeps the hitter's hat count the same on every client.
+		var car = NetworkRigidbody.Get(player);
+		if (car != null)
+		{
+			car.HatsOff = hatsOff;
+		}
+	}
+
+	[PunRPC]
+	void UpdateRestartCounter(int counter)
+	{
+		restartCounter = counter;
+		restartCountdown.gameObject.SetActive(counter > 0);
+		restartCountdown.text = counter.ToString();
+	}
+
+	[PunRPC]
+	void ResetMultiLevel(PhotonPlayer sender, string level)
+	{
+		isRestarting = true;
+		PhotonNetwork.isMessageQueueRunning = false;
+		Application.LoadLevel(level);
+		PhotonNetwork.isMessageQueueRunning = true;
+	}
+
+	[PunRPC]
+	void ResetMultiLevelFast(PhotonPlayer sender, string level)
+	{
+		isRestarting = true;
+		StartGamePlay();
+	}
+
+	[PunRPC]
+	void IGotLike(string fromName, string bundle)
+	{
+		var gm = GUIManager.instance;
+		if (gm != null && gm.likesAnimation != null)
+		{
+			gm.likeLabel.text = fromName;
+			gm.likesAnimation.SetActive(true);
+			StartCoroutine(hideLikes(gm));
+		}
+	}
+
+	private IEnumerator hideLikes(GUIManager gm)
+	{
+		yield return new WaitForSeconds(2f);
+		gm.likesAnimation.SetActive(false);
+	}
+
+	#endregion RPC_RECEIVERS
 }

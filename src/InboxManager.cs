@@ -144,9 +144,9 @@ public class InboxManager : MonoBehaviour
             receivedMessages.RemoveAt(0);
         }
 
-        switch (e.Type)
+        switch (e.IsText)
         {
-            case WebSocketSharp.Opcode.TEXT:
+            case true:
                 string message = e.Data;
                 Debug.Log("WS OnMessage: " + message);
 
@@ -422,7 +422,7 @@ public class InboxManager : MonoBehaviour
 
 			//Notify that we have some new messages for eg to play sound
             bool notify = true;
-            var lastMesage = instance.allNewMessages[instance.allNewMessages.Count - 1];
+            var lastMesage = instance.allNewMessages.Count > 0 ? instance.allNewMessages[instance.allNewMessages.Count - 1] : null;
 
             if (instance.allNewMessages.Count > 0 &&
                 //Send notification only when this user is not the current chat user
@@ -430,7 +430,7 @@ public class InboxManager : MonoBehaviour
                 lastMesage.userID.Equals(InboxUIHandler.instance.chatRoom.currentChatUserId))
                     notify = false;
 
-            if (lastMesage.userID.StartsWith(ConfigFile.UserId) || tempUnread == 0)
+            if (lastMesage == null || lastMesage.userID.StartsWith(ConfigFile.UserId) || tempUnread == 0)
                 notify = false;
 
 			//keep a ref and clear this global list
@@ -485,7 +485,7 @@ public class InboxManager : MonoBehaviour
             NetworkChecker.CheckInternetConnection() && 
             authenticated)
         {
-            if (ws_iMsg.ReadyState == WebSocketState.OPEN || (ushort)ws_iMsg.ReadyState == 0/*Undefined*/)
+            if (ws_iMsg.ReadyState == WebSocketState.Open || (ushort)ws_iMsg.ReadyState == 0/*Undefined*/)
             {
                 ws_iMsg.CloseAsync();
             }
@@ -502,14 +502,10 @@ public class InboxManager : MonoBehaviour
     {
         //wait till close
         WelcomeReceived = false;
-        while (ws_iMsg.ReadyState != WebSocketState.CLOSED) { yield return null; }
+        while (ws_iMsg.ReadyState != WebSocketState.Closed) { yield return null; }
 
         //clear old events
         Debug.Log("WEBSOCKET IS NOT ALIVE... RECONNECTING...");
-        ws_iMsg.OnOpen = null;
-        ws_iMsg.OnMessage = null;
-        ws_iMsg.OnClose = null;
-        ws_iMsg.OnError = null;
         ConnectSocket();
     }
 
@@ -526,7 +522,7 @@ public class InboxManager : MonoBehaviour
         {
             if (ws_iMsg != null)
             {
-                if (ws_iMsg.ReadyState == WebSocketState.OPEN ||
+                if (ws_iMsg.ReadyState == WebSocketState.Open ||
                     (ushort)ws_iMsg.ReadyState == 0/*Undefined*/)
                 {
                     ws_iMsg.CloseAsync();
@@ -549,7 +545,7 @@ public class InboxManager : MonoBehaviour
 	{
 		Debug.Log ("InboxUIHandler -> OnLogout");
 		if (ws_iMsg != null) {
-            if (ws_iMsg.ReadyState == WebSocketState.OPEN ||
+            if (ws_iMsg.ReadyState == WebSocketState.Open ||
                     (ushort)ws_iMsg.ReadyState == 0/*Undefined*/) {
 				ws_iMsg.CloseAsync ();
 			}
@@ -563,7 +559,7 @@ public class InboxManager : MonoBehaviour
     void ConnectSocket()
     {
         if (ws_iMsg != null &&
-            ws_iMsg.ReadyState != WebSocketState.CLOSED)
+            ws_iMsg.ReadyState != WebSocketState.Closed)
         {
             Debug.LogError("please close socket before connect");
             return;

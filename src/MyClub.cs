@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Linq; 
 using System.Collections.Generic;
+using GetScorePlayer3 = CompetitionManager.GetScorePlayer3;
 
 /// <summary>
 /// Club screen controller: shows the joined club's page or its event page, and keeps member online

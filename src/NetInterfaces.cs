@@ -306,12 +306,6 @@ public enum OwnershipOption
     Takeover,
     Request
 }
-public enum ParamError
-{
-    ReturnEmptyString,
-    DebugError,
-    DebugExpetion
-}
 public enum PhotonLogLevel
 {
     ErrorsOnly,

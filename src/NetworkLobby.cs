@@ -460,7 +460,7 @@ public class NetworkLobby : Photon.MonoBehaviour
                     "PlayersCount",
                     "MaxPlayers",
                     "room_password",
-                    "room_cycle_maps"
+                    "cycle_map"
                 }
             };
 
@@ -775,6 +775,12 @@ public class NetworkLobby : Photon.MonoBehaviour
     IEnumerator DoHostState()
     {
         yield return null;
+    }
+
+    IEnumerator JointHostState()
+    {
+        yield return null;
+        if (PhotonShowAllRoomsButton.Instance) PhotonShowAllRoomsButton.Instance.SendMessage("OnPress", true);
     }
 
 
@@ -1306,6 +1312,15 @@ public class NetworkLobby : Photon.MonoBehaviour
         }
     }
 
+    /// <summary>AI cars by name, with the player whose client drives them (InstantiateAI).</summary>
+    internal static Dictionary<string, PhotonPlayer> aiPlayers = new Dictionary<string, PhotonPlayer>();
+
+    [PunRPC]
+    void addPlayer(PhotonPlayer player, string name, bool isMaster)
+    {
+        aiPlayers[name] = player;
+    }
+
     [PunRPC]
     void playerLeft(PhotonPlayer player, string name)
     {
@@ -1508,7 +1523,7 @@ public class NetworkLobby : Photon.MonoBehaviour
             if (IsMultiplayer())
             {
                 Hashtable custompProp = PhotonNetwork.player.customProperties;
-                custompProp["LevelIsLoaded"] = true;
+                custompProp["levelIsLoaded"] = true;
                 PhotonNetwork.SetPlayerCustomProperties(custompProp);
             }
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using GetScorePlayer3 = CompetitionManager.GetScorePlayer3;
 
 /// <summary>
 /// One event result row; its rank comes from its place in the sorted list.

@@ -304,8 +304,8 @@ public class RewardClaimGui : MonoBehaviour {
 			if(currentReward.Merged.Count > 1){
 				int count = currentReward.count;
 				if(currentReward.type.ToLower().Contains(nos_str)){
-					int availableNos = PlayerPrefsWrapper.GetInt ("Nos");
-					PlayerPrefsWrapper.SetInt ("Nos", availableNos + count);
+					int availableNos = PlayerPrefsWrapper.GetInt ("NOS");
+					PlayerPrefsWrapper.SetInt ("NOS", availableNos + count);
 				}else if(currentReward.type.ToLower().Contains(smoke_str)){
 					int availableSmoke = PlayerPrefsWrapper.GetInt ("SMOKE");
 					PlayerPrefsWrapper.SetInt("SMOKE", availableSmoke + count);
@@ -318,8 +318,8 @@ public class RewardClaimGui : MonoBehaviour {
 				int val;
 				if(product_detail.Length > 1 &&  int.TryParse(product_detail[1], out val)){
 					if(product.ToLower().Contains(nos_str)){
-						int availableNos = PlayerPrefsWrapper.GetInt ("Nos");
-						PlayerPrefsWrapper.SetInt ("Nos", availableNos + val);
+						int availableNos = PlayerPrefsWrapper.GetInt ("NOS");
+						PlayerPrefsWrapper.SetInt ("NOS", availableNos + val);
 					}else if(product.ToLower().Contains(smoke_str)){
 						int availableSmoke = PlayerPrefsWrapper.GetInt ("SMOKE");
 						PlayerPrefsWrapper.SetInt("SMOKE", availableSmoke + val);

@@ -20,7 +20,7 @@ public class Tiger : MonoBehaviour
 			if (behaviour != value) {
 				behaviour = value;
 				behaviour.Owner = this;
-				behaviour.Start();
+				behaviour.Start(null);
 			}
 		}
 	}

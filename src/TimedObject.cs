@@ -114,7 +114,7 @@ public class TimedObject : MonoBehaviour {
 		}
 		
 		texture.File = value;
-		((UITexture)texture).gameObject.SetActive(true);
+		texture.gameObject.SetActive(true);
 	}
 
 	internal float elapsedTime; 

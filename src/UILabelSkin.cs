@@ -32,7 +32,7 @@ public class UILabelSkin : ScriptableObject
     public FontsAtlas[] fonts;
     private FontsAtlas[] oldFonts;
     [SerializeField]
-    private LanguageCode _language = LanguageCode.None;
+    private LanguageCode _language = LanguageCode.N;
     [SerializeField]
     private Effect _effect = Effect.None;
     [SerializeField]

@@ -1,0 +1,108 @@
+// The host's typed commands: click, type, key, wait, load, show, prefs, quit.
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public static class Commands
+{
+    /// <summary>Runs one command line; returns false on quit.</summary>
+    public static bool Run(string line)
+    {
+        if (line.Length == 0 || line.StartsWith("#")) return true;
+        string[] parts = line.Split(new[] { ' ' }, 2);
+        string arg = parts.Length > 1 ? parts[1].Trim() : "";
+        switch (parts[0])
+        {
+            case "click": Click(arg); break;
+            case "type":
+                int cut = arg.IndexOf(' ');
+                Type(cut < 0 ? arg : arg.Substring(0, cut), cut < 0 ? "" : arg.Substring(cut + 1));
+                break;
+            case "key": Key(arg); break;
+            case "wait": Program.Frames(Math.Max(1, (int)(float.Parse(arg, CultureInfo.InvariantCulture) / Program.FrameTime))); break;
+            case "load": Application.LoadLevel(arg); Program.Frames(2); break;
+            case "show": Console.Write(Show()); break;
+            case "prefs": Console.Write(Prefs()); break;
+            case "quit": return false;
+            default: Console.WriteLine("unknown command: " + parts[0]); break;
+        }
+        return true;
+    }
+
+    /// <summary>Finds an active object by its path from the root, or by the end of its path, or by name.</summary>
+    public static GameObject Find(string path)
+    {
+        GameObject go = GameObject.Find(path);
+        if (go != null) return go;
+        return Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
+            .FirstOrDefault(g => PathOf(g).EndsWith("/" + path.TrimStart('/')));
+    }
+
+    public static string PathOf(GameObject go)
+    {
+        string path = go.name;
+        for (Transform t = go.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+        return path;
+    }
+
+    public static void Click(string path)
+    {
+        GameObject go = Find(path);
+        if (go == null) { Console.WriteLine("no active object " + path); return; }
+        UICamera.Click(go);
+        Program.Frames(2);
+    }
+
+    public static void Type(string path, string text)
+    {
+        GameObject go = Find(path);
+        UIInput input = go == null ? null : go.GetComponent<UIInput>();
+        if (input == null) { Console.WriteLine("no input at " + path); return; }
+        UICamera.Select(go);
+        input.text = text;
+        Program.Frames(1);
+    }
+
+    public static void Key(string name)
+    {
+        KeyCode key;
+        if (!Enum.TryParse(name, true, out key)) { Console.WriteLine("unknown key " + name); return; }
+        Input.SetKey(key, true);
+        UICamera.Key(key);
+        Program.Frames(1);
+        Input.SetKey(key, false);
+        Program.Frames(1);
+    }
+
+    /// <summary>The screen as text: the active objects that carry UI, with each label's and input's text.</summary>
+    public static string Show()
+    {
+        var sb = new StringBuilder();
+        foreach (var root in Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).OrderBy(t => t.name))
+            if (root.GetComponentsInChildren<UIWidget>().Length > 0 || root.GetComponentsInChildren<UICamera>().Length > 0)
+                Print(root, 0, sb);
+        return sb.ToString();
+    }
+
+    static void Print(Transform t, int depth, StringBuilder sb)
+    {
+        if (!t.gameObject.activeInHierarchy) return;
+        sb.Append(new string(' ', depth * 2)).Append(t.name);
+        UILabel label = t.GetComponent<UILabel>();
+        if (label != null && label.enabled) sb.Append(" \"").Append(label.text).Append('"');
+        UIInput input = t.GetComponent<UIInput>();
+        if (input != null) sb.Append(" [input: ").Append(input.text).Append(']');
+        sb.AppendLine();
+        foreach (Transform c in t) Print(c, depth + 1, sb);
+    }
+
+    public static string Prefs()
+    {
+        var sb = new StringBuilder();
+        foreach (var kv in PlayerPrefs.All().OrderBy(k => k.Key)) sb.Append(kv.Key).Append(" = ").Append(kv.Value).AppendLine();
+        return sb.ToString();
+    }
+}

@@ -1,0 +1,69 @@
+using UnityEngine;
+
+/// <summary>
+/// The garage camera: dragging turns it around target. While DisableRotating is above zero it
+/// counts down and the camera stays still (touches on the menus set it for a moment; an opened
+/// screen sets it high until EnableGUI). DisableGUI hides the garage's own GUI (guiObjects) while a
+/// screen is open; EnableGUI brings it back. cameraHeight is the usual height of the camera.
+/// </summary>
+public class CameraRotate : MonoBehaviour
+{
+	public static CameraRotate instance;
+
+	public Transform target;
+	public float speed = 5f;
+	public float cameraHeight;
+	public float DisableRotating = 0f;
+	public DrawFocuseArea focuserObject;
+	public GameObject[] guiObjects = new GameObject[0];
+
+	void Awake()
+	{
+		instance = this;
+		if (cameraHeight == 0)
+			cameraHeight = transform.position.y;
+	}
+
+	void OnDestroy()
+	{
+		if (instance == this)
+			instance = null;
+	}
+
+	void Update()
+	{
+		if (DisableRotating > 0)
+		{
+			DisableRotating = Mathf.Max(0, DisableRotating - Time.deltaTime);
+			return;
+		}
+		if (!Input.GetMouseButton(0))
+			return;
+		float angle = Input.GetAxis("Mouse X") * speed;
+		if (angle != 0)
+		{
+			Vector3 center = target != null ? target.position : Vector3.zero;
+			transform.RotateAround(center, Vector3.up, angle);
+		}
+	}
+
+	public void DisableGUI()
+	{
+		foreach (GameObject go in guiObjects)
+		{
+			if (go != null)
+				go.SetActive(false);
+		}
+		DisableRotating = 1000f;
+	}
+
+	public void EnableGUI()
+	{
+		foreach (GameObject go in guiObjects)
+		{
+			if (go != null)
+				go.SetActive(true);
+		}
+		DisableRotating = 0f;
+	}
+}

@@ -1,0 +1,26 @@
+// Stand-in for UnityEngine.WheelCollider, WheelHit and PhysicMaterial: no simulation; a wheel keeps its inputs and
+// never touches the ground.
+namespace UnityEngine
+{
+    public sealed partial class PhysicMaterial : Object { }
+
+    public partial class Collider
+    {
+        public PhysicMaterial sharedMaterial { get; set; }
+    }
+
+    public partial struct WheelHit
+    {
+        public Collider collider { get; set; }
+    }
+
+    public sealed partial class WheelCollider : Collider
+    {
+        public float radius { get; set; } = 0.5f;
+        public float suspensionDistance { get; set; } = 0.3f;
+        public float steerAngle { get; set; }
+        public float motorTorque { get; set; }
+        public float brakeTorque { get; set; }
+        public bool GetGroundHit(out WheelHit hit) { hit = new WheelHit(); return false; }
+    }
+}
