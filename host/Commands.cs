@@ -61,8 +61,8 @@ public static class Commands
         GameObject go = Find(path);
         UIInput input = go == null ? null : go.GetComponent<UIInput>();
         if (input == null) { Console.WriteLine("no input at " + path); return; }
-        UICamera.Select(go);
-        input.text = text;
+        input.text = "";
+        UICamera.Type(go, text);
         Program.Frames(1);
     }
 

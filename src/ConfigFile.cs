@@ -77,7 +77,7 @@ public static class ConfigFile
 
 	public static string GooglePlayUrl { get { return "market://details?id=" + GameConfig.bundleIdentifier; } }
 
-	public static string AppName = "Dubai Drift";
+	public static string AppName = "Drift";
 
 	public static string deviceUniqueIdentifier { get { return SystemInfo.deviceUniqueIdentifier; } }
 
