@@ -92,6 +92,8 @@ public class BallStateAction : GameAction {
             session.myBall.transform.position = this.Position;
             yield break;
         }
+        range = Next.TimeStart - TimeStart;
+        rangeInv = range > 0 ? 1f / range : 0;
 
         // Runs only while playback time stays between this sample and the next. Seeking outside
         // that window ends the coroutine.

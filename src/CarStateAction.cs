@@ -127,6 +127,8 @@ public class CarStateAction : GameAction {
 
         if (Next != null)
         {
+            range = Next.TimeStart - TimeStart;
+            rangeInv = range > 0 ? 1f / range : 0;
             while (session.CurrentTime <= Next.TimeStart && session.CurrentTime >= TimeStart)
             {
                 float t = (session.CurrentTime - TimeStart) * rangeInv;

@@ -74,10 +74,10 @@ public class GameManager : MonoBehaviour
 
     void Load()
     {
-        gameType = PlayerPrefsWrapper.GetString("gameType");
-        gameMode = PlayerPrefsWrapper.GetString("gameMode");
-        gameDifficulty = PlayerPrefsWrapper.GetString("gameDifficulty");
-        gameLogicType = PlayerPrefsWrapper.GetString("gameLogicType");
+        gameType = PlayerPrefsWrapper.GetString("gameType", gameType);
+        gameMode = PlayerPrefsWrapper.GetString("gameMode", gameMode);
+        gameDifficulty = PlayerPrefsWrapper.GetString("gameDifficulty", gameDifficulty);
+        gameLogicType = PlayerPrefsWrapper.GetString("gameLogicType", gameLogicType);
     }
 
     void Save()
@@ -118,6 +118,12 @@ public class GameManager : MonoBehaviour
             }
             Seek(t);
 
+            // The replay controls come up once the replayed round has started (a session reset
+            // destroys them).
+            if (ReplayGUI.instance == null && session.gameStarted)
+            {
+                Instantiate(Resources.Load("ReplayGUI"));
+            }
         }
     }
 
@@ -293,6 +299,7 @@ public class GameManager : MonoBehaviour
         yield return null;
 
         sessionData.SetTo(session);
+        GuiManager.DestroyLastProgress();
     }
 
     void OnLevelWasLoaded()
@@ -315,6 +322,7 @@ public class GameManager : MonoBehaviour
 
         MemoryStream ms = new MemoryStream();
         BinaryWriter w = new BinaryWriter(ms);
+        session.Write(w);
 
         byte[] bytes = ms.ToArray();
         File.WriteAllBytes(name, bytes);

@@ -182,21 +182,7 @@ public class GameSessionData
         }
         if (type == 21)
         {
-            act.Read(r, version);
-            return act;
-        }
-        if (type == 22)
-        {
-            act.Read(r, version);
-            return act;
-        }
-        if (type == 23)
-        {
-            act.Read(r, version);
-            return act;
-        }
-        if (type == 24)
-        {
+            act = new AddPlayersAction();
             act.Read(r, version);
             return act;
         }
@@ -217,30 +203,6 @@ public class GameSessionData
         if (type == 27)
         {
             act = new TyreHealthAction();
-            act.Read(r, version);
-            return act;
-        }
-
-        if (type == 28)
-        {
-            act.Read(r, version);
-            return act;
-        }
-
-        if (type == 29)
-        {
-            act.Read(r, version);
-            return act;
-        }
-
-        if (type == 30)
-        {
-            act.Read(r, version);
-            return act;
-        }
-
-        if (type == 31)
-        {
             act.Read(r, version);
             return act;
         }

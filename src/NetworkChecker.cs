@@ -132,7 +132,7 @@ public class NetworkChecker : MonoBehaviour
                 release = true,
                 text = "Download Now!",
                 url = ConfigFile.GooglePlayUrl,                
-                serverImageUrl = "http://s4.reutersmedia.net/resources/r/?m=02&d=20140803&t=2&i=955941514&w=580&fh=&fw=&ll=&pl=&r=LYNXMPEA720DR"
+                serverImageUrl = ConfigFile.SERVER_URL + "splash.png"
             });
         }
         else

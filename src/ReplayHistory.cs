@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The saved replays screen: lists the replay slots (GameManager.GetReplaies) on its labels,
-/// plays or deletes the replay of a slot. It goes away when a replay starts in this scene.
+/// plays or deletes the replay of a clicked slot. It goes away when a replay starts in this scene.
 /// </summary>
 public class ReplayHistory : MonoBehaviour
 {
@@ -49,6 +49,28 @@ public class ReplayHistory : MonoBehaviour
             GameSessionData replay = i < replays.Count ? replays[i] : null;
             slotLabels[i].text = replay == null ? emptyText
                 : (string.IsNullOrEmpty(replay.name) ? "replay " + i : replay.name) + " (" + (replay.actions.Count > 0 ? replay.GetPeriod() : 0f).ToString("0") + "s)";
+        }
+    }
+
+    /// <summary>
+    /// A slot's UIButtonMessage: clicking the slot's label plays it, its "Delete" child deletes it.
+    /// </summary>
+    void OnSlotClick(GameObject button)
+    {
+        for (int i = 0; i < slotLabels.Length; i++)
+        {
+            if (slotLabels[i] == null || button == null)
+            {
+                continue;
+            }
+            if (button == slotLabels[i].gameObject)
+            {
+                Play(i);
+            }
+            else if (button.transform.parent == slotLabels[i].transform)
+            {
+                Delete(i);
+            }
         }
     }
 

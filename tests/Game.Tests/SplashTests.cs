@@ -1,14 +1,233 @@
+using System;
+using System.Linq;
+using GooglePlayGames;
 using UnityEngine;
 using Xunit;
 
 public class SplashTests
 {
-    [Fact]
-    public void WithNoServerAnswerTheSplashLoadsTheGarageAtOnce()
+    /// <summary>A fresh world, signed out, with the splash's statics as at launch.</summary>
+    static void Start(bool signedIn = false)
     {
         World.Reset();
+        PlayGamesPlatform.Instance.SignOut();
+        PlayGamesPlatform.TestSignedIn = signedIn;
+        NetworkChecker.StartedOffline = false;
+        ConfigFile.UserId = "";
+        ConfigFile.IOSUnderReview = false;
+        while (World.Server.Received.TryDequeue(out _)) { }
+    }
+
+    /// <summary>Runs frames nearer real time than World.Until, so the splash's 5 s request limit isn't spent before a reply.</summary>
+    static void Run(Func<bool> until, float seconds = 15f)
+    {
+        var end = DateTime.UtcNow.AddSeconds(seconds);
+        while (!until())
+        {
+            if (DateTime.UtcNow > end) throw new TimeoutException("condition not reached");
+            Engine.Step(1f / 30f);
+            System.Threading.Thread.Sleep(8);
+        }
+    }
+
+    static string Received(string jsp) { return World.Server.Received.FirstOrDefault(r => r.Contains("/" + jsp)); }
+
+    static void Boot(string config)
+    {
+        if (config != null) World.Serve("get_config", config);
         World.Load("SplashScene");
-        World.Until(() => Engine.LoadedLevelName == NetworkChecker.sceneToLoad);
-        Assert.True(NetworkChecker.StartedOffline || Engine.LoadedLevelName == "MainmenuGarage");
+    }
+
+    [Fact]
+    public void BootAppliesTheConfigShowsTheAdAndLoadsTheGarage()
+    {
+        Start();
+        AdManager.IsAdsEnabled = true;
+        NetworkLobby.Range2 = 0;
+        World.Serve("get_ad", "{\"release\":true,\"text\":\"New cars!\",\"url\":\"https://ad.test/\"}");
+        Boot("{\"MultiVersion\":7,\"ProductConfig\":[{\"id\":\"Tiger\",\"maxAdCount\":3}],\"Variables\":{\"AndroidVersion\":\"1.0.0\"," +
+             "\"EnableAds\":\"false\",\"FindMatchRange2\":\"250\",\"EnableAntiHackSystem\":\"true\",\"HideBundles\":\"b1\",\"ChatMessageInterval\":\"9\"}}");
+        Run(() => GameObject.Find("Ad") != null);
+        Assert.Contains("bundle=" + GameConfig.bundleIdentifier + "&platform=android", Received("get_config.jsp"));
+        Assert.False(AdManager.IsAdsEnabled);
+        Assert.Equal(250f, NetworkLobby.Range2);
+        Assert.True(InAppRecieptManager.IsInAppVerificationEnabled);
+        Assert.Equal(9, NetworkChecker.ChatInterval);
+        Assert.Equal(7.0, NetworkLobby.version);
+        Assert.Equal(3, NetworkChecker.Instance.GetProductConfigById("Tiger").maxAdCount);
+        Assert.Equal("b1", EncryptedPlayerPrefs.GetString("HideBundles"));
+        Assert.Equal("New cars!", GameObject.Find("Ad/AdGui/Text").GetComponent<UILabel>().text);
+        Assert.Equal("SplashScene", Engine.LoadedLevelName);
+
+        UICamera.Click(GameObject.Find("Ad/AdGui"));
+        World.Frames(2);
+        Assert.Equal("https://ad.test/", Application.lastOpenedURL);
+        Assert.Equal("MainmenuGarage", Engine.LoadedLevelName);
+        Assert.False(NetworkChecker.StartedOffline);
+    }
+
+    [Fact]
+    public void WithNoServerTheGarageLoadsAtOnceAndUpdateRetriesUntilTheConfigArrives()
+    {
+        Start();
+        Boot(null);
+        Run(() => Engine.LoadedLevelName == "MainmenuGarage");
+        Assert.True(NetworkChecker.StartedOffline);
+        Assert.NotNull(NetworkChecker.Instance);
+
+        NetworkChecker.ChatInterval = 5;
+        World.Serve("get_config", "{\"Variables\":{\"ChatMessageInterval\":\"8\"}}");
+        World.Until(() => !NetworkChecker.StartedOffline, 30f);
+        Assert.Equal(8, NetworkChecker.ChatInterval);
+        Assert.Equal("MainmenuGarage", Engine.LoadedLevelName);
+    }
+
+    [Fact]
+    public void ASignedInPlayerHasTheIdTheServerVerifies()
+    {
+        Start(signedIn: true);
+        try
+        {
+            World.Serve("verify_id", "{\"userID\":\"g77\"}");
+            Boot("{\"Variables\":{}}");
+            Run(() => Engine.LoadedLevelName == "MainmenuGarage" && PlayerPrefs.GetInt("lastTimeLoggedIn", 0) == 1);
+            Assert.Contains("token=" + PlayGamesPlatform.TestToken + "&userID=" + PlayGamesPlatform.TestUserId, Received("verify_id.jsp"));
+            Assert.Equal("g77", ConfigFile.UserId);
+            Assert.Equal(PlayGamesPlatform.TestUserName, PlayerPrefsWrapper.GetString("playerName"));
+        }
+        finally { PlayGamesPlatform.TestSignedIn = false; }
+    }
+
+    [Fact]
+    public void ANewerVersionAsksForTheUpdateAndItsButtonOpensTheStore()
+    {
+        Start();
+        Boot("{\"Variables\":{\"AndroidVersion\":\"1.0.1\"}}");
+        Run(() => GameObject.Find("UpdateGUI") != null);
+        Assert.True(GameObject.Find("UpdateGUI/CheckUpdateGUI").activeSelf);
+        Assert.Null(GameObject.Find("UpdateGUI/SigninRequired"));
+        Assert.Null(Received("get_ad.jsp"));
+
+        UICamera.Click(GameObject.Find("UpdateGUI/CheckUpdateGUI/Update"));
+        World.Frames(30);
+        Assert.Equal(ConfigFile.GooglePlayUrl, Application.lastOpenedURL);
+        Assert.Equal("SplashScene", Engine.LoadedLevelName);
+    }
+
+    [Fact]
+    public void SignInAndOutFromTheGarageButton()
+    {
+        Start();
+        World.Serve("verify_id", "{\"userID\":\"g77\"}");
+        Boot("{\"Variables\":{}}");
+        Run(() => Engine.LoadedLevelName == "MainmenuGarage");
+        GameObject button = GameObject.Find("UI Root/SignIn");
+        UICamera.Click(button);
+        World.Frames(2);
+        Assert.NotNull(GameObject.Find("UI Root/SignIn/Login"));
+        Assert.False(Social.localUser.authenticated);
+
+        try
+        {
+            PlayGamesPlatform.TestSignedIn = true;
+            UICamera.Click(button);
+            World.Frames(2);
+            Assert.NotNull(GameObject.Find("UI Root/SignIn/Logout"));
+            Assert.Null(GameObject.Find("UI Root/SignIn/Login"));
+        }
+        finally { PlayGamesPlatform.TestSignedIn = false; }
+        Run(() => ConfigFile.UserId == "g77");
+        Assert.StartsWith("Another account", GameObject.Find("UI Root/MessageBox/Message/Label").GetComponent<UILabel>().text);
+        UICamera.Click(GameObject.Find("UI Root/MessageBox/Button1"));
+        World.Frames(2);
+
+        UICamera.Click(button);
+        World.Frames(2);
+        Assert.Equal("Sign out?", GameObject.Find("UI Root/MessageBox/Message/Label").GetComponent<UILabel>().text);
+        UICamera.Click(GameObject.Find("UI Root/MessageBox/Button1"));
+        World.Frames(2);
+        Assert.False(Social.localUser.authenticated);
+        Assert.NotNull(GameObject.Find("UI Root/SignIn/Login"));
+        Assert.Equal(0, PlayerPrefs.GetInt("lastTimeLoggedIn", -1));
+    }
+
+    [Fact]
+    public void TheEmailButtonAsksForSignInThenForAValidEmail()
+    {
+        Start();
+        Boot("{\"Variables\":{}}");
+        Run(() => Engine.LoadedLevelName == "MainmenuGarage");
+        UICamera.Click(GameObject.Find("UI Root/Competitions"));
+        World.Frames(2);
+        Assert.StartsWith("You must sign in", GameObject.Find("UI Root/MessageBox/Message/Label").GetComponent<UILabel>().text);
+        PlayGamesPlatform.TestSignedIn = true;
+        try { UICamera.Click(GameObject.Find("UI Root/MessageBox/Button1")); }
+        finally { PlayGamesPlatform.TestSignedIn = false; }
+        World.Frames(2);
+        Assert.True(Social.localUser.authenticated);
+
+        UICamera.Click(GameObject.Find("UI Root/Competitions"));
+        World.Frames(2);
+        Assert.Equal("Enter your email", GameObject.Find("UI Root/MessageBox/Message/Label").GetComponent<UILabel>().text);
+        UICamera.Type(GameObject.Find("UI Root/MessageBox/Input"), "not-an-email\n");
+        World.Frames(45);
+        Assert.Equal("not-an-email", GameObject.Find("UI Root/MessageBox/Input").GetComponent<UIInput>().text);
+        Assert.Equal("", PlayerPrefsWrapper.GetString("playerEmail", ""));
+
+        GameObject.Find("UI Root/MessageBox/Input").GetComponent<UIInput>().text = "";
+        UICamera.Type(GameObject.Find("UI Root/MessageBox/Input"), "driver@example.com\n");
+        World.Frames(2);
+        Assert.Equal("driver@example.com", PlayerPrefsWrapper.GetString("playerEmail", ""));
+    }
+
+    [Fact]
+    public void AWrongCdKeyIsRefusedAndNoSceneLoads()
+    {
+        Start();
+        World.Load("CDKey");
+        UICamera.Type(GameObject.Find("UI Root/CDKey/Key"), "000000000000");
+        UICamera.Click(GameObject.Find("UI Root/CDKey/OK"));
+        World.Frames(2);
+        Assert.Equal("CDKey", Engine.LoadedLevelName);
+        Assert.True(GameObject.Find("UI Root/CDKey/WrongAnswer").GetComponent<Animation>().isPlaying);
+        Assert.Equal("", EncryptedPlayerPrefs.GetString("CDKey"));
+    }
+
+    [Fact]
+    public void DebugBuildsUseTheDebugCarListAndCarsNoLongerHiddenBecomeNew()
+    {
+        Start();
+        EncryptedPlayerPrefs.SetString("HideCars", "A, B, C");
+        Boot("{\"Variables\":{\"DebugVersion\":\"1\",\"HideCars\":\"A,B,C\",\"DebugHideCars\":\"A,C\"}}");
+        Run(() => Engine.LoadedLevelName == "MainmenuGarage");
+        Assert.True(ConfigFile.underDebugging);
+        Assert.True(GameData.Enable);
+        Assert.Equal("A,C", EncryptedPlayerPrefs.GetString("HideCars"));
+        Assert.Equal("B", EncryptedPlayerPrefs.GetString("NewCars"));
+    }
+
+    [Fact]
+    public void AnErrorReplyChangesNoSwitchButTheGarageStillLoads()
+    {
+        Start();
+        NetworkChecker.ChatInterval = 5;
+        Boot("{\"Error\":\"unknown bundle\",\"Variables\":{\"ChatMessageInterval\":\"1\",\"AndroidVersion\":\"9.9\"}}");
+        Run(() => Engine.LoadedLevelName == "MainmenuGarage");
+        Assert.Equal(5, NetworkChecker.ChatInterval);
+        Assert.Null(GameObject.Find("UpdateGUI"));
+        Assert.False(NetworkChecker.StartedOffline);
+    }
+
+    [Fact]
+    public void TheSavedGarageOpensOnlyWhenUnlocked()
+    {
+        Start();
+        PlayerPrefsWrapper.SelectProfile(ConfigFile.UserId);
+        NetworkChecker.sceneToLoad = "MainmenuSoccer";
+        Assert.Equal("MainmenuGarage", NetworkChecker.sceneToLoad);
+        PlayerPrefsWrapper.SetInt("MainmenuSoccer_Unlocked", 1);
+        Boot(null);
+        Run(() => Engine.LoadedLevelName != "SplashScene");
+        Assert.Equal("MainmenuSoccer", Engine.LoadedLevelName);
     }
 }
