@@ -39,6 +39,14 @@ public static partial class Make
 		return b;
 	}
 
+	/// <summary>A UITextureDynamic showing file (an empty name, as a scene saves an unset one).</summary>
+	public static UITextureDynamic DynTex(string name, GameObject parent, string file = "")
+	{
+		var t = Add<UITextureDynamic>(name, parent);
+		t.File = file;
+		return t;
+	}
+
 	public static UILabelSkin Skin() { return ScriptableObject.CreateInstance<UILabelSkin>(); }
 
 	/// <summary>A text box that submits its text as function to receiver.</summary>

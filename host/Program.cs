@@ -41,13 +41,13 @@ public static class Program
         Engine.LoadLevelNow(scene);
     }
 
-    /// <summary>Runs frames, giving background work (HTTP, sockets) real time to answer.</summary>
+    /// <summary>Runs frames at real pace, so the game's time limits on replies mean what they say.</summary>
     public static void Frames(int count)
     {
         for (int i = 0; i < count; i++)
         {
             Engine.Step(FrameTime);
-            Thread.Sleep(2);
+            Thread.Sleep((int)(FrameTime * 1000));
         }
     }
 }

@@ -41,12 +41,6 @@ public static partial class Scenes
 		competition.rankLabel = Make.Label("Rank", competition.gameObject);
 		competition.competetionImage = Make.Tex("Image", competition.gameObject);
 
-		// Rewards won: the claim button shows once get_rewards.jsp lists some.
-		var rewards = Make.Obj("Rewards", social).AddComponent<RewardsChecker>();
-		rewards.checkRewardsButton = Make.Send("ClaimRewards", rewards.gameObject, rewards.gameObject, "ShowRewards");
-		foreach (UIGridSelected grid in Object.FindObjectsOfType<UIGridSelected>())
-			if (grid.nodesParent != null && grid.nodesParent.GetComponentInChildren<CarInformations>() != null) rewards.carsGrid = grid;
-
 		// Reviews: a player id typed here opens that player's reviews.
 		var reviews = Make.Obj("ReviewSystem", social).AddComponent<ReviewSystem>();
 		reviews.gui = ReviewPanel(social);
@@ -84,7 +78,7 @@ public static partial class Scenes
 		item.reviewText = Make.Label("Text", row);
 		item.time = Make.Label("Time", row);
 		item.stars = Stars("Stars", row, false);
-		item.badge = Make.Add<UITextureDynamic>("Badge", row);
+		item.badge = Make.DynTex("Badge", row);
 		item.defaultAvatar = new Material((Shader)null);
 		p.noReview = Make.Label("NoReview", page, "No reviews yet").gameObject;
 		p.WriteAReview = Make.Obj("WriteAReview", page);
@@ -100,7 +94,7 @@ public static partial class Scenes
 	static StarsHandler Stars(string name, GameObject parent, bool interactable)
 	{
 		var go = Make.Obj(name, parent);
-		for (int i = 1; i <= 5; i++) Make.Add<UITextureDynamic>("Star" + i, go);
+		for (int i = 1; i <= 5; i++) Make.DynTex("Star" + i, go);
 		var stars = go.AddComponent<StarsHandler>();
 		stars.interactable = interactable;
 		return stars;

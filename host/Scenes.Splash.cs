@@ -24,7 +24,7 @@ public static partial class Scenes
         check.wrongAnswer = wrong;
     }
 
-    /// <summary>The main menu's sign-in/sign-out button and the competitions button that asks for sign-in and an email.</summary>
+    /// <summary>The main menu's sign-in/sign-out button and the button (to the competitions) that asks for sign-in and an email.</summary>
     [SceneAddon("MainmenuGarage"), SceneAddon("MainMenuBurjAlArab"), SceneAddon("MainmenuAirplane"), SceneAddon("MainmenuSoccer")]
     static void SignInButtons()
     {
@@ -33,6 +33,6 @@ public static partial class Scenes
         Make.Label("Login", signIn, "Sign in");
         Make.Label("Logout", signIn, "Sign out");
         Make.Obj("icon", signIn, typeof(UITexture), typeof(UITextureDynamic)).GetComponent<UITextureDynamic>().File = "googleplay";
-        Make.Button("Competitions", root, typeof(EnterEmailChecker)).GetComponent<EnterEmailChecker>().command = "CompetitionBoard";
+        Make.Button("EnterEmail", root, typeof(EnterEmailChecker)).GetComponent<EnterEmailChecker>().command = "CompetitionBoard";
     }
 }

@@ -5,6 +5,8 @@ using UnityEngine;
 /// counts down and the camera stays still (touches on the menus set it for a moment; an opened
 /// screen sets it high until EnableGUI). DisableGUI hides the garage's own GUI (guiObjects) while a
 /// screen is open; EnableGUI brings it back. cameraHeight is the usual height of the camera.
+/// The garage's NOS, smoke and effect buttons ask it for their shop pages (ShowBuyNosGUI...): a copy
+/// of the page kept hidden in the scene is shown on GuiManager's stack, so Back closes it.
 /// </summary>
 public class CameraRotate : MonoBehaviour
 {
@@ -16,6 +18,9 @@ public class CameraRotate : MonoBehaviour
 	public float DisableRotating = 0f;
 	public DrawFocuseArea focuserObject;
 	public GameObject[] guiObjects = new GameObject[0];
+	public GameObject buyNosGUI;
+	public GameObject buySmokeGUI;
+	public GameObject buyEffectGUI;
 
 	void Awake()
 	{
@@ -55,6 +60,20 @@ public class CameraRotate : MonoBehaviour
 				go.SetActive(false);
 		}
 		DisableRotating = 1000f;
+	}
+
+	void ShowBuyNosGUI() { showPage(buyNosGUI); }
+	void ShowBuySmokeGUI() { showPage(buySmokeGUI); }
+	void ShowBuyEffectGUI() { showPage(buyEffectGUI); }
+
+	void showPage(GameObject page)
+	{
+		if (page == null)
+			return;
+		GameObject go = (GameObject)Instantiate(page);
+		go.name = page.name;
+		go.transform.parent = page.transform.parent;
+		GuiManager.SetGui(go, string.Empty);
 	}
 
 	public void EnableGUI()

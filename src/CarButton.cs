@@ -442,8 +442,8 @@ public class CarButton : MonoBehaviour {
     }
 
     /// <summary>
-    /// The sorted list is built on first use. Only the upper-case prefix "DWS_" is removed before
-    /// the case-insensitive compare. The first match wins, and null means no match.
+    /// The sorted list is built on first use. The "dws_" prefix is removed in any case before the
+    /// case-insensitive compare. The first match wins, and null means no match.
     /// </summary>
     public CarInformations getCarInfo(){
         
@@ -475,7 +475,7 @@ public class CarButton : MonoBehaviour {
 
             CarInformations carInfo = child.GetComponent<CarInformations>();
 
-            string cn = this.CarId.Replace("DWS_", string.Empty);
+            string cn = this.CarId.ToLower().Replace("dws_", string.Empty);
             if (carInfo.carID.ToLower() == cn.ToLower())
             {
                 return carInfo;

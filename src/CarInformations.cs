@@ -160,7 +160,7 @@ public class CarInformations : MonoBehaviour
 	{
 		string carLockString = carName + "_locked_status";
 		
-		// Every branch leaves isLocked false; only unlockAtStart writes "false" to prefs.
+		// A missing status counts as locked; only unlockAtStart writes "false" to prefs.
 		if (unlockAtStart)
 		{
 			isLocked = false;
@@ -168,7 +168,7 @@ public class CarInformations : MonoBehaviour
 		}
 		else if (PlayerPrefsWrapper.GetString(carLockString, "true")=="true")
 		{
-			isLocked = false;
+			isLocked = true;
 		}
 		else
 		{
@@ -367,8 +367,7 @@ public class CarInformations : MonoBehaviour
 		try
 		{
 			StartCoroutine(setTexture());
-			// Runs after the prefs read above and resets isLocked to false, so the car is always
-			// stored as selected.
+			// Reads the lock again, so only an unlocked car is stored as selected.
 			doUnlocking();
 		}
 		catch(Exception e)

@@ -26,6 +26,7 @@ public class EffectsItem : IgnoreTimeScale{
 	/// Hidden unconditionally whenever iosOnly is set.
 	/// </summary>
 	void Awake(){
+			OnAwake();
 			if ( iosOnly )
 			gameObject.SetActive(false);
 					

@@ -7,7 +7,7 @@ public class LookAtRealTarget : MonoBehaviour {
 	
 	private float lastRealtime;
 	
-	void OnAwake(){
+	void Awake(){
 		lastRealtime = Time.realtimeSinceStartup;
 	}
 	

@@ -98,6 +98,8 @@ public class NumberPlateSystem : MonoBehaviour {
 		// Uses the price from the last UpdatePrice. It is not recomputed here.
 		myplate.price = finalPrice;
 		purchasedPlates.Add(myplate);
+		// The bought plate is the one the selected model holds from now on (its "use" button saves it).
+		pInfo.setPlateData(myplate);
 		
 		var parameters = new Dictionary<string, string>();
 		parameters.Add( "Code", myplate.code);
@@ -149,7 +151,7 @@ public class NumberPlateSystem : MonoBehaviour {
 		{
 			// Same key as PlateData.getUniqueCode, so "AB"+"12" and "ab"+"12" count as the same
 			// plate.
-			int code = (plateCode.text.ToLower()+plateNumber.text.ToLower()).GetHashCode();
+			int code = PlateData.stableHash(plateCode.text.ToLower()+plateNumber.text.ToLower());
 			int checkCode = Mathf.Abs(code);
 			string checkKey = checkCode.ToString();
 			

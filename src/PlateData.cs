@@ -27,10 +27,19 @@ public class PlateData
 	//----------------
 	public string getUniqueCode()
 	{
-		int code = (this.code.ToLower()+this.number.ToLower()).GetHashCode();
+		int code = stableHash(this.code.ToLower()+this.number.ToLower());
 		int checkCode = Mathf.Abs(code);
 		string checkKey = checkCode.ToString();
 		return checkKey;
+	}
+	//---------------
+	// The saved plate keys must be the same in every run, which string.GetHashCode is not on .NET.
+	public static int stableHash(string s)
+	{
+		int h = 17;
+		foreach(char c in s)
+			h = unchecked(h * 31 + c);
+		return h;
 	}
 	//---------------
 	public string getPlateType()

@@ -73,8 +73,6 @@ public class RewardsChecker : MonoBehaviour
 
 	public IEnumerator CheckRewards()
 	{
-		if (string.IsNullOrEmpty(ConfigFile.UserId))
-			yield break;
 		WWWForm form = new WWWForm();
 		form.AddField("userID", ConfigFile.UserId);
 		form.AddField("accessToken", ConfigFile.UserToken);

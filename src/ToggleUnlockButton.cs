@@ -900,7 +900,7 @@ void Start(){
 							checkUnlockSoccerGarage(purchase.productId);
 							
 							
-							if(infoCurrentSelectedCar.carID.ToLower().Equals(purchase.productId)) {			
+							if(infoCurrentSelectedCar.carID.ToLower().Equals(arrayItems[i].carID.ToLower())) {			
 									String carName = arrayItems[i].GetCarName();
 									
 									PlayerPrefsWrapper.SetString("car_body_model", carName);
@@ -1109,7 +1109,8 @@ void Start(){
 
     public void RestoreInApps()
     {
-    
+        if (GoogleInAppManager.Instance != null)
+            GoogleInAppManager.Instance.IH_requestProductData();
     }
 
     #region Clicks Disable / Enable for protection

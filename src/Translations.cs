@@ -846,7 +846,7 @@ public static class Translations
     /// <param name="key">Key.</param>
     public static string Get(string key)
     {
-        return Get(key, currentLanguage);
+        return Get(key, CurrentLanguage);
     }
 
     /// <summary>
@@ -890,8 +890,8 @@ public static class Translations
             }
             else if (translations.TryGetValue(subTranslation[i].text, out translation))
             {
-                // Only EN, AR and ES produce text; ES reads the third column, which Languages
-                // names RU, and every other language appends nothing.
+                // Only EN, AR and the third column (ES, or RU as Languages names it) produce
+                // text; every other language appends nothing.
                 switch (code)
                 {
                     case LanguageCode.EN:
@@ -901,6 +901,7 @@ public static class Translations
                         result += translation.translations[1];
                         break;
                     case LanguageCode.ES:
+                    case LanguageCode.RU:
                         result += translation.translations[2];
                         break;
                     default:
@@ -928,7 +929,7 @@ public static class Translations
 	/// <param name="sentece">Sentece.</param>
 	public static string Translate(string sentece)
 	{
-		return Translate(sentece, currentLanguage);
+		return Translate(sentece, CurrentLanguage);
 	}
 
 	/// <summary>

@@ -5,7 +5,8 @@ using UnityEngine;
 /// On the draggable camera of a list of items (the children of nodesParent): keeps the items in
 /// screen order (left to right, then top to bottom) and the selected one. Selecting tells the old
 /// item "OnUnSelectItem", the new one "OnSelectItem", and each of eventReceivers
-/// "OnSelectItem(item)", and moves the camera onto the item.
+/// "OnSelectItem(item)", and moves the camera onto the item. A grid of cars starts on the car saved
+/// as "car_body_model" (the car chosen last time), any other grid on its first item.
 /// </summary>
 public class UIGridSelected : MonoBehaviour
 {
@@ -56,8 +57,10 @@ public class UIGridSelected : MonoBehaviour
 		{
 			if (sortedChilds.Count == 0)
 				CalculatedSorted();
+			string saved = PlayerPrefsWrapper.GetString("car_body_model", string.Empty);
+			Transform start = sortedChilds.Find(t => t.GetComponent<CarInformations>() != null && t.GetComponent<CarInformations>().GetCarName() == saved);
 			if (sortedChilds.Count > 0)
-				select(sortedChilds[0].gameObject);
+				select((start != null ? start : sortedChilds[0]).gameObject);
 		}
 	}
 

@@ -218,10 +218,34 @@ public class telvabex_leaderBoard : MonoBehaviour {
 
 
 
+    /// <summary>
+    /// Asks get_scores.jsp for the scores matching the selected filters (each sent comma separated)
+    /// and adds one row per record, highest score first.
+    /// </summary>
     private IEnumerator Request()
     {
-
-        yield break;
+        loading.SetActiveRecursively(true);
+        WWWForm form = new WWWForm();
+        form.AddField("time", string.Join(",", selectedTime.ToArray()));
+        form.AddField("arena", string.Join(",", selectedArena.ToArray()));
+        form.AddField("level", string.Join(",", selectedLevel.ToArray()));
+        form.AddField("mode", string.Join(",", selectedMode.ToArray()));
+        form.AddField("bundle", GameConfig.bundleIdentifier);
+        www = RequestManager.Get(ConfigFile.SERVER_URL + "get_scores.jsp", form);
+        yield return www;
+        loading.SetActiveRecursively(false);
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            Debug.LogError("get_scores.jsp : " + www.error);
+            yield break;
+        }
+        ScoreReplay reply = LitJson.JsonMapper.ToObject<ScoreReplay>(www.text);
+        if (!reply.succeed || reply.scores == null)
+            yield break;
+        Array.Sort(reply.scores, Compare);
+        Transform players = transform.Find("Camera/Anchor/Panel/window/playersView/Anchor/players");
+        foreach (ScoreRecord sr in reply.scores)
+            AddRecord(players, sr);
 	}
 
 

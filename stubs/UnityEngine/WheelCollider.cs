@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.WheelCollider, WheelHit and PhysicMaterial: no simulation; a wheel keeps its inputs and
-// never touches the ground.
+// touches the ground as WheelCollider.Ground.cs says.
 namespace UnityEngine
 {
     public sealed partial class PhysicMaterial : Object { }
@@ -21,6 +21,6 @@ namespace UnityEngine
         public float steerAngle { get; set; }
         public float motorTorque { get; set; }
         public float brakeTorque { get; set; }
-        public bool GetGroundHit(out WheelHit hit) { hit = new WheelHit(); return false; }
+        public bool GetGroundHit(out WheelHit hit) { hit = new WheelHit { collider = isGrounded ? ground : null }; return isGrounded; }
     }
 }

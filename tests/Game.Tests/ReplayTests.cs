@@ -91,6 +91,27 @@ public class ReplayTests
         Assert.Null(GameManager.GetReplaies()[0]);
     }
 
+    [Fact]
+    public void TravelRecordMeasuresFromRToTAndPLogsIt()
+    {
+        World.Reset();
+        var car = new GameObject("car", typeof(TravelRecord), typeof(Object2Record));
+        var saved = new GameObject("saved", typeof(Object2RecordnSave));
+        Key(KeyCode.R);
+        for (int i = 0; i < 10; i++) { car.transform.position += new Vector3(0, 0, 1); World.Frames(1); }
+        Key(KeyCode.T);
+        car.transform.position += new Vector3(0, 0, 50);
+        World.Frames(1);
+
+        string log = Logged(() => Key(KeyCode.P));
+
+        Assert.Contains("distance_ 10,", log);
+        Assert.False(EZReplayManager.Marked[car]);
+        Assert.True(EZReplayManager.Marked[saved]);
+    }
+
+    static void Key(KeyCode key) { Input.SetKey(key, true); World.Frames(1); Input.SetKey(key, false); }
+
     static string Logged(Action run)
     {
         var output = Debug.output;

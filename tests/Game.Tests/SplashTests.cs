@@ -4,8 +4,16 @@ using GooglePlayGames;
 using UnityEngine;
 using Xunit;
 
-public class SplashTests
+public class SplashTests : IDisposable
 {
+    /// <summary>Leaves the sign-in stand-in signed out and the id empty for the next test.</summary>
+    public void Dispose()
+    {
+        PlayGamesPlatform.TestSignedIn = false;
+        PlayGamesPlatform.Instance.SignOut();
+        ConfigFile.UserId = "";
+    }
+
     /// <summary>A fresh world, signed out, with the splash's statics as at launch.</summary>
     static void Start(bool signedIn = false)
     {
@@ -43,17 +51,20 @@ public class SplashTests
     {
         Start();
         AdManager.IsAdsEnabled = true;
+        InAppRecieptManager.IsInAppVerificationEnabled = false;
         NetworkLobby.Range2 = 0;
+        NetworkChecker.ChatInterval = 0;
         World.Serve("get_ad", "{\"release\":true,\"text\":\"New cars!\",\"url\":\"https://ad.test/\"}");
         Boot("{\"MultiVersion\":7,\"ProductConfig\":[{\"id\":\"Tiger\",\"maxAdCount\":3}],\"Variables\":{\"AndroidVersion\":\"1.0.0\"," +
-             "\"EnableAds\":\"false\",\"FindMatchRange2\":\"250\",\"EnableAntiHackSystem\":\"true\",\"HideBundles\":\"b1\",\"ChatMessageInterval\":\"9\"}}");
+             "\"EnableAds\":\"false\",\"FindMatchRange2\":\"1000\",\"EnableAntiHackSystem\":\"true\",\"HideBundles\":\"b1\",\"ChatMessageInterval\":\"5\"}}");
         Run(() => GameObject.Find("Ad") != null);
         Assert.Contains("bundle=" + GameConfig.bundleIdentifier + "&platform=android", Received("get_config.jsp"));
         Assert.False(AdManager.IsAdsEnabled);
-        Assert.Equal(250f, NetworkLobby.Range2);
+        Assert.Equal(1000f, NetworkLobby.Range2);
         Assert.True(InAppRecieptManager.IsInAppVerificationEnabled);
-        Assert.Equal(9, NetworkChecker.ChatInterval);
+        Assert.Equal(5, NetworkChecker.ChatInterval);
         Assert.Equal(7.0, NetworkLobby.version);
+        NetworkLobby.version = -1;
         Assert.Equal(3, NetworkChecker.Instance.GetProductConfigById("Tiger").maxAdCount);
         Assert.Equal("b1", EncryptedPlayerPrefs.GetString("HideBundles"));
         Assert.Equal("New cars!", GameObject.Find("Ad/AdGui/Text").GetComponent<UILabel>().text);
@@ -75,10 +86,10 @@ public class SplashTests
         Assert.True(NetworkChecker.StartedOffline);
         Assert.NotNull(NetworkChecker.Instance);
 
-        NetworkChecker.ChatInterval = 5;
-        World.Serve("get_config", "{\"Variables\":{\"ChatMessageInterval\":\"8\"}}");
+        NetworkChecker.ChatInterval = 0;
+        World.Serve("get_config", "{\"Variables\":{\"ChatMessageInterval\":\"5\"}}");
         World.Until(() => !NetworkChecker.StartedOffline, 30f);
-        Assert.Equal(8, NetworkChecker.ChatInterval);
+        Assert.Equal(5, NetworkChecker.ChatInterval);
         Assert.Equal("MainmenuGarage", Engine.LoadedLevelName);
     }
 
@@ -86,16 +97,12 @@ public class SplashTests
     public void ASignedInPlayerHasTheIdTheServerVerifies()
     {
         Start(signedIn: true);
-        try
-        {
-            World.Serve("verify_id", "{\"userID\":\"g77\"}");
-            Boot("{\"Variables\":{}}");
-            Run(() => Engine.LoadedLevelName == "MainmenuGarage" && PlayerPrefs.GetInt("lastTimeLoggedIn", 0) == 1);
-            Assert.Contains("token=" + PlayGamesPlatform.TestToken + "&userID=" + PlayGamesPlatform.TestUserId, Received("verify_id.jsp"));
-            Assert.Equal("g77", ConfigFile.UserId);
-            Assert.Equal(PlayGamesPlatform.TestUserName, PlayerPrefsWrapper.GetString("playerName"));
-        }
-        finally { PlayGamesPlatform.TestSignedIn = false; }
+        World.Serve("verify_id", "{\"userID\":\"g77\"}");
+        Boot("{\"Variables\":{}}");
+        Run(() => Engine.LoadedLevelName == "MainmenuGarage" && PlayerPrefs.GetInt("lastTimeLoggedIn", 0) == 1);
+        Assert.Contains("token=" + PlayGamesPlatform.TestToken + "&userID=" + PlayGamesPlatform.TestUserId, Received("verify_id.jsp"));
+        Assert.Equal("g77", ConfigFile.UserId);
+        Assert.Equal(PlayGamesPlatform.TestUserName, PlayerPrefsWrapper.GetString("playerName"));
     }
 
     [Fact]
@@ -127,15 +134,11 @@ public class SplashTests
         Assert.NotNull(GameObject.Find("UI Root/SignIn/Login"));
         Assert.False(Social.localUser.authenticated);
 
-        try
-        {
-            PlayGamesPlatform.TestSignedIn = true;
-            UICamera.Click(button);
-            World.Frames(2);
-            Assert.NotNull(GameObject.Find("UI Root/SignIn/Logout"));
-            Assert.Null(GameObject.Find("UI Root/SignIn/Login"));
-        }
-        finally { PlayGamesPlatform.TestSignedIn = false; }
+        PlayGamesPlatform.TestSignedIn = true;
+        UICamera.Click(button);
+        World.Frames(2);
+        Assert.NotNull(GameObject.Find("UI Root/SignIn/Logout"));
+        Assert.Null(GameObject.Find("UI Root/SignIn/Login"));
         Run(() => ConfigFile.UserId == "g77");
         Assert.StartsWith("Another account", GameObject.Find("UI Root/MessageBox/Message/Label").GetComponent<UILabel>().text);
         UICamera.Click(GameObject.Find("UI Root/MessageBox/Button1"));
@@ -157,16 +160,15 @@ public class SplashTests
         Start();
         Boot("{\"Variables\":{}}");
         Run(() => Engine.LoadedLevelName == "MainmenuGarage");
-        UICamera.Click(GameObject.Find("UI Root/Competitions"));
+        UICamera.Click(GameObject.Find("UI Root/EnterEmail"));
         World.Frames(2);
         Assert.StartsWith("You must sign in", GameObject.Find("UI Root/MessageBox/Message/Label").GetComponent<UILabel>().text);
         PlayGamesPlatform.TestSignedIn = true;
-        try { UICamera.Click(GameObject.Find("UI Root/MessageBox/Button1")); }
-        finally { PlayGamesPlatform.TestSignedIn = false; }
+        UICamera.Click(GameObject.Find("UI Root/MessageBox/Button1"));
         World.Frames(2);
         Assert.True(Social.localUser.authenticated);
 
-        UICamera.Click(GameObject.Find("UI Root/Competitions"));
+        UICamera.Click(GameObject.Find("UI Root/EnterEmail"));
         World.Frames(2);
         Assert.Equal("Enter your email", GameObject.Find("UI Root/MessageBox/Message/Label").GetComponent<UILabel>().text);
         UICamera.Type(GameObject.Find("UI Root/MessageBox/Input"), "not-an-email\n");
@@ -204,6 +206,7 @@ public class SplashTests
         Assert.True(GameData.Enable);
         Assert.Equal("A,C", EncryptedPlayerPrefs.GetString("HideCars"));
         Assert.Equal("B", EncryptedPlayerPrefs.GetString("NewCars"));
+        ConfigFile.underDebugging = GameData.Enable = false;
     }
 
     [Fact]

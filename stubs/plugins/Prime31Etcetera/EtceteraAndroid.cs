@@ -40,12 +40,14 @@ namespace Prime31
 			ScheduledNotifications.RemoveAll(n => n.key == key);
 			ScheduledNotifications.Add(new Notification { key = key, fireTime = DateTime.Now.AddSeconds(secondsFromNow),
 				title = title, subtitle = subtitle, tickerText = tickerText, extraData = extraData });
+			Debug.Log("EtceteraAndroid: notification " + key + " scheduled in " + secondsFromNow + " s: " + title + " - " + subtitle);
 			return key;
 		}
 
 		public static void cancelNotification(int notificationId)
 		{
-			ScheduledNotifications.RemoveAll(n => n.key == notificationId);
+			if (ScheduledNotifications.RemoveAll(n => n.key == notificationId) > 0)
+				Debug.Log("EtceteraAndroid: notification " + notificationId + " cancelled");
 		}
 	}
 

@@ -1,0 +1,89 @@
+// The race's prefabs: the cars (the bare model the session creates for the player, "AICars/<model>" for the opponents),
+// the cones of each difficulty, the NOS kit, the portal gates, the soccer ball and the watcher's GUI.
+using UnityEngine;
+
+public static partial class Prefabs
+{
+    /// <summary>A car: body, the collider the triggers know it by ("CarColider"), four wheels on the ground, the NOS tank,
+    /// the falcon's seat, and the tiger mascot with its two windows.</summary>
+    [Prefab("LandCruiser"), Prefab("Lowrider"), Prefab("AICars/*")]
+    static GameObject Car(string path)
+    {
+        bool ai = path.StartsWith("AICars/");
+        var car = Make.Obj(ai ? path.Substring(7) : path, null, typeof(Rigidbody), typeof(PhotonView), typeof(NetworkRigidbody),
+            typeof(CarControl), typeof(CarPhysicsController), typeof(AttachSpeedo), typeof(AudioSource), typeof(CarSound));
+        car.rigidbody.mass = 1500f;
+        car.rigidbody.drag = 0.2f;
+        if (ai) car.AddComponent<AI4EdyVehiclePhysics>();
+        else foreach (var t in new[] { typeof(PortalSupport), typeof(Supplysupport), typeof(EagleCall), typeof(OutOfRoadChecking), typeof(CarSpeedFines) }) car.AddComponent(t);
+        var body = Make.Obj("CarColider", car, typeof(BoxCollider));
+        body.GetComponent<BoxCollider>().size = new Vector3(2f, 1.5f, 4.5f);
+        body.GetComponent<BoxCollider>().center = new Vector3(0f, 0.75f, 0f);
+        string[] wheels = { "WheelFL", "WheelFR", "WheelRL", "WheelRR" };
+        for (int i = 0; i < 4; i++)
+        {
+            var wheel = Make.Obj(wheels[i], car, typeof(WheelCollider), typeof(CarWheel));
+            wheel.transform.localPosition = new Vector3(i % 2 == 0 ? -0.8f : 0.8f, 0.5f, i < 2 ? 1.4f : -1.4f);
+        }
+        Make.Obj("CenterOfMass", car).transform.localPosition = new Vector3(0f, 0.4f, 0f);
+        Make.Obj("nostank", car);
+        Make.Obj("Falconsit", car).transform.localPosition = new Vector3(0f, 1.6f, 0.8f);
+        var speedo = Make.Obj("Speedo", car, typeof(speedMeterGUI));
+        speedo.GetComponent<speedMeterGUI>().speedLabel = Make.Label("Speed", speedo);
+        if (!ai)
+        {
+            var tiger = Make.Obj("Tiger", car, typeof(Animation), typeof(AudioSource), typeof(Tiger));
+            foreach (var clip in new[] { "sit_idle1_Right", "sit_idle3_Right", "RightToLeft", "sit_idle1_Left", "sit_idle3_Left", "LeftToRight",
+                "sit_windowOut_SitToIdle_Right", "Car_sit_windowOut_Hand_Right", "sit_windowOut_IdleToSit_Right",
+                "sit_windowOut_SitToIdle_Left", "Car_sit_windowOut_Hand_Left", "sit_windowOut_IdleToSit_Left" })
+                tiger.animation.AddClip(new AnimationClip { name = clip, length = 1f }, clip);
+            Make.Obj("Head", tiger, typeof(BoxCollider), typeof(TigerHead));
+            foreach (var side in new[] { MidnightWindow.MidnightWindowSide.Left, MidnightWindow.MidnightWindowSide.Right })
+                Make.Obj("Window" + side, tiger, typeof(BoxCollider), typeof(MidnightWindow)).GetComponent<MidnightWindow>().side = side;
+        }
+        return car;
+    }
+
+    /// <summary>A cone to pick up: a trigger worth its seconds of time.</summary>
+    [Prefab("ConeEasy"), Prefab("ConeMedium"), Prefab("ConeHard"), Prefab("ConeMulti")]
+    static GameObject Cone(string path)
+    {
+        var cone = Make.Obj(path, null, typeof(BoxCollider), typeof(pickableObject));
+        cone.GetComponent<BoxCollider>().isTrigger = true;
+        cone.GetComponent<BoxCollider>().size = new Vector3(1.5f, 1.5f, 1.5f);
+        cone.GetComponent<pickableObject>().value = path == "ConeHard" ? 1f : path == "ConeMedium" ? 2f : 3f;
+        return cone;
+    }
+
+    [Prefab("NOS_kit")]
+    static GameObject NosKit() { return Make.Obj("NOS_kit", null); }
+
+    /// <summary>The entry gate: a trigger, its preview mesh and camera.</summary>
+    [Prefab("PortalEnter")]
+    static GameObject PortalEnter()
+    {
+        var gate = Make.Obj("PortalEnter", null, typeof(BoxCollider), typeof(global::PortalEnter));
+        gate.GetComponent<BoxCollider>().isTrigger = true;
+        gate.GetComponent<BoxCollider>().size = new Vector3(6f, 6f, 2f);
+        Make.Obj("HDrealtime", gate, typeof(MeshRenderer));
+        Make.Obj("Camera", gate, typeof(Camera));
+        return gate;
+    }
+
+    /// <summary>The exit gate: its camera and the point where the car comes out.</summary>
+    [Prefab("PortalExit")]
+    static GameObject PortalExit()
+    {
+        var gate = Make.Obj("PortalExit", null, typeof(global::PortalExit));
+        var exit = gate.GetComponent<global::PortalExit>();
+        exit.cam = Make.Obj("Camera", gate, typeof(Camera)).GetComponent<Camera>();
+        exit.spawnPoint = Make.Obj("spawnPoint", gate).transform;
+        return gate;
+    }
+
+    [Prefab("SoccerBall")]
+    static GameObject SoccerBall()
+    {
+        return Make.Obj("SoccerBall", null, typeof(Rigidbody), typeof(BoxCollider), typeof(PhotonView), typeof(NetworkBall));
+    }
+}
