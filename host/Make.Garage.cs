@@ -16,7 +16,9 @@ public static partial class Make
 
     public static UITextureDynamic Icon(string name, GameObject parent)
     {
-        return Obj(name, parent, typeof(UITexture), typeof(UITextureDynamic)).GetComponent<UITextureDynamic>();
+        var icon = Obj(name, parent, typeof(UITexture), typeof(UITextureDynamic)).GetComponent<UITextureDynamic>();
+        icon.File = string.Empty;
+        return icon;
     }
 
     /// <summary>A button whose click sends functionName to target (NGUI's UIButtonMessage).</summary>

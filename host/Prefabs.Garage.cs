@@ -221,6 +221,7 @@ public static partial class Prefabs
             {
                 var button = Make.Button("Car" + i, view, typeof(CarButton)).At(i);
                 button.GetComponent<CarButton>().icon = Make.Icon("icon", button);
+                Make.Icon("selector", button).enabled = false;
             }
         return screen;
     }

@@ -1,21 +1,36 @@
 // The race's prefabs: the cars (the bare model the session creates for the player, "AICars/<model>" for the opponents),
-// the cones of each difficulty, the NOS kit, the portal gates, the soccer ball and the watcher's GUI.
+// the cones of each difficulty, the NOS kit, the portal gates, the supply crate and the soccer ball.
 using UnityEngine;
 
 public static partial class Prefabs
 {
     /// <summary>A car: body, the collider the triggers know it by ("CarColider"), four wheels on the ground, the NOS tank,
-    /// the falcon's seat, and the tiger mascot with its two windows.</summary>
-    [Prefab("LandCruiser"), Prefab("Lowrider"), Prefab("AICars/*")]
+    /// the falcon's seat; the player's also the turbo, the wall sensors on its sides and the tiger mascot with its two
+    /// windows; an opponent its AI and the cone it follows.</summary>
+    [Prefab("LandCruiser"), Prefab("Lowrider"), Prefab("NissanPatrol"), Prefab("BlackPanther"), Prefab("Godzilla"), Prefab("GoldSterling"), Prefab("Furai"), Prefab("AICars/*")]
     static GameObject Car(string path)
     {
         bool ai = path.StartsWith("AICars/");
         var car = Make.Obj(ai ? path.Substring(7) : path, null, typeof(Rigidbody), typeof(PhotonView), typeof(NetworkRigidbody),
             typeof(CarControl), typeof(CarPhysicsController), typeof(AttachSpeedo), typeof(AudioSource), typeof(CarSound));
         car.rigidbody.mass = 1500f;
-        car.rigidbody.drag = 0.2f;
-        if (ai) car.AddComponent<AI4EdyVehiclePhysics>();
-        else foreach (var t in new[] { typeof(PortalSupport), typeof(Supplysupport), typeof(EagleCall), typeof(OutOfRoadChecking), typeof(CarSpeedFines) }) car.AddComponent(t);
+        car.rigidbody.drag = 0.05f;
+        if (ai) { car.AddComponent<AI4EdyVehiclePhysics>(); car.AddComponent<FollowCone>(); }
+        else
+        {
+            foreach (var t in new[] { typeof(PortalSupport), typeof(Supplysupport), typeof(EagleCall), typeof(CarSpeedFines), typeof(WallTapper) }) car.AddComponent(t);
+            car.AddComponent<OutOfRoadChecking>().forwardOnOutTo = new GameObject[0];
+            Make.Obj("Audio", car, typeof(AudioSource));
+            var turbo = car.AddComponent<Turbo>();
+            turbo.Turboeffect = Make.Obj("TurboEffect", car).transform;
+            turbo.Turboeffect.gameObject.SetActive(false);
+            foreach (float side in new[] { -1f, 1f })
+            {
+                var sensor = Make.Obj(side < 0 ? "WallSensorLeft" : "WallSensorRight", car, typeof(BoxCollider), typeof(MeshRenderer), typeof(ChangeColorOnHit));
+                sensor.collider.isTrigger = true;
+                sensor.transform.localPosition = new Vector3(side * 1.3f, 0.75f, 0f);
+            }
+        }
         var body = Make.Obj("CarColider", car, typeof(BoxCollider));
         body.GetComponent<BoxCollider>().size = new Vector3(2f, 1.5f, 4.5f);
         body.GetComponent<BoxCollider>().center = new Vector3(0f, 0.75f, 0f);
@@ -37,9 +52,13 @@ public static partial class Prefabs
                 "sit_windowOut_SitToIdle_Right", "Car_sit_windowOut_Hand_Right", "sit_windowOut_IdleToSit_Right",
                 "sit_windowOut_SitToIdle_Left", "Car_sit_windowOut_Hand_Left", "sit_windowOut_IdleToSit_Left" })
                 tiger.animation.AddClip(new AnimationClip { name = clip, length = 1f }, clip);
-            Make.Obj("Head", tiger, typeof(BoxCollider), typeof(TigerHead));
+            Make.Obj("Head", tiger, typeof(BoxCollider), typeof(TigerHead)).collider.isTrigger = true;
             foreach (var side in new[] { MidnightWindow.MidnightWindowSide.Left, MidnightWindow.MidnightWindowSide.Right })
-                Make.Obj("Window" + side, tiger, typeof(BoxCollider), typeof(MidnightWindow)).GetComponent<MidnightWindow>().side = side;
+            {
+                var window = Make.Obj("Window" + side, tiger, typeof(BoxCollider), typeof(MidnightWindow));
+                window.collider.isTrigger = true;
+                window.GetComponent<MidnightWindow>().side = side;
+            }
         }
         return car;
     }
@@ -79,6 +98,13 @@ public static partial class Prefabs
         exit.cam = Make.Obj("Camera", gate, typeof(Camera)).GetComponent<Camera>();
         exit.spawnPoint = Make.Obj("spawnPoint", gate).transform;
         return gate;
+    }
+
+    /// <summary>A supply crate: its box gives the car that hits it 10 NOS (item 0).</summary>
+    [Prefab("SupplyCrate")]
+    static GameObject SupplyCrate()
+    {
+        return Make.Obj("SupplyCrate", null, typeof(Rigidbody), typeof(BoxCollider), typeof(PhotonView), typeof(Animation), typeof(SupplySupportItem));
     }
 
     [Prefab("SoccerBall")]

@@ -1,15 +1,12 @@
 // The social screens the garage opens: competition board and its prizes, reward claim, profile with badges,
-// weekly rewards and achievements, drift club, leaderboards, news, admin panel; and the fonts UILabelDynamic loads.
+// weekly rewards and achievements, drift club, leaderboards, news, admin panel. (UILabelDynamic's font "theme1/HD/Main"
+// comes from Prefabs.Garage.cs.)
 using UnityEngine;
 
 public static partial class Prefabs
 {
-	/// <summary>UILabelDynamic loads its font as "theme1/&lt;resolution&gt;/&lt;font&gt;": a font object with no glyphs.</summary>
-	[Prefab("theme1/*")]
-	static GameObject Font(string path) { return Make.Obj(path.Substring(path.LastIndexOf('/') + 1), null, typeof(UIFont)); }
-
 	[Prefab("CompetitionBoard")]
-	static GameObject CompetitionBoard()
+	static GameObject SocialCompetitionBoard()
 	{
 		var go = Make.Obj("CompetitionBoard", null);
 		var rows = Make.Obj("Board", null);
@@ -35,13 +32,13 @@ public static partial class Prefabs
 		board.xpLabel = Make.DynLabel("MyScore", go);
 		board.grid = Make.Obj("Grid", go, typeof(Camera)).AddComponent<UIGridSelected>();
 		board.viewCamera = Make.Add<UIDraggableCamera>("ViewCamera", go);
-		board.leaderBoardItemIcon = ScoreRow(Templates(go));
+		board.leaderBoardItemIcon = SocialScoreRow(SocialTemplates(go));
 		rows.transform.parent = go.transform;
 		return go;
 	}
 
 	/// <summary>An inactive holder for the rows a screen copies (a copy of an active row inside is itself active).</summary>
-	static GameObject Templates(GameObject parent)
+	static GameObject SocialTemplates(GameObject parent)
 	{
 		var t = Make.Obj("Templates", parent);
 		t.SetActive(false);
@@ -49,7 +46,7 @@ public static partial class Prefabs
 	}
 
 	/// <summary>A leaderboard row: place, player, score and flag.</summary>
-	static GameObject ScoreRow(GameObject parent)
+	static GameObject SocialScoreRow(GameObject parent)
 	{
 		var row = Make.Obj("Row", parent, typeof(LeaderBoardItemIcon));
 		Make.Label("idLabel", row);
@@ -60,7 +57,7 @@ public static partial class Prefabs
 	}
 
 	/// <summary>Reward buttons (CarButton) with their icons, looked up in their own grid and sending clicks to handler.</summary>
-	static CarButton[] Cars(GameObject parent, GameObject handler, int count)
+	static CarButton[] SocialCars(GameObject parent, GameObject handler, int count)
 	{
 		var grid = Make.Obj("Grid", parent).AddComponent<UIGridSelected>();
 		grid.nodesParent = Make.Obj("Nodes", grid.gameObject);
@@ -72,6 +69,7 @@ public static partial class Prefabs
 			cars[i] = go.AddComponent<CarButton>();
 			cars[i].icon = go.AddComponent<UITextureDynamic>();
 			cars[i].icon.File = string.Empty;
+			Make.DynTex("selector", go);
 			cars[i].grid = grid;
 			cars[i].handler = handler;
 			cars[i].CarId = string.Empty;
@@ -80,39 +78,39 @@ public static partial class Prefabs
 	}
 
 	[Prefab("Prize&RulesCompetition")]
-	static GameObject PrizeRules()
+	static GameObject SocialPrizeRules()
 	{
 		var go = Make.Obj("Prize&RulesCompetition", null);
 		Make.Label("Title", go, "Prizes");
-		go.AddComponent<PrizeRulesCompetition>().cars = Cars(go, null, 3);
+		go.AddComponent<PrizeRulesCompetition>().cars = SocialCars(go, null, 3);
 		Make.Send("Close", go, go, "OnClose");
 		return go;
 	}
 
 	[Prefab("claim_reward")]
-	static GameObject ClaimReward()
+	static GameObject SocialClaimReward()
 	{
 		var go = Make.Obj("claim_reward", null);
 		var gui = go.AddComponent<RewardClaimGui>();
 		gui.CompetitionImage = Make.Tex("Image", go);
 		gui.CompetitionMessage = Make.Label("Message", go);
-		gui.cars.AddRange(Cars(go, go, 3));
+		gui.cars.AddRange(SocialCars(go, go, 3));
 		gui.carsGrid = gui.cars[0].grid;
 		return go;
 	}
 
 	[Prefab("ProfilePage")]
-	static GameObject ProfilePage()
+	static GameObject SocialProfilePage()
 	{
 		var go = Make.Obj("ProfilePage", null);
 		Make.Button("Badges", go, typeof(LoadBadgesGui)).GetComponent<LoadBadgesGui>().icon = Make.DynTex("Icon", go);
 		Make.Button("WeeklyRewards", go, typeof(LoadWeeklyRewards));
 		Make.Button("Achievements", go, typeof(OpenAchievementTip));
-		Meter(go);
+		SocialMeter(go);
 		return go;
 	}
 
-	static void Meter(GameObject parent)
+	static void SocialMeter(GameObject parent)
 	{
 		var meter = Make.Obj("RewardMeter", parent, typeof(BoxCollider)).AddComponent<RewardMeter>();
 		meter.pbLabel_MonthlyReturn = Make.DynLabel("Days", meter.gameObject);
@@ -121,7 +119,7 @@ public static partial class Prefabs
 	}
 
 	[Prefab("BadgesGUI")]
-	static GameObject BadgesGui()
+	static GameObject SocialBadgesGui()
 	{
 		var go = Make.Obj("BadgesGUI", null);
 		var handler = go.AddComponent<BadgesUIHandler>();
@@ -132,6 +130,7 @@ public static partial class Prefabs
 			item.icon = Make.Obj("icon", item.gameObject);
 			item.icon_d = Make.Obj("icon_d", item.gameObject);
 			item.selected = Make.Obj("selected", item.gameObject);
+			item.selected.SetActive(false);
 			item.info = Make.Label("info", item.gameObject, id + " badge").gameObject;
 		}
 		handler.pinButton = Make.Send("Pin", go, go, "OnPinningBadge");
@@ -140,19 +139,16 @@ public static partial class Prefabs
 	}
 
 	[Prefab("ProfileRewardsGui")]
-	static GameObject ProfileRewards()
+	static GameObject SocialProfileRewards()
 	{
 		var go = Make.Obj("ProfileRewardsGui", null);
-		// Rewards won: the claim button shows once get_rewards.jsp lists some.
-		var rewards = Make.Obj("Rewards", go).AddComponent<RewardsChecker>();
-		rewards.checkRewardsButton = Make.Send("ClaimRewards", rewards.gameObject, rewards.gameObject, "ShowRewards");
-		Meter(go);
-		RewardInfoPage("ClubReward", go);
+		SocialMeter(go);
+		SocialRewardInfoPage("ClubReward", go);
 		return go;
 	}
 
 	/// <summary>The club reward page: the owner's, a member's or the default view, and the club points bar.</summary>
-	static GameObject RewardInfoPage(string name, GameObject parent)
+	static GameObject SocialRewardInfoPage(string name, GameObject parent)
 	{
 		var page = Make.Obj(name, parent);
 		var info = page.AddComponent<RewardInfo>();
@@ -166,7 +162,7 @@ public static partial class Prefabs
 	}
 
 	[Prefab("Achievmentrules")]
-	static GameObject AchievementRules()
+	static GameObject SocialAchievementRules()
 	{
 		var go = Make.Obj("Achievmentrules", null);
 		Make.Label("Rules", go, "Complete achievements to earn money, XP and stars");
@@ -174,7 +170,7 @@ public static partial class Prefabs
 	}
 
 	[Prefab("AdminPanel")]
-	static GameObject AdminPanel()
+	static GameObject SocialAdminPanel()
 	{
 		var go = Make.Obj("AdminPanel", null);
 		var admin = go.AddComponent<AdminPanel>();
@@ -184,15 +180,15 @@ public static partial class Prefabs
 		admin.country = Make.Label("Country", go);
 		admin.ip = Make.Label("Ip", go);
 		admin.device = Make.Label("Device", go);
-		admin.reviewBanBtn = Ban("ReviewBan", go, "OnReviewBan");
-		admin.avatarBanBtn = Ban("AvatarBan", go, "OnAvatarBan");
-		admin.giftBanBtn = Ban("GiftBan", go, "OnGiftingBan");
-		admin.pmBanBtn = Ban("PmBan", go, "OnPMBan");
+		admin.reviewBanBtn = SocialBan("ReviewBan", go, "OnReviewBan");
+		admin.avatarBanBtn = SocialBan("AvatarBan", go, "OnAvatarBan");
+		admin.giftBanBtn = SocialBan("GiftBan", go, "OnGiftingBan");
+		admin.pmBanBtn = SocialBan("PmBan", go, "OnPMBan");
 		admin.warningBtn = Make.Send("Warning", go, go, "OnWarning");
 		return go;
 	}
 
-	static GameObject Ban(string name, GameObject panel, string function)
+	static GameObject SocialBan(string name, GameObject panel, string function)
 	{
 		var b = Make.Send(name, panel, panel, function);
 		Make.Label("enable", b, "banned");
@@ -201,7 +197,7 @@ public static partial class Prefabs
 	}
 
 	[Prefab("DriftClub")]
-	static GameObject DriftClub()
+	static GameObject SocialDriftClub()
 	{
 		var go = Make.Obj("DriftClub", null);
 		var ui = go.AddComponent<DriftClubUIHandler>();
@@ -211,8 +207,8 @@ public static partial class Prefabs
 		Make.Send("Create", ui.createEvent.gameObject, ui.createEvent.gameObject, "Create");
 		ui.createEvent.gameObject.SetActive(false);
 		ui.tabs = new[] { clubGo, ui.createEvent.gameObject };
-		var templates = Templates(go);
-		club.infoPage = RewardInfoPage("ClubInfo", templates);
+		var templates = SocialTemplates(go);
+		club.infoPage = SocialRewardInfoPage("ClubInfo", templates);
 
 		club.clubPage = Make.Obj("ClubPage", clubGo);
 		var page = club.clubPage;
@@ -221,8 +217,7 @@ public static partial class Prefabs
 		club.clubRank = Make.DynLabel("Rank", page);
 		club.clubImage = Make.Tex("Image", page);
 		var lockButton = Make.Send("Lock", page, clubGo, "ToggleLock");
-		club.lockImage = lockButton.AddComponent<UITextureDynamic>();
-		club.lockImage.File = string.Empty;
+		club.lockImage = Make.DynTex("State", lockButton);
 		club.lockLabel = Make.Label("Locked", lockButton, "Locked");
 		club.unlockLabel = Make.Label("Open", lockButton, "Open");
 		club.clubPin = Make.DynLabel("Pin", page);
@@ -233,7 +228,6 @@ public static partial class Prefabs
 		club.leaveButton = Make.Send("Leave", page, clubGo, "DoLeave");
 		club.infoButton = Make.Send("Info", page, clubGo, "ShowInfo");
 		Make.Send("ReportImage", page, clubGo, "OnReportImage");
-		Make.Send("Results", page, clubGo, "ShowEventLeaderboard");
 
 		club.normalPage = Make.Obj("Home", page);
 		Make.Send("Settings", club.normalPage, clubGo, "ShowClubSettings");
@@ -242,7 +236,7 @@ public static partial class Prefabs
 		club.kickButton = Make.Send("Kick", club.settingsPage, clubGo, "OnMembersKick");
 		club.totalMemberCount = Make.DynLabel("Members", page);
 		club.onlineMemberCount = Make.DynLabel("Online", page);
-		club.membersList = List("MemberList", page, clubGo, 5);
+		club.membersList = SocialList("MemberList", page, clubGo, 5);
 		var member = Make.Obj("Member", club.membersList.gameObject, typeof(BoxCollider)).AddComponent<MemberItem>();
 		member.rank = Make.DynLabel("Rank", member.gameObject);
 		member.name = Make.DynLabel("Name", member.gameObject);
@@ -252,9 +246,10 @@ public static partial class Prefabs
 		member.playingIcon = Make.Label("playing", member.gameObject, "playing").gameObject;
 		member.selectedMark = Make.Label("selected", member.gameObject, "selected").gameObject;
 		member.joinButton = Make.Send("Join", member.gameObject, member.gameObject, "OnJoin");
+		foreach (var shown in new[] { member.onlineIcon, member.playingIcon, member.selectedMark, member.joinButton }) shown.SetActive(false);
 
 		club.eventPage = Make.Obj("EventPage", clubGo);
-		club.eventImage = Make.Obj("Image", club.eventPage);
+		club.eventImage = Make.DynTex("Image", club.eventPage).gameObject;
 		club.eventName = Make.DynLabel("Name", club.eventPage);
 		club.eventPoints = Make.DynLabel("Points", club.eventPage);
 		club.eventTimeLeft = Make.DynLabel("TimeLeft", club.eventPage);
@@ -263,7 +258,7 @@ public static partial class Prefabs
 		club.rewardGUI = Make.Obj("Reward", club.eventPage);
 		Make.Label("Text", club.rewardGUI, "Event reward");
 		Make.Send("Leaderboard", club.rewardGUI, clubGo, "ShowLeaderboard");
-		club.resultsList = List("ResultList", club.eventPage, clubGo, 5);
+		club.resultsList = SocialList("ResultList", club.eventPage, clubGo, 5);
 		var result = Make.Obj("Result", club.resultsList.gameObject).AddComponent<ResultItem>();
 		result.rank = Make.DynLabel("Rank", result.gameObject);
 		result.name = Make.DynLabel("Name", result.gameObject);
@@ -273,7 +268,7 @@ public static partial class Prefabs
 	}
 
 	/// <summary>A BetterList of rows (its first child, added by the caller) that tells target "UpdateItems".</summary>
-	static BetterList List(string name, GameObject parent, GameObject target, int rows)
+	static BetterList SocialList(string name, GameObject parent, GameObject target, int rows)
 	{
 		var list = Make.Obj(name, parent).AddComponent<BetterList>();
 		list.target = target;
@@ -282,11 +277,11 @@ public static partial class Prefabs
 	}
 
 	[Prefab("LeaderBoard")]
-	static GameObject LeaderBoard()
+	static GameObject SocialLeaderBoard()
 	{
 		var go = Make.Obj("LeaderBoard", null);
-		var row = ScoreRow(Templates(go));
-		var online = Board<LeaderBoardView2>("Online", go, row);
+		var row = SocialScoreRow(SocialTemplates(go));
+		var online = SocialBoard<LeaderBoardView2>("Online", go, row);
 		online.grid = Make.Obj("Types", go).AddComponent<UIGridSelected>();
 		foreach (leaderBoardChange.LeaderGameType game in System.Enum.GetValues(typeof(leaderBoardChange.LeaderGameType)))
 		{
@@ -304,13 +299,13 @@ public static partial class Prefabs
 			b.offset = b.gameObject;
 			b.typeLabel = b.GetComponentInChildren<UILabel>();
 		}
-		var offline = Board<LeaderBoardView>("Offline", go, row);
+		var offline = SocialBoard<LeaderBoardView>("Offline", go, row);
 		foreach (string difficulty in new[] { "Easy", "Medium", "Hard" })
 			Make.Button(difficulty, offline.gameObject, typeof(leaderBoardDifficultyButton)).GetComponent<leaderBoardDifficultyButton>().leaderBoardView = offline;
 		return go;
 	}
 
-	static T Board<T>(string name, GameObject parent, GameObject row) where T : LeaderBoardView
+	static T SocialBoard<T>(string name, GameObject parent, GameObject row) where T : LeaderBoardView
 	{
 		var view = Make.Obj(name, parent).AddComponent<T>();
 		view.leaderBoardItemIcon = row;
@@ -322,7 +317,7 @@ public static partial class Prefabs
 
 	/// <summary>The old leaderboard: mode, time, arena and level filters, and a row of labels per score.</summary>
 	[Prefab("telvabex_leaderBoard")]
-	static GameObject ScoresBoard()
+	static GameObject SocialScoresBoard()
 	{
 		var go = Make.Obj("telvabex_leaderBoard", null);
 		var board = go.AddComponent<telvabex_leaderBoard>();
@@ -339,15 +334,15 @@ public static partial class Prefabs
 		}
 		// The level and time filters tell their choice first: the mode's panel swap drops what they tell during it.
 		board.levels = Make.Obj("Levels", window);
-		Filter("Level", board.levels, go, "onLevelChanged", "Easy", "Medium", "Hard", "all");
+		SocialFilter("Level", board.levels, go, "onLevelChanged", "Easy", "Medium", "Hard", "all");
 		board.times = Make.Obj("Times", window);
-		Filter("Time", board.times, go, "onTimeChanged", "Today", "Week", "Month", "all");
-		Filter("Mode", window, go, "onModeChanged", "path", "time");
-		Filter("Arena", window, go, "onArenaChanged", "Dubai", "Desert", "Harbour", "all");
+		SocialFilter("Time", board.times, go, "onTimeChanged", "Today", "Week", "Month", "all");
+		SocialFilter("Mode", window, go, "onModeChanged", "path", "time");
+		SocialFilter("Arena", window, go, "onArenaChanged", "Dubai", "Desert", "Harbour", "all");
 		return go;
 	}
 
-	static void Filter(string name, GameObject parent, GameObject board, string function, params string[] list)
+	static void SocialFilter(string name, GameObject parent, GameObject board, string function, params string[] list)
 	{
 		var f = Make.Button(name, parent, typeof(telvabex_selectFromList)).GetComponent<telvabex_selectFromList>();
 		f.list = list;
@@ -358,16 +353,16 @@ public static partial class Prefabs
 	}
 
 	[Prefab("leaderBoardLabel")]
-	static GameObject LeaderBoardLabel() { return Make.Obj("leaderBoardLabel", null, typeof(UILabel)); }
+	static GameObject SocialLeaderBoardLabel() { return Make.Obj("leaderBoardLabel", null, typeof(UILabel)); }
 
 	/// <summary>The news page of the inbox: the list of news and the open one.</summary>
 	[Prefab("InboxNews")]
-	static GameObject InboxNews()
+	static GameObject SocialInboxNews()
 	{
 		var go = Make.Obj("InboxNews", null);
 		var handler = go.AddComponent<InboxUIHandler>();
 		var page = Make.Obj("NewsPage", go).AddComponent<NewsPage>();
-		page.betterList = List("List", page.gameObject, page.gameObject, 4);
+		page.betterList = SocialList("List", page.gameObject, page.gameObject, 4);
 		var item = Make.Obj("News", page.betterList.gameObject, typeof(BoxCollider)).AddComponent<NewsItem>();
 		item.icon = Make.Tex("Icon", item.gameObject);
 		item.unreadBg = Make.DynTex("Unread", item.gameObject);

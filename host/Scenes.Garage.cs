@@ -72,6 +72,8 @@ public static partial class Scenes
         }
         var grid = gridObject.AddComponent<UIGridSelected>();
         grid.nodesParent = nodes;
+        var package = Make.Obj("starters_pack", null, typeof(PackageDetails)).GetComponent<PackageDetails>();
+        package.items = new System.Collections.Generic.List<GameObject> { nodes.transform.Find("NissanPatrol").gameObject, nodes.transform.Find("BlackPanther").gameObject };
 
         // The garage's own GUI, hidden by CameraRotate while a menu screen is open.
         var gui = Make.Obj("GarageGUI", uiRoot);
@@ -79,29 +81,31 @@ public static partial class Scenes
         var modes = Make.Obj("Modes", gui);
         Make.Button("Button(single)", modes, typeof(UIRadioButton));
         Make.Button("Button(multi)", modes, typeof(UIRadioButton));
-        Make.Button("Play", gui, typeof(ClearThenDoCommand)).GetComponent<ClearThenDoCommand>().command = "SelectMode";
-        Make.Button("Customize", gui, typeof(CreateGuiButton)).GetComponent<CreateGuiButton>().gui = "Customize";
+        Make.Button("Button(play)", gui, typeof(ClearThenDoCommand)).GetComponent<ClearThenDoCommand>().command = "SelectMode";
+        Make.Button("Button(customize)", gui, typeof(CreateGuiButton)).GetComponent<CreateGuiButton>().gui = "Customize";
 
-        var carInfo = Make.Obj("CarInfo", gui, typeof(CarInformationSetter)).GetComponent<CarInformationSetter>();
+        // The selected car's panel and shop stay shown (they follow the selection while a screen is open).
+        var carPanel = Make.Obj("CarPanel", uiRoot);
+        var carInfo = Make.Obj("CarInfo", carPanel, typeof(CarInformationSetter)).GetComponent<CarInformationSetter>();
         carInfo.name = Make.Label("Name", carInfo.gameObject);
-        carInfo.handling = Bar("Handling", carInfo.gameObject);
-        carInfo.topSpeed = Bar("TopSpeed", carInfo.gameObject);
-        carInfo.acceleration = Bar("Acceleration", carInfo.gameObject);
-        var thumbnails = Make.Obj("Thumbnails", gui, typeof(CarThumbnails)).GetComponent<CarThumbnails>();
+        carInfo.handling = GarageBar("Handling", carInfo.gameObject);
+        carInfo.topSpeed = GarageBar("TopSpeed", carInfo.gameObject);
+        carInfo.acceleration = GarageBar("Acceleration", carInfo.gameObject);
+        var thumbnails = Make.Obj("Thumbnails", carPanel, typeof(CarThumbnails)).GetComponent<CarThumbnails>();
         thumbnails.grid = grid;
         foreach (var side in new[] { scrollerNextButton.NextType.Left, scrollerNextButton.NextType.Right })
         {
-            var next = Make.Button(side == scrollerNextButton.NextType.Left ? "Previous" : "Next", gui, typeof(scrollerNextButton)).GetComponent<scrollerNextButton>();
+            var next = Make.Button(side == scrollerNextButton.NextType.Left ? "Previous" : "Next", carPanel, typeof(scrollerNextButton)).GetComponent<scrollerNextButton>();
             next.type = side;
             next.grid = grid;
             next.loopNext = true;
         }
 
         // The shop of the selected car.
-        var shop = Make.Obj("Shop", gui, typeof(ToggleUnlockButton));
+        var shop = Make.Obj("Shop", carPanel, typeof(ToggleUnlockButton));
         var toggle = shop.GetComponent<ToggleUnlockButton>();
         toggle.cameraRotate = camera;
-        toggle.scrollNextCarButton = gui.transform.Find("Next").gameObject;
+        toggle.scrollNextCarButton = carPanel.transform.Find("Next").gameObject;
         toggle.messageLabel = Make.Label("Message", shop);
         toggle.unlockBackground = Make.Obj("Locked", shop);
         Make.Label("Label", toggle.unlockBackground, "This car is locked");
@@ -136,7 +140,7 @@ public static partial class Scenes
         Make.Label("NosCount", nos);
         var smoke = Make.Button("BuySmoke", gui, typeof(BuySmoke));
         smoke.GetComponent<BuySmoke>().cameraObj = camera.gameObject;
-        smoke.GetComponent<BuySmoke>().preview = Bar("Preview", smoke);
+        smoke.GetComponent<BuySmoke>().preview = GarageBar("Preview", smoke);
         Make.Label("SmokeCount", smoke);
         var effect = Make.Button("BuyEffect", gui, typeof(BuyEffect));
         effect.GetComponent<BuyEffect>().cameraObj = camera.gameObject;
@@ -149,7 +153,7 @@ public static partial class Scenes
         Effects(camera.buyEffectGUI, new[] { "TNT", "Fireworks", "Lightning" });
     }
 
-    static progressBarGUI Bar(string name, GameObject parent)
+    static progressBarGUI GarageBar(string name, GameObject parent)
     {
         var bar = Make.Obj(name, parent, typeof(progressBarGUI)).GetComponent<progressBarGUI>();
         bar.bar = Make.Obj("bar", bar.gameObject, typeof(UISprite)).transform;

@@ -41,9 +41,15 @@ public static partial class Scenes
 		competition.rankLabel = Make.Label("Rank", competition.gameObject);
 		competition.competetionImage = Make.Tex("Image", competition.gameObject);
 
+		// Rewards won: the claim button shows once get_rewards.jsp lists some; reward cars are looked up in the car grid.
+		var rewards = Make.Obj("Rewards", social).AddComponent<RewardsChecker>();
+		rewards.checkRewardsButton = Make.Send("ClaimRewards", rewards.gameObject, rewards.gameObject, "ShowRewards");
+		foreach (UIGridSelected grid in Object.FindObjectsOfType<UIGridSelected>())
+			if (grid.nodesParent != null && grid.nodesParent.GetComponentInChildren<CarInformations>() != null) rewards.carsGrid = grid;
+
 		// Reviews: a player id typed here opens that player's reviews.
 		var reviews = Make.Obj("ReviewSystem", social).AddComponent<ReviewSystem>();
-		reviews.gui = ReviewPanel(social);
+		reviews.gui = SocialReviewPanel(social);
 		Make.Field("ReviewsOf", social, reviews.gameObject, "Load");
 
 		// Services the screens call: badges, avatars, captcha.
@@ -64,7 +70,7 @@ public static partial class Scenes
 		if (Object.FindObjectOfType<CameraRotate>() == null) Make.Obj("CameraRotate", null, typeof(CameraRotate));
 	}
 
-	static ReviewPage ReviewPanel(GameObject parent)
+	static ReviewPage SocialReviewPanel(GameObject parent)
 	{
 		var page = Make.Obj("ReviewPage", parent);
 		var p = page.AddComponent<ReviewPage>();
@@ -77,12 +83,12 @@ public static partial class Scenes
 		item.name = Make.Label("Name", row);
 		item.reviewText = Make.Label("Text", row);
 		item.time = Make.Label("Time", row);
-		item.stars = Stars("Stars", row, false);
+		item.stars = SocialStars("Stars", row, false);
 		item.badge = Make.DynTex("Badge", row);
 		item.defaultAvatar = new Material((Shader)null);
 		p.noReview = Make.Label("NoReview", page, "No reviews yet").gameObject;
 		p.WriteAReview = Make.Obj("WriteAReview", page);
-		p.writeReviewStars = Stars("Stars", p.WriteAReview, true);
+		p.writeReviewStars = SocialStars("Stars", p.WriteAReview, true);
 		Make.Field("Rating", p.WriteAReview, p.writeReviewStars.gameObject, "SetStars");
 		p.writeReviewInput = Make.Input("ReviewInput", p.WriteAReview);
 		p.submitButton = Make.Send("Submit", p.WriteAReview, page, "OnReviewSubmit").GetComponent<UIButtonMessage>();
@@ -91,7 +97,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>Five stars that StarsHandler lights; an interactable one takes the count typed in "Rating".</summary>
-	static StarsHandler Stars(string name, GameObject parent, bool interactable)
+	static StarsHandler SocialStars(string name, GameObject parent, bool interactable)
 	{
 		var go = Make.Obj(name, parent);
 		for (int i = 1; i <= 5; i++) Make.DynTex("Star" + i, go);

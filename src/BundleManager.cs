@@ -12,6 +12,7 @@ public class BundleManager : MonoBehaviour
 	public List<BundleItem> AllBundles = new List<BundleItem>();
 
     private static BundleManager _instance = null;
+    private BundleIcon bc;
 
     public static BundleManager Instance
     {
@@ -36,8 +37,9 @@ public class BundleManager : MonoBehaviour
     IEnumerator Start()
     {
         // The bundle icon stays hidden until a reply arrives, and is shown only if at least one
-        // bundle came back.
-        var bc = GameObject.FindObjectOfType<BundleIcon>();
+        // bundle came back. It is kept, as a retry no longer finds it once hidden.
+        if (bc == null)
+            bc = GameObject.FindObjectOfType<BundleIcon>();
         if (bc)
             bc.gameObject.SetActive(false);
 

@@ -646,8 +646,9 @@ public class ChatManager : MonoBehaviour, IChatClientListener
 		Debug.Log(msg.ToString());
 		var addFriend = msg as AddFriendMessage;
 		var invite = msg as InviteMessage;
-		if(addFriend != null && addFriend.Sender != UserName) HandleAddFriendMessage(channelName, addFriend);
-		else if(invite != null && invite.Sender != UserName) HandleInviteMessage(invite);
+		if(sender == chatClient.UserId) return;
+		if(addFriend != null) { addFriend.Sender = sender; HandleAddFriendMessage(channelName, addFriend); }
+		else if(invite != null) { invite.Sender = sender; HandleInviteMessage(invite); }
 	}
 
 	public int GetUserStatus(string user)
@@ -778,10 +779,12 @@ public class ChatManager : MonoBehaviour, IChatClientListener
 
 	public void AddFriendCallBack(string friendId)
 	{
+		chatClient.AddFriends(new string[] { friendId });
 	}
 	
 	public void RemoveFriendCallBack(string friendId)
 	{
+		chatClient.RemoveFriends(new string[] { friendId });
 	}
 
 	#region Group

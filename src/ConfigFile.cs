@@ -74,6 +74,9 @@ public static class ConfigFile
 	public static string SEARCH_DOMAIN { get { return GameServerUri.Authority; } }
 	/// <summary>host:port, used as "http://" + PHOTON_DOMAIN + "/DubaiDriftPhoton/photon/get_game_list.jsp".</summary>
 	public static string PHOTON_DOMAIN { get { return GameServerUri.Authority; } }
+	/// <summary>Host only: the master server DifficultyButton pings before a match, and the address on whose LAN
+	/// NetworkLobby announces its rooms (UDP).</summary>
+	public static string MASTER_SERVER_HOST { get { return GameServerUri.Host; } }
 
 	public static string GooglePlayUrl { get { return "market://details?id=" + GameConfig.bundleIdentifier; } }
 

@@ -3,7 +3,8 @@ using UnityEngine;
 public class DetectLanguageOnStart : MonoBehaviour
 {
     /// <summary>
-    /// Has an empty body.
+    /// Applies the saved language (English when none is saved) to the screen; GarageOnProfileChanged
+    /// calls it again after a profile change.
     /// </summary>
-    public void Start() { }
+    public void Start() { Translations.SwitchLanguageTo(Translations.CurrentLanguage); }
 }

@@ -100,7 +100,7 @@ public class DifficultyButton : MonoBehaviour
 		}
 		NetworkLobby lobby = FindObjectOfType(typeof(NetworkLobby)) as NetworkLobby;
 		
-		Ping tester = new Ping("203.0.113.10");
+		Ping tester = new Ping(ConfigFile.MASTER_SERVER_HOST);
 		float oldTime= Time.realtimeSinceStartup;
 		// Polled once a second in real time, unaffected by timeScale; it gives up once more than 5
 		// s have passed, so it waits up to about 6 s.

@@ -206,6 +206,10 @@ public class DuneManager : MonoBehaviour
             lastScore = timer;
             lastPlayer = PlayerPrefsWrapper.GetString("playerName");
 			
+            string prefix = Application.loadedLevelName.ToLower() == "sanddunedriftnight" ? "Dune2" : "Dune";
+            PlayerPrefsWrapper.SetString(prefix + "TopScore", (lastScore / (24 * 60 * 60)).ToString("R"));
+            PlayerPrefsWrapper.SetString(prefix + "TopPlayer", lastPlayer);
+
             // Every DuneManager in the scene is given the new best so all label sets show it.
             DuneManager[] temp = FindObjectsOfType<DuneManager>();
             foreach (DuneManager dm in temp)

@@ -305,6 +305,11 @@ public class GameManager : MonoBehaviour
     void OnLevelWasLoaded()
     {
         session = GameSession.instance;
+        // A scene without a session (the menus) ends a full replay, so the next race is live.
+        if (session == null)
+        {
+            IsFullReplay = false;
+        }
     }
 
     public void RestartFullReplay()

@@ -397,7 +397,7 @@ public class GameSession : Photon.MonoBehaviour
 		car_action.MotorInput = car.carControl.motorInput;
 		car_action.SteerInput = car.carControl.steerInput;
 		car_action.BrakeInput = car.carControl.brakeInput;
-		car_action.HandbrakeInput = car.carControl.steerInput;
+		car_action.HandbrakeInput = car.carControl.handbrakeInput;
 		car_action.car = car;
 
 		actions.AddLast(action);
@@ -1454,7 +1454,7 @@ public class GameSession : Photon.MonoBehaviour
 			return;
 		}
 
-		if (gameLogicType == "time ")
+		if (gameLogicType == "time")
 		{
 			if (timetrialTutorials.Length > 0)
 			{

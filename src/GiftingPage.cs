@@ -6,7 +6,7 @@ using LitJson;
 
 /// <summary>
 /// The gifting page: the player's gift inventory (cars owned for gifting) and the gift requests
-/// sent and received, from get_inventory.jsp. ClaimGift answers a received gift
+/// sent and received, from get_inventory.jsp; its GiftCarButtons are set up from the inventory. ClaimGift answers a received gift
 /// (response_gift.jsp) and raises OnClaim so the lists redraw.
 /// </summary>
 public class GiftingPage : MonoBehaviour
@@ -76,6 +76,11 @@ public class GiftingPage : MonoBehaviour
 		MyItems = reply.items ?? new List<InventoryItem>();
 		SentItems = reply.requests ?? new List<GiftRequest>();
 		ReceiveItems = reply.receiveRequests ?? new List<GiftRequest>();
+		// The page's car buttons show what is owned now.
+		foreach (GiftCarButton car in GetComponentsInChildren<GiftCarButton>())
+		{
+			car.Setup();
+		}
 		if (OnClaim != null)
 		{
 			OnClaim();

@@ -936,7 +936,7 @@ public class InboxManager : MonoBehaviour
 			IMReplyUserSearch ur = LitJson.JsonMapper.ToObject<IMReplyUserSearch>(rep.text);
 
 			//remove my self
-			ur.users.RemoveAll(x=>x.id.StartsWith(ConfigFile.UserId));
+			ur.users.RemoveAll(x=>ConfigFile.UserId.Length > 0 && x.id.StartsWith(ConfigFile.UserId));
 
 			//Get the Unique list of all user ids
 			var gr = ur.users.Select (x => x.id).Distinct().ToList();

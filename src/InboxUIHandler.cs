@@ -20,6 +20,8 @@ public class InboxUIHandler : MonoBehaviour
 
 	void OnEnable()
 	{
+		// The news screen has its own handler: the window shown last is the one the pages talk to.
+		instance = this;
 		isVisible = true;
 	}
 
@@ -90,11 +92,12 @@ public class InboxUIHandler : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Closes the inbox window.
+	/// Closes the inbox window, whether a screen of the menu pool or a panel of the garage.
 	/// </summary>
 	public void OnClose()
 	{
 		Reset();
-		GuiManager.Pop();
+		GuiManager.ClearGui();
+		gameObject.SetActive(false);
 	}
 }

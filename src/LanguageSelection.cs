@@ -11,16 +11,30 @@ public class LanguageSelection : MonoBehaviour
     UIPopupList mList;
 
     /// <summary>
-    /// Unity calls Start once, so each scene load logs this error once per attached instance.
+    /// Lists the table's languages with the current one selected, then listens for the choice (set
+    /// after the list, so showing the current language is not taken as a choice).
     /// </summary>
     void Start() {
-        Debug.LogError("Not used any more");
+        mList = GetComponent<UIPopupList>();
+        UpdateList();
+        mList.eventReceiver = gameObject;
+        mList.functionName = "OnLanguageSelection";
     }
 	void UpdateList() {
-        Debug.LogError("Not used any more");
+        mList.items.Clear();
+        mList.items.AddRange(Translations.Languages);
+        mList.selection = Translations.CurrentLanguage.ToString();
     }
+	/// <summary>
+	/// Switches and saves the language and marks it chosen for this version (the mark CheckLanguage
+	/// reads); on the first-run chooser the game then goes on to the splash.
+	/// </summary>
 	void OnLanguageSelection (string language) {
-        Debug.LogError("Not used any more");
+        Translations.SwitchLanguageTo((LanguageCode)System.Enum.Parse(typeof(LanguageCode), language));
+        PlayerPrefs.SetInt("LanguageSelected" + GameConfig.bundleVersion, 1);
+        PlayerPrefs.Save();
+        if (FindObjectOfType(typeof(CheckLanguage)) != null)
+            Application.LoadLevel("SplashScene");
     }
 }
 

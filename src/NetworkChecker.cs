@@ -785,6 +785,10 @@ public class NetworkChecker : MonoBehaviour
                     InAppRecieptManager.Instance.reciepts = null;
                 }
                 GuiManager.ShowProfileIsReloaded(gameObject);
+                // The scene's objects reload from the new profile (UserDataCallBack tells GarageOnProfileChanged).
+                UserDataCallBack callBack = FindObjectOfType(typeof(UserDataCallBack)) as UserDataCallBack;
+                if (callBack != null)
+                    callBack.UserDataIsChanged();
 
                 if (InboxManager.instance != null)
                 {

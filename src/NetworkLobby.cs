@@ -173,7 +173,7 @@ public class NetworkLobby : Photon.MonoBehaviour
     {
         IPHostEntry host;
         string localIP = string.Empty;
-        string insHostName = Dns.GetHostName();
+        string insHostName = ConfigFile.MASTER_SERVER_HOST;
         Debug.Log("Host name: " + insHostName);
         host = Dns.GetHostEntry(insHostName);
         foreach (IPAddress ip in host.AddressList)
@@ -343,6 +343,7 @@ public class NetworkLobby : Photon.MonoBehaviour
 
     public void TakeTheToken(TokenReply tokenReply)
     {
+        tokenRequested = false;
         if (version == -1)
         {
             GuiManager.ShowDriftClubIsNotAvailableInOffline();
@@ -355,7 +356,6 @@ public class NetworkLobby : Photon.MonoBehaviour
             return;
         }
 
-        tokenRequested = false;
         if (string.IsNullOrEmpty(tokenReply.Error))
         {
             Debug.Log("TakeTheToken");
@@ -378,6 +378,7 @@ public class NetworkLobby : Photon.MonoBehaviour
             }
 
             string playerName = PlayerPrefsWrapper.GetString("playerName");
+            PhotonNetwork.playerName = playerName;
 
             Hashtable roomProps = new Hashtable();
             roomProps["gameTrack"] = track_name_to_load;
@@ -1286,7 +1287,7 @@ public class NetworkLobby : Photon.MonoBehaviour
             }
 
 
-            team = (blueCount >= redCount) ? FootballTeam.Blue : FootballTeam.Red;
+            team = (blueCount <= redCount) ? FootballTeam.Blue : FootballTeam.Red;
 
             Hashtable roomProperties = new Hashtable();
 
@@ -1422,6 +1423,7 @@ public class NetworkLobby : Photon.MonoBehaviour
         if (dontDestroy)
         {
             StopBroadcastRoomName();
+            FindingBestRegion = false;
         }
     }
 

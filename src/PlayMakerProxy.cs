@@ -502,12 +502,12 @@ public class PlayMakerProxy : MonoBehaviour
     {
 
         // Return skips the fly-by only while the tutorial object is visible. The NGUI selection is
-        // cleared first.
+        // cleared first. It starts the session as the skip button does (recorded, GUI shown).
         if(tutorialObject != null && tutorialObject.activeInHierarchy && Input.GetKeyDown(KeyCode.Return))
         {
             UICamera.selectedObject = null;
 
-            StopFlyBy();
+            SessionStart();
         }
     }
 }

@@ -202,6 +202,8 @@ public class RaceManager : MonoBehaviour
 		if(lastScore == 0 || timer < lastScore){
 			lastScore = timer;
 			lastPlayer = PlayerPrefsWrapper.GetString("playerName");
+			PlayerPrefsWrapper.SetString(keyPrefix + "TopScore", (lastScore / (24*60*60)).ToString("R"));
+			PlayerPrefsWrapper.SetString(keyPrefix + "TopPlayer", lastPlayer);
 			RaceManager[] ArrayRM = FindObjectsOfType<RaceManager>();
 			foreach(RaceManager RM in ArrayRM){
 				RM.UpdateHighscore(lastScore, lastPlayer);
@@ -237,6 +239,16 @@ public class RaceManager : MonoBehaviour
 		}
 		foreach( UILabel label in nameLabel){
 			label.text = lp;
+		}
+	}
+
+	// The keys of this scene's saved best, as Start reads them: "Race2"/"Race3" for those two scenes, else "Race".
+	string keyPrefix
+	{
+		get
+		{
+			string level = Application.loadedLevelName.ToLower();
+			return level == "aircraftcarrier" ? "Race2" : level == "sanddunedriftnight" ? "Race3" : "Race";
 		}
 	}
 

@@ -21,7 +21,7 @@ public class TigerBehaviour : TigerTask
 		}
 		else
 		{
-			Owner.Behaviour = new TigerInGarageBehaviour(); 
+			Owner.Behaviour = new TigerInGameBehaviour(); 
 		}
 	}
 

@@ -968,6 +968,7 @@ public static class Translations
         }
 
         ResetGraphics();
+        UILabelDynamic.Refresh();
     }
 
     public static void ResetGraphics()

@@ -206,6 +206,7 @@ public class telvabex_controllerDetector : MonoBehaviour {
 	/// </summary>
 	void ToggleStability(bool c)
 	{
+		if(loadedfromPref) PlayerPrefsWrapper.SetString("CarStability", c ? "true" : "false");
 		stableSlider.gameObject.SetActive(c);
 		RelayGUIInput input = (RelayGUIInput) FindObjectOfType(typeof(RelayGUIInput));
 		if(input != null)
@@ -215,12 +216,12 @@ public class telvabex_controllerDetector : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Writes to "MasterVolum" but sets Settings.SFXVolume and pushes the value to every
+	/// Saved as "SFXVolume", the key OnEnable reads back into Settings.SFXVolume, and pushed to every
 	/// ControlAudioVolume, music and effects alike.
 	/// </summary>
 	void OnMasterVolumChange(float val)
 	{
-		PlayerPrefsWrapper.SetFloat("MasterVolum", val);
+		PlayerPrefsWrapper.SetFloat("SFXVolume", val);
 		Settings.SFXVolume = val;
 
 		if(!Manager.Instance.Release)

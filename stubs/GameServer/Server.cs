@@ -1,7 +1,7 @@
 // Stand-in for the game's servers (the .jsp endpoints and the IM WebSocket), on loopback only.
 // Each request to ".../<name>.jsp" is answered with the file <name>.json from the data folder it is given; the IM socket
-// answers a message "Type:{json}" with the lines of im/Type.txt, and relays an IMMessage to the connected user it is
-// addressed to ("to"). Everything received is logged.
+// answers a message "Type:{json}" with the lines of im/Type.txt, and relays an IMMessage (stamped with the sender's
+// userID and the time) to the connected user it is addressed to ("to") and back to its sender. Everything received is logged.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -10,6 +10,7 @@ using System.Net;
 using System.Net.WebSockets;
 using System.Text;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -96,14 +97,26 @@ namespace GameServer
                 if (parts[0] == "IMLogin" && (user = Field(json, "userID")) != null) users[user] = ws;
                 if (parts[0] == "IMMessage")
                 {
+                    // As the IM server does: stamped with its sender and time (ms), relayed to "to" and echoed to the sender.
                     string to = Field(json, "to");
-                    if (to != null && users.TryGetValue(to, out var target)) await Send(target, message);
+                    message = "IMMessage:" + Stamp(json, user);
+                    if (to != null && users.TryGetValue(to, out var target) && target != ws) await Send(target, message);
+                    await Send(ws, message);
                 }
                 string answers = Path.Combine(dataDir, "im", parts[0] + ".txt");
                 if (File.Exists(answers))
                     foreach (string line in File.ReadAllLines(answers))
                         if (line.Trim().Length > 0) await Send(ws, line);
             }
+        }
+
+        static string Stamp(string json, string user)
+        {
+            JsonObject o;
+            try { o = JsonNode.Parse(json) as JsonObject ?? new JsonObject(); } catch (JsonException) { o = new JsonObject(); }
+            o["userID"] = user ?? "";
+            o["time"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds().ToString();
+            return o.ToJsonString();
         }
 
         static string Field(string json, string name)

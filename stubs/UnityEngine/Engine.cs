@@ -364,22 +364,31 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (!f.IsInitOnly) f.SetValue(dst, Remap(f.GetValue(src), map));
         }
-        static object Remap(object value, Dictionary<object, object> map)
+        static object Remap(object value, Dictionary<object, object> map, int depth = 0)
         {
-            if (value == null) return null;
+            if (value == null || depth > 7) return value;
             if (value is Object && map.TryGetValue(value, out var mapped)) return mapped;
             if (value is Array arr && !(value is string))
             {
                 var copy = Array.CreateInstance(arr.GetType().GetElementType(), arr.Length);
-                for (int i = 0; i < arr.Length; i++) copy.SetValue(Remap(arr.GetValue(i), map), i);
+                for (int i = 0; i < arr.Length; i++) copy.SetValue(Remap(arr.GetValue(i), map, depth + 1), i);
                 return copy;
             }
             Type type = value.GetType();
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
                 var list = (IList)Activator.CreateInstance(type);
-                foreach (var item in (IList)value) list.Add(Remap(item, map));
+                foreach (var item in (IList)value) list.Add(Remap(item, map, depth + 1));
                 return list;
+            }
+            if (type.IsClass && !(value is Object) && type.IsSerializable && !(value is string) && !(value is Delegate) && type.Namespace == null)
+            {
+                // A serializable class of the game's is copied by value, as Unity serializes it into the clone.
+                object copy = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(type);
+                for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsInitOnly) f.SetValue(copy, Remap(f.GetValue(value), map, depth + 1));
+                return copy;
             }
             return value;
         }
@@ -427,7 +436,9 @@ namespace UnityEngine
         /// <summary>Destroys every object and clears the loop's state (tests start each case from nothing).</summary>
         public static void Reset()
         {
-            foreach (var go in Live().Where(g => g.transform.parent == null).ToList()) DestroyNow(go);
+            // Scripts may make objects while being destroyed (OnDestroy, OnDisable): those go too.
+            for (int round = 0; round < 5 && Live().Any(); round++)
+                foreach (var go in Live().Where(g => g.transform.parent == null).ToList()) DestroyNow(go);
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); prefabs.Clear();
             pendingLevel = null; LoadedLevelName = ""; building = 0; buildingAsset = 0; ExceptionCount = 0;
             Time.timeScale = 1f;

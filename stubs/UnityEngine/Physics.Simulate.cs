@@ -1,7 +1,9 @@
 // Stand-in for Physics.Simulate (the physics step), Collider.attachedRigidbody and BoxCollider's box: a plain world with
 // a flat ground at groundHeight and no other contacts. Each step moves every non-kinematic body by its velocity (slowed
-// by its drag) and keeps it on or above the ground; then each enabled box trigger that a body's box overlaps gets
-// OnTriggerEnter (then OnTriggerStay each step, OnTriggerExit when they part), sent to the scripts of both objects.
+// by its drag) and keeps it on or above the ground; then each enabled box trigger that a solid box overlaps (one of
+// the two on a body) gets OnTriggerEnter (then OnTriggerStay each step, OnTriggerExit when they part), and the solid boxes of two bodies that
+// overlap get OnCollisionEnter/Stay/Exit (no response: they pass through), sent to the scripts of both objects and
+// of their bodies.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -53,7 +55,10 @@ namespace UnityEngine
     {
         public static float groundHeight = 0f;
 
-        static readonly HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
+        // What touches now: a trigger and a collider by the two colliders, two bodies by the bodies (their colliders merge into
+        // one collision, as in Unity), each with the pair of colliders that met.
+        static Dictionary<KeyValuePair<Component, Component>, KeyValuePair<Collider, Collider>> touching =
+            new Dictionary<KeyValuePair<Component, Component>, KeyValuePair<Collider, Collider>>();
 
         public static void Simulate(float step)
         {
@@ -70,36 +75,48 @@ namespace UnityEngine
                 body.velocity = v;
                 if (v != Vector3.zero) body.position = p;
             }
-            UpdateTriggers();
+            UpdateContacts();
         }
 
-        static void UpdateTriggers()
+        // Boxes of different bodies that overlap: a trigger and a solid box (one of them on a body) fire the trigger
+        // messages, the solid boxes of two bodies the collision messages (a static solid box meets no other static box).
+        static void UpdateContacts()
         {
             var boxes = Object.FindObjectsOfType(typeof(BoxCollider)).Cast<BoxCollider>().Where(b => b.enabled).ToList();
-            var now = new HashSet<KeyValuePair<Collider, Collider>>();
-            foreach (BoxCollider trigger in boxes.Where(b => b.isTrigger))
-                foreach (BoxCollider body in boxes.Where(b => !b.isTrigger))
+            var now = new Dictionary<KeyValuePair<Component, Component>, KeyValuePair<Collider, Collider>>();
+            for (int i = 0; i < boxes.Count; i++)
+                for (int j = 0; j < boxes.Count; j++)
                 {
-                    Rigidbody r = body.attachedRigidbody;
-                    if (r == null || r == trigger.attachedRigidbody || !trigger.Overlaps(body)) continue;
-                    var pair = new KeyValuePair<Collider, Collider>(trigger, body);
-                    now.Add(pair);
-                    Send(pair, touching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");
+                    BoxCollider a = boxes[i], b = boxes[j];
+                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    bool pair = a.isTrigger ? !b.isTrigger && (ra != null || rb != null) : !b.isTrigger && ra != null && rb != null;
+                    if (!pair || ra == rb || (!a.isTrigger && ra.GetInstanceID() > rb.GetInstanceID())) continue;
+                    var key = a.isTrigger ? new KeyValuePair<Component, Component>(a, b) : new KeyValuePair<Component, Component>(ra, rb);
+                    if (now.ContainsKey(key) || !a.Overlaps(b)) continue;
+                    now[key] = new KeyValuePair<Collider, Collider>(a, b);
+                    Send(now[key], touching.ContainsKey(key) ? "Stay" : "Enter");
                 }
-            foreach (var gone in touching.Where(p => !now.Contains(p)).ToList())
-                if (!gone.Key.destroyed && !gone.Value.destroyed) Send(gone, "OnTriggerExit");
-            touching.Clear();
-            touching.UnionWith(now);
+            foreach (var gone in touching.Where(p => !now.ContainsKey(p.Key)).Select(p => p.Value))
+                if (gone.Key.enabled && gone.Value.enabled && gone.Key.gameObject.activeInHierarchy && gone.Value.gameObject.activeInHierarchy) Send(gone, "Exit");
+            touching = now;
         }
 
-        static void Send(KeyValuePair<Collider, Collider> pair, string message)
+        static void Send(KeyValuePair<Collider, Collider> pair, string when)
         {
-            if (pair.Key.destroyed || pair.Value.destroyed) return;
-            Engine.Deliver(pair.Key.gameObject, message, pair.Value);
-            if (pair.Value.destroyed) return;
-            Engine.Deliver(pair.Value.gameObject, message, pair.Key);
-            Rigidbody r = pair.Value.attachedRigidbody;
-            if (r != null && r.gameObject != pair.Value.gameObject) Engine.Deliver(r.gameObject, message, pair.Key);
+            Deliver(pair.Key, pair.Value, when);
+            Deliver(pair.Value, pair.Key, when);
+        }
+
+        // Tells to's object (and its body's object) that it touches other.
+        static void Deliver(Collider to, Collider other, string when)
+        {
+            if (to.destroyed || other.destroyed) return;
+            bool trigger = to.isTrigger || other.isTrigger;
+            string message = (trigger ? "OnTrigger" : "OnCollision") + when;
+            object value = trigger ? (object)other : new Collision { collider = other };
+            Engine.Deliver(to.gameObject, message, value);
+            Rigidbody r = to.attachedRigidbody;
+            if (r != null && !to.destroyed && r.gameObject != to.gameObject) Engine.Deliver(r.gameObject, message, value);
         }
     }
 }

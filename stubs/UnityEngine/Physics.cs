@@ -58,12 +58,12 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
     }
 
-    // What OnCollisionEnter/Stay/Exit receive.
+    // What OnCollisionEnter/Stay/Exit receive: its gameObject is the other body's (the collider's when it has none), as in Unity.
     public partial class Collision
     {
         public Collider collider { get; set; }
         public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
-        public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
+        public GameObject gameObject { get { return collider == null ? null : collider.attachedRigidbody != null ? collider.attachedRigidbody.gameObject : collider.gameObject; } }
         public Transform transform { get { return collider == null ? null : collider.transform; } }
     }
 

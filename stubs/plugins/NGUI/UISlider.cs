@@ -3,7 +3,7 @@
 // eventReceiver. The bar is not drawn.
 using UnityEngine;
 
-public class UISlider : MonoBehaviour
+public partial class UISlider : MonoBehaviour
 {
 	public static UISlider current;
 
