@@ -1,6 +1,6 @@
 // The inbox window of the garage (a panel the garage's inbox button shows, Scenes.Inbox.cs): InboxUIHandler with its tabs
-// (conversations, friends, friend requests, blocked players, gifts, user search), each page's list rows, and the open
-// conversation (InboxChatRoom) with its message rows (ChatIcon, as in the chat screen) and friend buttons.
+// (conversations, friends, friend requests, blocked players, gifts, user search, news from Prefabs.Social.cs), each
+// page's list rows, and the open conversation (InboxChatRoom) with its message rows (ChatIcon, as in the chat screen) and friend buttons.
 using UnityEngine;
 
 public static partial class Prefabs
@@ -44,6 +44,7 @@ public static partial class Prefabs
 
         Tab(tabs, "Gifts", InboxGifts(go, grid));
         Tab(tabs, "Search", InboxSearch(go));
+        Tab(tabs, "News", SocialNewsPage(go, handler));
         handler.chatRoom = InboxChat(go);
         go.SetActive(false);
         return go;

@@ -1,11 +1,11 @@
 // The race's prefabs: the cars (the bare model the session creates for the player, "AICars/<model>" for the opponents),
-// the cones of each difficulty, the NOS kit, the portal gates, the supply crate and the soccer ball.
+// the cones of each difficulty, the track list's entries, the helmets, the NOS kit, the portal gates, the supply crate and the ball.
 using UnityEngine;
 
 public static partial class Prefabs
 {
     /// <summary>A car: body, the collider the triggers know it by ("CarColider"), four wheels on the ground, the NOS tank,
-    /// the falcon's seat; the player's also the turbo, the wall sensors on its sides and the tiger mascot with its two
+    /// the falcon's seat, the driver; the player's also the turbo, the wall sensors on its sides and the tiger mascot with its two
     /// windows; an opponent its AI and the cone it follows.</summary>
     [Prefab("LandCruiser"), Prefab("Lowrider"), Prefab("NissanPatrol"), Prefab("BlackPanther"), Prefab("Godzilla"), Prefab("GoldSterling"), Prefab("Furai"), Prefab("AICars/*")]
     static GameObject Car(string path)
@@ -43,6 +43,15 @@ public static partial class Prefabs
         Make.Obj("CenterOfMass", car).transform.localPosition = new Vector3(0f, 0.4f, 0f);
         Make.Obj("nostank", car);
         Make.Obj("Falconsit", car).transform.localPosition = new Vector3(0f, 1.6f, 0.8f);
+        // The driver, two levels under the car: its lean and flag clips, body, helmet mount and flag.
+        var racer = Make.Obj("Racer", Make.Obj("Seat", car), typeof(Animation));
+        foreach (var clip in new[] { "idle", "left", "right", "idleFlag", "leftFlag", "rightFlag", "gearShift", "cheeringUp" })
+            racer.animation.AddClip(new AnimationClip { name = clip, length = 1f }, clip);
+        var driver = racer.AddComponent<PrepareRacer>();
+        driver.bodies = new System.Collections.Generic.List<SkinnedMeshRenderer> { Make.Add<SkinnedMeshRenderer>("Body", racer) };
+        driver.helmet = Make.Obj("HelmetMount", racer).transform;
+        driver.flag = Make.Obj("Flag", racer).transform;
+        Make.Add<SkinnedMeshRenderer>("pole", driver.flag.gameObject);
         var speedo = Make.Obj("Speedo", car, typeof(speedMeterGUI));
         speedo.GetComponent<speedMeterGUI>().speedLabel = Make.Label("Speed", speedo);
         if (!ai)
@@ -73,6 +82,19 @@ public static partial class Prefabs
         cone.GetComponent<pickableObject>().value = path == "ConeHard" ? 1f : path == "ConeMedium" ? 2f : 3f;
         return cone;
     }
+
+    /// <summary>An entry of the track list (LoadTracks): its name label, chosen by click or radio activation.</summary>
+    [Prefab("ConeAttack"), Prefab("DriftRacer")]
+    static GameObject TrackEntry(string path)
+    {
+        var entry = Make.Button(path, null, typeof(UIPanel), typeof(UIRadioButton), typeof(LevelInformation));
+        return entry;
+    }
+
+    /// <summary>The helmets of the helmet shop, put on the driver's head.</summary>
+    [Prefab("pilotshelmet"), Prefab("icehockeyhelmet"), Prefab("guyfawkeshelmet"), Prefab("icehockeyhelmet2"), Prefab("jokerhelmet"),
+        Prefab("punkhelmet"), Prefab("pbfhelmet"), Prefab("ghutrahelmet"), Prefab("pumpkinhelmet"), Prefab("mummyhelmet")]
+    static GameObject Helmet(string path) { return Make.Obj(path, null, typeof(MeshRenderer)); }
 
     [Prefab("NOS_kit")]
     static GameObject NosKit() { return Make.Obj("NOS_kit", null); }
@@ -110,6 +132,6 @@ public static partial class Prefabs
     [Prefab("SoccerBall")]
     static GameObject SoccerBall()
     {
-        return Make.Obj("SoccerBall", null, typeof(Rigidbody), typeof(BoxCollider), typeof(PhotonView), typeof(NetworkBall));
+        return Make.Obj("SoccerBall", null, typeof(Rigidbody), typeof(BoxCollider), typeof(PhotonView), typeof(NetworkBall)).At3(new Vector3(0f, 0f, 20f));
     }
 }

@@ -1,5 +1,5 @@
 // The social screens the garage opens: competition board and its prizes, reward claim, profile with badges,
-// weekly rewards and achievements, drift club, leaderboards, news, admin panel. (UILabelDynamic's font "theme1/HD/Main"
+// weekly rewards and achievements, drift club, leaderboards, admin panel; and the news page of the inbox window. (UILabelDynamic's font "theme1/HD/Main"
 // comes from Prefabs.Garage.cs.)
 using UnityEngine;
 
@@ -254,7 +254,9 @@ public static partial class Prefabs
 		club.eventPoints = Make.DynLabel("Points", club.eventPage);
 		club.eventTimeLeft = Make.DynLabel("TimeLeft", club.eventPage);
 		club.playeventButton = Make.Send("Play", club.eventPage, clubGo, "PlayEvent");
-		Make.Send("Members", club.eventPage, clubGo, "ShowClubLeaderboard");
+		var members = Make.Send("Members", club.eventPage, clubGo, "ShowClubLeaderboard");
+		members.AddComponent<UIButtonMessage>().target = clubGo;
+		members.GetComponents<UIButtonMessage>()[1].functionName = "Refresh";
 		club.rewardGUI = Make.Obj("Reward", club.eventPage);
 		Make.Label("Text", club.rewardGUI, "Event reward");
 		Make.Send("Leaderboard", club.rewardGUI, clubGo, "ShowLeaderboard");
@@ -355,13 +357,10 @@ public static partial class Prefabs
 	[Prefab("leaderBoardLabel")]
 	static GameObject SocialLeaderBoardLabel() { return Make.Obj("leaderBoardLabel", null, typeof(UILabel)); }
 
-	/// <summary>The news page of the inbox: the list of news and the open one.</summary>
-	[Prefab("InboxNews")]
-	static GameObject SocialInboxNews()
+	/// <summary>The news page of the inbox window (under inbox, with its InboxUIHandler): the news list and the open news.</summary>
+	internal static GameObject SocialNewsPage(GameObject inbox, InboxUIHandler handler)
 	{
-		var go = Make.Obj("InboxNews", null);
-		var handler = go.AddComponent<InboxUIHandler>();
-		var page = Make.Obj("NewsPage", go).AddComponent<NewsPage>();
+		var page = Make.Obj("NewsPage", inbox).AddComponent<NewsPage>();
 		page.betterList = SocialList("List", page.gameObject, page.gameObject, 4);
 		var item = Make.Obj("News", page.betterList.gameObject, typeof(BoxCollider)).AddComponent<NewsItem>();
 		item.icon = Make.Tex("Icon", item.gameObject);
@@ -370,7 +369,7 @@ public static partial class Prefabs
 		item.time = Make.Label("Time", item.gameObject);
 		Make.Send("View", item.gameObject, item.gameObject, "OnView");
 
-		var details = Make.Obj("Details", go).AddComponent<NewsDetails>();
+		var details = Make.Obj("NewsDetails", inbox).AddComponent<NewsDetails>();
 		handler.newsDetails = details;
 		details.icon = Make.Tex("Icon", details.gameObject);
 		details.image = Make.Tex("Image", details.gameObject);
@@ -383,7 +382,6 @@ public static partial class Prefabs
 		details.linkLabel.text = "Read more";
 		details.viewCamera = Make.Obj("ViewCamera", details.gameObject, typeof(CreditScrollUp)).AddComponent<UIDraggableCamera>();
 		details.gameObject.SetActive(false);
-		Make.Send("Close", go, go, "OnClose");
-		return go;
+		return page.gameObject;
 	}
 }

@@ -1,7 +1,8 @@
 // The race scenes, the tracks of "trackslist" (ParkingDrift, Emirates, AirportDrift, SkiDubaiDrift, SoccerDrift): the
 // session object "MAIN" with its modes, the spawn and cone points, the cameras, the intro countdown, the in-race HUD
-// ("racingSystem"), the controls ("JSInGameMenu", which holds the GUIManager) with the pause menu, the boards ("Scorring"), the performance menu,
-// the timed track, the dune climb, the portal spawner, a wall, the AI cars, the eagle, and the physics step (Unity's part).
+// ("racingSystem"), the controls ("JSInGameMenu", which holds the GUIManager) with the pause menu, the boards
+// ("Scorring"), the performance menu, the timed track, the dune climb, the portal spawner, the supply point, a wall, the
+// AI cars, the eagle, the night's thunder, the arena's football, and the physics step (Unity's part).
 using UnityEngine;
 
 public static partial class Scenes
@@ -16,8 +17,8 @@ public static partial class Scenes
         if (scene == "SkiDubaiDrift")
             parameters.colorParameter = new[] { new SceneParameters.ColorParameter { name = "Snow", value = Color.white } };
 
-        // The HUD's GUIManager starts before the session, which shows and hides the HUD from its own Start.
-        // MAIN's body (kinematic) is what lets the session show the trick readouts.
+        // MAIN's body (kinematic) is what lets the session show the trick readouts. The GUIManager starts before the
+        // session, which shows and hides the HUD from its own Start.
         var main = Make.Obj("MAIN", null, typeof(Rigidbody));
         main.rigidbody.isKinematic = true;
         Make.UiRoot("JSInGameMenu").AddComponent<GUIManager>();
@@ -47,8 +48,8 @@ public static partial class Scenes
         Boards(session);
         Intro(main);
         PerformanceMenu();
-        TimedTrack(session);
-        Dunes(session);
+        TimedTrack();
+        Dunes();
         Make.Obj("PortalSpawner", null, typeof(PortalSpawner));
         var wall = Make.Obj("Wall", null, typeof(BoxCollider)).At3(new Vector3(12f, 1f, 0f));
         wall.layer = Layer("wall");
@@ -88,7 +89,7 @@ public static partial class Scenes
         session.restartSingle = Make.Send("Restart", hud, main, "ResetLevel").AddComponent<UIImageButton>();
         session.restartButton = Make.Send("RestartMulti", hud, main, "sendRestartGameRPC").AddComponent<UIImageButton>();
         session.skipIntroButton = Make.Send("Skip Intro", hud, main, "SessionStart").AddComponent<UIImageButton>();
-        session.startMultButton = Make.Button("Start", hud, typeof(UIImageButton)).GetComponent<UIImageButton>();
+        session.startMultButton = Make.Send("Start", hud, main, "SessionStart").AddComponent<UIImageButton>();
         session.resultLikeButton = Make.Send("Like", hud, main, "OnResultLike");
         session.openReplayButton = Make.Button("Open Replay", hud);
         var tutorials = Make.Obj("Tutorials", hud);
@@ -111,7 +112,8 @@ public static partial class Scenes
         gui.ChangeTargetButton = Make.Button("Change Target", hud, typeof(ChangeTarget)).GetComponent<ChangeTarget>();
         gui.acceleratePowerLabel = Make.Label("AcceleratePower", hud);
         gui.widgetsToMoveForAd = new UIAnchor[0];
-        foreach (var go in new[] { gui.xpAnimation, gui.likesAnimation, gui.hangoutChat, gui.spectatorChat }) go.SetActive(false);
+        foreach (var go in new[] { gui.xpAnimation, gui.likesAnimation, gui.hangoutChat, gui.spectatorChat, gui.raceTimerButton, session.restartSingle.gameObject })
+            go.SetActive(false);
     }
 
     /// <summary>The tutorial pages of a mode, shown over the intro the first time (hidden until then).</summary>
@@ -196,6 +198,7 @@ public static partial class Scenes
         Make.Send("Resume Button", menu, main, "PauseGame");
         Make.Button("Main Menu Button", menu);
         gui.pauseMenuObject = menu;
+        menu.SetActive(false);
     }
 
     static ProgressButton CountButton(string name, GameObject parent, GameObject main, string function, out progressBarGUI bar)
@@ -277,7 +280,7 @@ public static partial class Scenes
     }
 
     /// <summary>The timed track: start, the timed stretch and the finish (RaceManager), with its popup and best time.</summary>
-    static void TimedTrack(GameSession session)
+    static void TimedTrack()
     {
         var track = Make.Obj("Race", null, typeof(RaceManager));
         var race = track.GetComponent<RaceManager>();
@@ -293,7 +296,7 @@ public static partial class Scenes
     }
 
     /// <summary>The dune climb: enter, climb and top (DuneManager), and the sand that drags the car (DunesTrigger).</summary>
-    static void Dunes(GameSession session)
+    static void Dunes()
     {
         var dune = Make.Obj("Dune", null, typeof(DuneManager));
         var dm = dune.GetComponent<DuneManager>();
@@ -305,6 +308,7 @@ public static partial class Scenes
         dm.highscoreLabel = new[] { Make.Label("BestTime", board) };
         dm.nameLabel = new[] { Make.Label("BestPlayer", board) };
         var sand = Trigger<DunesTrigger>("Sand", dune, new Vector3(120f, 0f, 20f), new Vector3(70f, 6f, 20f));
+        sand.transform.rotation = Quaternion.Euler(-20f, 0f, 0f);
         sand.dunesGui = Popup("SandGui", GameObject.Find("racingSystem"));
     }
 
@@ -326,6 +330,7 @@ public static partial class Scenes
         var thunder = go.AddComponent<Thunder>();
         thunder.Thunderprefab = flash;
         thunder.ThunderSound = new[] { Resources.Load<AudioClip>("thunder") };
+        thunder.ThunderSound[0].length = 3f;
     }
 
     static void Football()

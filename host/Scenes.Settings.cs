@@ -16,12 +16,11 @@ public static partial class Scenes
     [SceneAddon("MainmenuGarage")]
     static void SettingsGarage()
     {
-        if (System.Environment.GetEnvironmentVariable("NO7") != null) return;
         GameObject root = GameObject.Find("UI Root") ?? Make.UiRoot();
         // GarageOnProfileChanged reloads these when UserDataCallBack on its object says the profile changed.
         GameObject init = GameObject.Find("Init") ?? Make.Obj("Init", null, typeof(GarageOnProfileChanged));
         init.AddComponent<UserDataCallBack>();
-        //init.AddComponent<DetectLanguageOnStart>();
+        init.AddComponent<DetectLanguageOnStart>();
         init.AddComponent<EnterNameChecker>();
 
         Make.Obj("QualityManager", null, typeof(QualityManager));

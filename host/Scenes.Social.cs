@@ -63,7 +63,6 @@ public static partial class Scenes
 		Make.Opener("ClubButton", social, "DriftClub");
 		Make.Opener("LeaderBoardButton", social, "LeaderBoard");
 		Make.Opener("ScoresButton", social, "telvabex_leaderBoard");
-		Make.Opener("NewsButton", social, "InboxNews");
 		Make.Opener("AdminButton", social, "AdminPanel");
 
 		// Reward and prize buttons (CarButton) take clicks only while the garage's camera rotator is there.

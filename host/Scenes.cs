@@ -21,9 +21,10 @@ public class SceneAddonAttribute : SceneAttribute
 
 public static partial class Scenes
 {
-    /// <summary>The scenes in build order: the CD key screen first (it loads level 1), then the splash.</summary>
-    public static readonly string[] Names = new[] { "CDKey", "SplashScene" }
-        .Concat(Builders().Select(b => b.Key).Where(n => n != "CDKey" && n != "SplashScene").OrderBy(n => n)).ToArray();
+    /// <summary>The scenes in build order: the CD key screen first (it loads level 1), the language check (it loads the
+    /// splash by name), the splash, then the rest.</summary>
+    static readonly string[] first = { "CDKey", "LanguageCheck", "SplashScene" };
+    public static readonly string[] Names = first.Concat(Builders().Select(b => b.Key).Where(n => !first.Contains(n)).Distinct().OrderBy(n => n)).ToArray();
 
     static System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<string, MethodInfo>> Builders()
     {

@@ -3,8 +3,7 @@ using UnityEngine;
 public class DetectLanguageOnStart : MonoBehaviour
 {
     /// <summary>
-    /// Applies the saved language (English when none is saved) to the screen; GarageOnProfileChanged
-    /// calls it again after a profile change.
+    /// Has an empty body.
     /// </summary>
-    public void Start() { Translations.SwitchLanguageTo(Translations.CurrentLanguage); }
+    public void Start() { }
 }

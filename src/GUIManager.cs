@@ -205,6 +205,10 @@ public class GUIManager : MonoBehaviour {
     
     public void ShowHidePauseMenu(bool pauseFlag){
         pauseGame = pauseFlag;
+        if (pauseMenuObject)
+        {
+            pauseMenuObject.SetActive(pauseGame);
+        }
 
         if (pauseGame)
         {

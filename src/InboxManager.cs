@@ -487,7 +487,7 @@ public class InboxManager : MonoBehaviour
         {
             if (ws_iMsg.ReadyState == WebSocketState.Open || (ushort)ws_iMsg.ReadyState == 0/*Undefined*/)
             {
-                ws_iMsg.CloseAsync();
+                new System.Threading.Thread(ws_iMsg.Close).Start();
             }
             StopCoroutine("reconnect");
             StartCoroutine("reconnect");
@@ -525,7 +525,7 @@ public class InboxManager : MonoBehaviour
                 if (ws_iMsg.ReadyState == WebSocketState.Open ||
                     (ushort)ws_iMsg.ReadyState == 0/*Undefined*/)
                 {
-                    ws_iMsg.CloseAsync();
+                    new System.Threading.Thread(ws_iMsg.Close).Start();
                 }
                 StopCoroutine("reconnect");
                 StartCoroutine("reconnect");
@@ -547,7 +547,7 @@ public class InboxManager : MonoBehaviour
 		if (ws_iMsg != null) {
             if (ws_iMsg.ReadyState == WebSocketState.Open ||
                     (ushort)ws_iMsg.ReadyState == 0/*Undefined*/) {
-				ws_iMsg.CloseAsync ();
+				new System.Threading.Thread(ws_iMsg.Close).Start();
 			}
 		}
 	}
@@ -622,7 +622,9 @@ public class InboxManager : MonoBehaviour
             if (OnSocketError != null)
                 OnSocketError(e.Message);
         };
-        ws_iMsg.ConnectAsync();
+        // websocket-sharp's ConnectAsync, CloseAsync and SendAsync use delegate BeginInvoke, which .NET does not
+        // support: connect and close run on a thread of their own, and a send is written at once.
+        new System.Threading.Thread(ws_iMsg.Connect).Start();
     }
 
     public void PostToSocket(string json, bool showError = true)
@@ -642,7 +644,7 @@ public class InboxManager : MonoBehaviour
         showErrorGUI = showError;
         if (ws_iMsg.IsAlive)
         {
-            ws_iMsg.SendAsync(json, null);
+            ws_iMsg.Send(json);
         }
         else
         {

@@ -20,8 +20,6 @@ public class InboxUIHandler : MonoBehaviour
 
 	void OnEnable()
 	{
-		// The news screen has its own handler: the window shown last is the one the pages talk to.
-		instance = this;
 		isVisible = true;
 	}
 
@@ -92,7 +90,7 @@ public class InboxUIHandler : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Closes the inbox window, whether a screen of the menu pool or a panel of the garage.
+	/// Closes the inbox window (a panel of the garage) and any popup over it.
 	/// </summary>
 	public void OnClose()
 	{

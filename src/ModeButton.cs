@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// A game mode entry (index into the "modesList" asset) of the mode screen, linked to its left and
-/// right neighbours for keyboard moves. Choosing it stores the mode as GameManager.gameMode.
+/// right neighbours for keyboard moves. Choosing it stores the mode as GameManager.gameMode and as the race's logic type.
 /// </summary>
 public class ModeButton : MonoBehaviour
 {
@@ -30,6 +30,7 @@ public class ModeButton : MonoBehaviour
 			return;
 		}
 		GameManager.gameMode = data.name;
+		GameManager.SetGameLogicType(data.name);
 		PlayerPrefsWrapper.SetString("gameMode", data.name);
 	}
 }

@@ -22,6 +22,7 @@ namespace UnityEngine
         static int building;
         static string pendingLevel;
         internal static float levelLoadTime;
+        static float fixedAccumulator;
 
         /// <summary>The scenes in build order (Application.loadedLevel is an index into it).</summary>
         public static readonly List<string> Levels = new List<string>();
@@ -220,7 +221,16 @@ namespace UnityEngine
             Time.frameCount++;
             foreach (var b in behaviours.ToList())
                 if (!b.started && b.awoken && b.isActiveAndEnabled) { b.started = true; Call(b, "Start"); }
-            Each("FixedUpdate");
+            // FixedUpdate runs once per elapsed fixed step (none while paused), with deltaTime the fixed step, as in Unity.
+            float frameDelta = Time.deltaTime;
+            fixedAccumulator += frameDelta;
+            Time.deltaTime = Time.fixedDeltaTime;
+            for (int n = 0; fixedAccumulator >= Time.fixedDeltaTime && n < 10; n++)
+            {
+                fixedAccumulator -= Time.fixedDeltaTime;
+                Each("FixedUpdate");
+            }
+            Time.deltaTime = frameDelta;
             Each("Update");
             RunCoroutines(false);
             RunInvokes();
@@ -442,6 +452,7 @@ namespace UnityEngine
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); prefabs.Clear();
             pendingLevel = null; LoadedLevelName = ""; building = 0; buildingAsset = 0; ExceptionCount = 0;
             Time.timeScale = 1f;
+            fixedAccumulator = 0f;
         }
     }
 }

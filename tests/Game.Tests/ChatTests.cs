@@ -77,11 +77,10 @@ public class ChatTests : IDisposable
         World.Until(() => Chat.JoinedChannels.Contains("Global") && ChatFilter.Instance.filter.Count > 0 && !NetworkLobby.FindingBestRegion);
     }
 
-    static GameObject OpenChat(string button = "ChatButton", string screen = "Chat")
+    static void OpenChat()
     {
-        UICamera.Click(Commands.Find(button));
-        World.Until(() => Commands.Find(screen + "/Connected") != null);
-        return Commands.Find(screen);
+        UICamera.Click(Commands.Find("ChatButton"));
+        World.Until(() => Commands.Find("Chat/Connected") != null);
     }
 
     static void Click(string path) { Assert.True(UICamera.Click(Commands.Find(path)), path); World.Frames(2); }
@@ -322,7 +321,7 @@ public class ChatTests : IDisposable
     }
 
     [Theory]
-    [InlineData("Soccer", "{\"Token\":\"tok-1\"}", "soccer")]
+    [InlineData("Soccer", "{\"Token\":\"tok-1\"}", "Soccer Arena")]
     [InlineData("Free", "{\"Error\":\"bad token\"}", "bad token")]
     public void JoinFromAnInviteStopsWithoutTheSoccerArenaOrAValidToken(string roomType, string token, string refusal)
     {
@@ -331,7 +330,7 @@ public class ChatTests : IDisposable
         World.Serve("get_token", token);
         Click("Chat/View/Table/msg_000/ltr/join");
         if (roomType == "Free") Yes("Join");
-        World.Until(() => Object.FindObjectsOfType<GuiManager.Message>().Any(m => m.GetComponentInChildren<UILabel>().text.ToLower().Contains(refusal)));
+        World.Until(() => Box(refusal));
         World.Frames(10);
         Assert.False(PhotonNetwork.inRoom);
         Assert.False(PhotonNetwork.player.customProperties.ContainsKey("SessionToken"));

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GooglePlayGames;
 using UnityEngine;
 using Xunit;
 
@@ -10,7 +11,22 @@ using Xunit;
 /// </summary>
 public class CommunityTests : IDisposable
 {
-	public void Dispose() { ConfigFile.UserId = ""; }
+	public void Dispose()
+	{
+		PlayGamesPlatform.TestSignedIn = false;
+		PlayGamesPlatform.Instance.SignOut();
+		ConfigFile.UserId = ConfigFile.UserToken = "";
+	}
+
+	/// <summary>Signs in as "me" (the inbox, which badges wait for, is authenticated once signed in).</summary>
+	static void SignIn()
+	{
+		PlayGamesPlatform.TestSignedIn = true;
+		PlayGamesPlatform.Activate();
+		Social.localUser.Authenticate(null);
+		ConfigFile.UserId = "me";
+		PlayerPrefsWrapper.SetString("playerName", "Me");
+	}
 
 	/// <summary>The garage, with the server's answers (single quotes stand for double ones).</summary>
 	static void Garage(params (string jsp, string json)[] replies)
@@ -48,24 +64,27 @@ public class CommunityTests : IDisposable
 	}
 
 	[Fact]
-	public void NewsPageListsTheInboxNewsNewestFirstAndOpensOne()
+	public void TheInboxNewsPageListsTheNewsOfTheImSocketNewestFirstAndOpensOne()
 	{
-		Garage();
-		if (InboxManager.instance == null) new GameObject("InboxManager", typeof(InboxManager));
-		Commands.Click("NewsButton");
-		InboxManager.OnReceiveIMNews(new List<IMNews> {
-			new IMNews { createTime = "1700000000", header = "Old", detail = "First" },
-			new IMNews { createTime = "1700500000", header = "New", detail = "Second", link = "https://news.test/" } });
+		World.Reset();
+		SignIn();
+		string im = System.IO.Path.Combine(World.ServerData, "im");
+		System.IO.File.WriteAllText(System.IO.Path.Combine(im, "IMLogin.txt"), "IMWelcome:{\"time\":\"1700000000000\"}\nIMResponeFriends:{\"friends\":[]}");
+		System.IO.File.WriteAllText(System.IO.Path.Combine(im, "IMRequestNews.txt"), ("IMResponeNews:{'news':[{'createTime':'1700000000','header':'Old'," +
+			"'detail':'First'},{'createTime':'1700500000','header':'New','detail':'Second','link':'https://news.test/'}]}").Replace('\'', '"'));
+		World.Load("MainmenuGarage");
+		World.Until(() => InboxManager.instance.allNews.Count == 2, 30);
+		Open("InboxButton", "Tabs/News");
 		World.Frames(2);
-		var rows = Find("InboxNews/NewsPage/List").GetComponentsInChildren<NewsItem>();
+		var rows = Find("Inbox/NewsPage/List").GetComponentsInChildren<NewsItem>();
 		Assert.Equal(new[] { "New", "Old" }, rows.Take(2).Select(r => r.subject.text));
 		Assert.Equal(0f, rows[2].transform.localScale.y);
 
 		UICamera.Click(rows[0].transform.Find("View").gameObject);
 		World.Frames(2);
-		Assert.Equal("Second", Text("InboxNews/Details/Text"));
+		Assert.Equal("Second", Text("Inbox/NewsDetails/Text"));
 		Assert.True(rows[0].news.read);
-		Commands.Click("InboxNews/Details/Open");
+		Commands.Click("NewsDetails/Open");
 		Assert.Equal("https://news.test/", Application.lastOpenedURL);
 	}
 
@@ -219,6 +238,7 @@ public class CommunityTests : IDisposable
 	public void BadgesPageShowsOwnedBadgesAndPinningOnePostsIt()
 	{
 		Garage(("get_badge", "{'badges':['champion','drifter','admin'],'selectedBadge':'drifter'}"), ("post_badge", "{}"));
+		SignIn();
 		Open("ProfileButton", "Badges");
 		World.Until(() => Find("BadgesGUI") != null && Find("BadgesGUI/veteran/icon") == null);
 		Assert.NotNull(Find("BadgesGUI/champion/icon"));
@@ -344,7 +364,7 @@ public class CommunityTests : IDisposable
 	}
 
 	[Fact]
-	public void TheClubOwnerSeesTheMembersKicksOneAndSeesTheEventResults()
+	public void TheClubOwnerSeesTheMembersKicksOneSeesTheEventResultsAndLeaves()
 	{
 		OpenClub("me");
 		Assert.Equal("5000", Text("ClubPage/Points"));
@@ -368,17 +388,23 @@ public class CommunityTests : IDisposable
 		Assert.Equal("Sara", results[0].name.Label.text);
 		Assert.Equal("1", results[0].rank.Label.text);
 		Assert.Contains("&eventID=8", Sent("get_club_event_result.jsp").Single());
+
+		Open("EventPage/Members", "ClubPage/Leave", "MessageBox/Button1");
+		World.Until(() => DriftClubManager.instance.joinedClub == null);
+		Assert.Contains("userID=me&", Sent("leave_club.jsp").Single());
 	}
 
 	[Fact]
-	public void AMemberReportsLeavesAndJoinsAClubMatesRoom()
+	public void AMemberReportsTheClubAndJoinsAClubMatesRoom()
 	{
 		OpenClub("boss");
-		Assert.NotNull(Find("ClubPage/Report"));
 		Assert.Null(Find("ClubPage/Lock"));
+		Open("ClubPage/Report", "MessageBox/Button1");
+		World.Until(() => Sent("report.jsp").Length == 1);
+		Assert.Contains("&reporterID=me&type=", Sent("report.jsp")[0]);
 
 		var props = new ExitGames.Client.Photon.Hashtable { { "gameIsPlaying", true }, { "platform", NetworkLobby.DevicePlatform },
-			{ "bundle", GameConfig.bundleIdentifier }, { "version", NetworkLobby.version } };
+			{ "bundle", GameConfig.bundleIdentifier }, { "version", NetworkLobby.version }, { "sessionIsBlocked", false } };
 		var options = new RoomOptions { maxPlayers = 4, CustomRoomProperties = props, CustomRoomPropertiesForLobby = props.Keys.Cast<string>().ToArray() };
 		PhotonNetwork.SimulateRemoteRoom("room-of-ali", options, "Ali", null);
 		ChatManager.Instance.OnStatusUpdate("m1", 6, true, "room-of-ali");
@@ -387,13 +413,6 @@ public class CommunityTests : IDisposable
 		World.Until(() => PhotonNetwork.room != null);
 		Assert.Equal("room-of-ali", PhotonNetwork.room.name);
 		Assert.Equal("tok", PhotonNetwork.player.customProperties["SessionToken"]);
-
-		Open("ClubPage/Report", "MessageBox/Button1");
-		World.Until(() => Sent("report.jsp").Length == 1);
-		Assert.Contains("&reporterID=me&type=", Sent("report.jsp")[0]);
-		Open("ClubPage/Leave", "MessageBox/Button1");
-		World.Until(() => DriftClubManager.instance.joinedClub == null);
-		Assert.Contains("userID=me&", Sent("leave_club.jsp").Single());
 	}
 
 	[Fact]

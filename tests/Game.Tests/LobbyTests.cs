@@ -16,7 +16,6 @@ public class LobbyTests : IDisposable
         NetworkLobby.version = -1;
         NetworkLobby.UseWebRooms = false;
         NetworkLobby.guiState = string.Empty;
-        PhotonNetwork.SimulateServerRestart();
     }
 
     static GameObject Find(string path) { return Commands.Find(path); }
@@ -32,7 +31,6 @@ public class LobbyTests : IDisposable
             ThreadTasks.instance = new GameObject("ThreadTasks").AddComponent<ThreadTasks>();
             ThreadTasks.instance.Init();
         }
-        NetworkLobby.FindingBestRegion = false;
         NetworkLobby.version = 7;
         if (token) World.Serve("get_token", "{'Token':'tok-me'}");
         World.Serve("verify_token", "{'Valid':1}");

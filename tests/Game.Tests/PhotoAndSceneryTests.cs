@@ -91,6 +91,7 @@ public class PhotoAndSceneryTests
         UICamera.Click(GameObject.Find("UI Root/GaragePhoto/Photo"));
         World.Frames(5);
         Assert.True(DirectorGarage.instance.SnapShotMode);
+        Assert.False(GameObject.Find("UI Root/GaragePhoto/Back/Label").GetComponent<UILabel>().enabled);
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "Gallery", "DubaiDriftSnap_screenshot.jpg")));
         UICamera.Click(GameObject.Find("UI Root/GaragePhoto/SnapshotExit"));
         UICamera.Click(GameObject.Find("UI Root/GaragePhoto/Back"));

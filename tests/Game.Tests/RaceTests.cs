@@ -6,8 +6,9 @@ using Xunit;
 /// <summary>The race session, its modes, the timed track, portals and supplies, from a race scene the host builds.</summary>
 public class RaceTests
 {
-    /// <summary>Starts a round of the given mode with the player's stock, skipping the intro, and runs to "GO".</summary>
-    internal static GameSession Race(string logic = "free", int nos = 0, int smoke = 0, string scene = "ParkingDrift", string car = "LandCruiser")
+    /// <summary>Starts a round of the given mode with the player's stock and car (the garage's free one), skipping the intro,
+    /// and runs to "GO".</summary>
+    internal static GameSession Race(string logic = "free", int nos = 0, int smoke = 0, string scene = "ParkingDrift", string car = "NissanPatrol")
     {
         World.Reset();
         PlayerPrefsWrapper.SetString("car_body_model", car);
@@ -70,13 +71,16 @@ public class RaceTests
     public void PauseStopsTimeAndHidesTheControlsUntilResumed()
     {
         Race();
+        Assert.Null(Find("PauseMenu"));
         Click("JSInGameMenu/Pause Button");
         Assert.Equal(0f, Time.timeScale);
+        Assert.NotNull(Find("PauseMenu/Main Menu Button"));
         Assert.Null(Find("Nos Button"));
         Assert.Null(Find("JSInGameMenu/Pause Button"));
         Click("PauseMenu/Resume Button");
         Assert.Equal(1f, Time.timeScale);
         Assert.NotNull(Find("Nos Button"));
+        Assert.Null(Find("PauseMenu"));
     }
 
     static int Seconds(string clock) { string[] p = clock.Split(':'); return int.Parse(p[0]) * 60 + int.Parse(p[1]); }
@@ -189,6 +193,28 @@ public class RaceTests
     }
 
     [Fact]
+    public void AMultiplayerRoundStartsOnTheMastersStartAndRestartsAfterItsCountdown()
+    {
+        World.Reset();
+        PhotonNetwork.ConnectUsingSettings("1");
+        var options = new RoomOptions { CustomRoomProperties = new ExitGames.Client.Photon.Hashtable { { "gameTrack", "Emirates" }, { "cycle_map", "false" } } };
+        World.Until(() => PhotonNetwork.CreateRoom("round", options, null));
+        World.Until(() => PhotonNetwork.inRoom);
+        World.Load("Emirates");
+        World.Frames(30);
+        Assert.False(GameSession.instance.gameStarted);
+        Assert.True(Click("racingSystem/Start"));
+        World.Until(() => GameSession.instance.gameStarted);
+        Assert.Equal("5:00", Text("TimeLeft"));
+
+        GameSession.instance.ShowGameOver();
+        World.Frames(35);
+        Assert.Equal("9", Text("RestartCountdown"));
+        World.Until(() => !GameSession.instance.isGameOver, 15f);
+        Assert.Null(Find("RestartCountdown"));
+    }
+
+    [Fact]
     public void TheRecordedCarStateKeepsTheHandbrakeApartFromTheSteering()
     {
         GameSession session = Race();
@@ -199,7 +225,7 @@ public class RaceTests
         const System.Reflection.BindingFlags inner = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
         object Field(object o, string name) => o.GetType().GetField(name, inner).GetValue(o);
         var player = session.PlayerCar.GetComponent<NetworkRigidbody>();
-        var state = session.actions.OfType<CarStateAction>().Last(a => Field(a, "car") == player);
+        var state = session.actions.OfType<CarStateAction>().Last(a => ReferenceEquals(Field(a, "car"), player));
         Assert.Equal(1f, Field(state, "HandbrakeInput"));
         Assert.Equal(0.5f, Field(state, "SteerInput"));
     }
@@ -216,6 +242,36 @@ public class RaceTests
         World.Until(() => tiger.animation.IsPlaying("sit_windowOut_SitToIdle_Left"));
         Assert.Equal("tigerhits", session.styleGui.texture.File);
         Assert.Equal(hits + 1, GameData.Current.GetCount("TigerHits"));
+    }
+
+    [Fact]
+    public void TheDriverIsDressedAsItsPlayerAndLeansWithTheSteering()
+    {
+        GameSession session = Race();
+        var driver = session.PlayerCar.GetComponentInChildren<PrepareRacer>();
+        driver.Init("theme1/HD/body_red", string.Empty, "ghutrahelmet", "theme1/HD/flags/flag_ae");
+        Assert.NotNull(driver.helmet.Find("ghutrahelmet"));
+        Assert.Equal("body_red", driver.bodies[0].material.mainTexture.name);
+        Assert.Equal("flag_ae", driver.flag.GetComponentInChildren<SkinnedMeshRenderer>().material.mainTexture.name);
+
+        Input.SetAxis("Horizontal", 0.6f);
+        World.Frames(2);
+        Input.ResetAll();
+        AnimationState right = driver.animation["right"];
+        Assert.True(right.enabled);
+        Assert.Equal(0.6f, right.normalizedTime, 2);
+    }
+
+    [Fact]
+    public void ThunderFlashesAndRumblesInTheNightTrack()
+    {
+        Race(scene: "Emirates");
+        var thunder = GameObject.Find("Thunder");
+        GameObject flash = thunder.transform.Find("Flash").gameObject;
+        World.Until(() => flash.activeSelf);
+        Assert.True(thunder.audio.isPlaying);
+        World.Frames(20);
+        Assert.False(flash.activeSelf);
     }
 
     [Fact]

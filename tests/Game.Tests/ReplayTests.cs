@@ -172,6 +172,9 @@ public class ReplayTests : IDisposable
         World.Until(() => GameSession.instance.isGameOver);
         Assert.Null(Object.FindObjectOfType<ReplayHistory>());
         Assert.Equal(samples.Last().Value, Car());
+        // Leaving for a scene without a race ends the replay: the next race is live.
+        World.Load("CDKey");
+        Assert.False(GameManager.IsFullReplay);
     }
 
     /// <summary>An applied car or ball state runs from its own position to the next sample's over the time between them.</summary>

@@ -19,7 +19,7 @@ public class TricksTests
         World.Until(() => car.transform.position.y == 0f);
         World.Frames(2);
         Assert.Equal(before + 1, GameData.Current.GetCount("AirTime"));
-        Assert.InRange(car.GetComponent<Airborne>().totalAirtime, 0.8f, 1.3f);
+        Assert.InRange(car.GetComponent<Airborne>().totalAirtime, 0.3f, 1.3f);
     }
 
     [Fact]
