@@ -53,6 +53,9 @@ public static class Commands
         GameObject go = Find(path);
         if (go == null) { Console.WriteLine("no active object " + path); return; }
         UICamera.Click(go);
+        // A collider clicked in the world gets Unity's own mouse messages too.
+        foreach (string message in new[] { "OnMouseDown", "OnMouseUp", "OnMouseUpAsButton" })
+            go.SendMessage(message, SendMessageOptions.DontRequireReceiver);
         Program.Frames(2);
     }
 

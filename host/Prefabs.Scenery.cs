@@ -27,16 +27,15 @@ public static partial class Prefabs
         return panel;
     }
 
-    /// <summary>The player's cars' own parts, put on the car prefabs once (the prefab cache keeps them): brake lights on the
+    /// <summary>The player's car's own parts, put on its prefab once (the prefab cache keeps them): brake lights on the
     /// body, the horn, the startup lights, the interior, the doors, the flag, the body texture, the follow-camera settings,
     /// the motion blur, the window the player taps open, the level of detail and the crash explosion ("carbody" layer).</summary>
-    [Prefab("Scenery/CarParts")]
-    static GameObject CarParts()
+    [Prefab("Scenery/CarParts/*")]
+    static GameObject CarParts(string path)
     {
-        foreach (var name in new[] { "LandCruiser", "Lowrider" })
+        var car = Resources.Load<GameObject>(path.Substring("Scenery/CarParts/".Length));
+        if (car != null && car.GetComponent<BrakeLight>() == null)
         {
-            var car = Resources.Load<GameObject>(name);
-            if (car == null || car.GetComponent<BrakeLight>() != null) continue;
             car.layer = Scenes.Layer("carbody");
             var body = Make.Obj("Body", car, typeof(MeshRenderer), typeof(SetTextureFromPlayerPref));
             body.renderer.sharedMaterials = new[] { new Material(Shader.Find("Car/Body")) };
@@ -73,7 +72,7 @@ public static partial class Prefabs
                 new CarExploder.CarExploderRange { speed = 30f, explosionEffect = Resources.Load<GameObject>("Scenery/Explosion"), force = 8f, destroyAfter = 3f },
             };
         }
-        return new GameObject("CarParts");
+        return new GameObject(path);
     }
 
     /// <summary>A crash's explosion: the exploder, its fading light, gone after its kill timer.</summary>

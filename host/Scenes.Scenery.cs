@@ -15,7 +15,7 @@ public static partial class Scenes
     }
 
     /// <summary>The race scenes (those with a session and its HUD): photo mode, the record button, the
-    /// pad, the camera rig's extras and motion blur, the drone camera, the track's scenery, and the parts of the cars.</summary>
+    /// pad, the camera rig's extras and motion blur, the drone camera, the track's scenery, and the parts of the player's car.</summary>
     [SceneAddon("*")]
     static void RaceScenery()
     {
@@ -23,7 +23,7 @@ public static partial class Scenes
         var gui = Object.FindObjectOfType<GUIManager>();
         var controls = GameObject.Find("JSInGameMenu");
         if (session == null || gui == null || controls == null) return;
-        Resources.Load<GameObject>("Scenery/CarParts");
+        Resources.Load<GameObject>("Scenery/CarParts/" + PlayerPrefsWrapper.GetString("car_body_model", "LandCruiser"));
 
         // Photo mode: the director on the HUD ("racingSystem"), the other UI root beside the controls (GUIManager's); its
         // button hides both, and the full-screen collider brings them back.

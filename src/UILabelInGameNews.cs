@@ -229,6 +229,8 @@ public class UILabelInGameNews : MonoBehaviour
 	
 	void OnDisable()
 	{
+		// A download stopped with its object never reaches its own reset of the shared flag.
+		downloadingNews = false;
 		if (label == null)
 		{
 			Set();

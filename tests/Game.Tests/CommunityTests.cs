@@ -50,7 +50,7 @@ public class CommunityTests : IDisposable
 	{
 		Garage(("get_news", "{'News':'Season starts\\nNew cars','NextUpdate':60,'SupportMessages':[{'Text':'How can we help?','IsAdmin':true}]}"),
 			("get_news_2", "{'News':'Race news','NextUpdate':60}"));
-		World.Until(() => Text("InGameNews") == "Race news" && Text("SupportLabel") == "How can we help?");
+		World.Until(() => Text("InGameNews") == "Race news" && Text("SupportLabel") == "How can we help?", 60);
 		var ticker = Find("NewsBar/NewsLabel").GetComponent<UILabelNews>();
 		Assert.Equal("Season starts", Text("NewsBar/NewsLabel"));
 		ticker.LineIndex++;

@@ -9,17 +9,14 @@ using Object = UnityEngine.Object;
 
 public class PhotoAndSceneryTests
 {
-    /// <summary>A race from the start, after the intro's fly-by and countdown, with the controls on screen.</summary>
-    static GameSession Race(string scene = "ParkingDrift")
+    /// <summary>A free round after the intro (RaceTests.Race), with no pad plugged in.</summary>
+    static GameSession Race()
     {
-        World.Reset();
         Input.ResetAll();
         Input.SetJoystickNames();
-        PlayerPrefsWrapper.SetInt("TutorialEasy", 1); // a player who has seen the first race's tutorial
-        World.Load(scene);
-        World.Until(() => GameObject.Find("JSInGameMenu/Anchor - Director/Director Button") != null && GameSession.instance.PlayerCar != null);
-        World.Frames(10);
-        return GameSession.instance;
+        GameSession session = RaceTests.Race();
+        World.Frames(5);
+        return session;
     }
 
     static GameObject Obj(string name, params Type[] scripts)
@@ -39,13 +36,14 @@ public class PhotoAndSceneryTests
         var button = GameObject.Find("JSInGameMenu/Anchor - Director/Director Button");
         var speed = GameObject.Find("JSInGameMenu/Speedometer/Speed").GetComponent<UILabel>();
         var camera = GameObject.Find("JSInGameMenu/Camera Button/Label").GetComponent<UILabel>();
-        var time = GameObject.Find("racingSystem/TimeLeft").GetComponent<UILabel>();
+        var hud = GameObject.Find("racingSystem").GetComponentsInChildren<UILabel>().Where(l => l.enabled).ToArray();
+        Assert.NotEmpty(hud);
         camera.enabled = false;
         int shared = NPBinding.Sharing.Shared.Count;
 
         UICamera.Click(button);
         World.Frames(5);
-        Assert.False(speed.enabled || time.enabled);
+        Assert.False(speed.enabled || hud.Any(l => l.enabled));
         Assert.False(button.collider.enabled);
         Assert.Equal(0f, Time.timeScale);
         Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(Picture).Take(4));
@@ -58,7 +56,7 @@ public class PhotoAndSceneryTests
 
         UICamera.Click(GameObject.Find("JSInGameMenu/SnapshotExit"));
         World.Frames(1);
-        Assert.True(speed.enabled && time.enabled);
+        Assert.True(speed.enabled && hud.All(l => l.enabled));
         Assert.False(camera.enabled);
         Assert.True(button.collider.enabled);
         Assert.Null(GameObject.Find("JSInGameMenu/SnapshotExit"));

@@ -21,9 +21,12 @@ public static class World
         Directory.CreateDirectory(Path.Combine(ServerData, "im"));
         Port = FreePort();
         Server = new GameServer.Server(ServerData) { Log = s => { } };
-        // InboxManager tries the IM ports 80, 12008 and 22008 in turn: take the first of the last two that is free.
-        try { Server.Start(Port, 12008); }
-        catch (HttpListenerException) { Server.Dispose(); Server = new GameServer.Server(ServerData) { Log = s => { } }; Server.Start(Port, 22008); }
+        // InboxManager tries the IM ports 80, 12008 and 22008 in turn: take the first of them that is free.
+        foreach (int im in new[] { 12008, 22008, 80 })
+        {
+            try { Server.Start(Port, im); break; }
+            catch (HttpListenerException) when (im != 80) { Server.Dispose(); Server = new GameServer.Server(ServerData) { Log = s => { } }; }
+        }
         Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:" + Port + "/");
     }
 
