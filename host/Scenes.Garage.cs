@@ -76,7 +76,7 @@ public static partial class Scenes
         package.items = new System.Collections.Generic.List<GameObject> { nodes.transform.Find("NissanPatrol").gameObject, nodes.transform.Find("BlackPanther").gameObject };
 
         // The garage's own GUI, hidden by CameraRotate while a menu screen is open.
-        var gui = Make.Obj("GarageGUI", uiRoot);
+        var gui = Make.Obj("GarageIcon", uiRoot);
         camera.guiObjects = new[] { gui };
         var modes = Make.Obj("Modes", gui);
         Make.Button("Button(single)", modes, typeof(UIRadioButton));

@@ -74,7 +74,7 @@ public static partial class Scenes
     [SceneAddon("MainmenuGarage"), SceneAddon("MainMenuBurjAlArab"), SceneAddon("MainmenuAirplane"), SceneAddon("MainmenuSoccer")]
     static void GarageScenery()
     {
-        GameObject gui = GameObject.Find("UI Root/GarageGUI");
+        GameObject gui = GameObject.Find("UI Root/GarageIcon");
         if (gui == null) return;
         Make.Opener("Photo", gui, "GaragePhoto");
         foreach (var next in Object.FindObjectsOfType<scrollerNextButton>())

@@ -44,9 +44,9 @@ public class GarageTests
     public void AMenuOpensInPlaceOfTheLastAndBackBringsEachOneBack()
     {
         Garage();
-        Click("GarageGUI/Button(play)");
+        Click("GarageIcon/Button(play)");
         Assert.True(Shown("SelectMode/items/free"));
-        Assert.False(Shown("GarageGUI"));
+        Assert.False(Shown("GarageIcon"));
 
         Click("SelectMode/items/time");
         Assert.Equal("time", PlayerPrefsWrapper.GetString("gameMode"));
@@ -60,7 +60,7 @@ public class GarageTests
         GuiManager.OnEscape();
         World.Frames(1);
         Assert.False(Shown("SelectMode"));
-        Assert.True(Shown("GarageGUI/Button(play)"));
+        Assert.True(Shown("GarageIcon/Button(play)"));
         Assert.Equal(0, Manager.Instance.StackCount);
     }
 
@@ -80,7 +80,7 @@ public class GarageTests
     public void TheKeyboardMovesThroughTheModes()
     {
         Garage();
-        Click("GarageGUI/Button(play)");
+        Click("GarageIcon/Button(play)");
         Commands.Key("RightArrow");
         Assert.Equal("time", GameObject.Find("SelectMode/camera").GetComponent<UIGridSelected>().Selected.name);
         Commands.Key("Return");
@@ -140,7 +140,7 @@ public class GarageTests
     public void TheSmokeColourChosenIsSaved()
     {
         Garage();
-        Click("GarageGUI/BuySmoke");
+        Click("GarageIcon/BuySmoke");
         Click("BuySmokeGUI/Next");
         Color[] saved = utiles.DeserializeColor(Convert.FromBase64String(EncryptedPlayerPrefs.GetString("SmokeColor")));
         Assert.Equal(Color.red, saved[0]);
@@ -162,7 +162,7 @@ public class GarageTests
     public void APlateIsPricedAsTypedPaidFromMoneyAndPutOnTheCar()
     {
         Garage();
-        Click("GarageGUI/Button(customize)");
+        Click("GarageIcon/Button(customize)");
         TypePlate("AB", "121");
         Assert.Equal("5500", Label("PlateSystem/Price"));
         Assert.Equal("AB", Label("plates/Short/PlateShort(Clone)/label(code)"));
@@ -179,19 +179,19 @@ public class GarageTests
 
         Restart();
         Assert.Equal("AB", Label("NissanPatrol(Clone)/plate/Dubai(Clone)/label(code)"));
-        Click("GarageGUI/Button(customize)");
+        Click("GarageIcon/Button(customize)");
         TypePlate("ab", "1221");
         Assert.Equal("Already purchased", Label("PlateSystem/Message"));
         Click("Customize/Back");
         Assert.False(Shown("Customize"));
-        Assert.True(Shown("GarageGUI/Button(customize)"));
+        Assert.True(Shown("GarageIcon/Button(customize)"));
     }
 
     [Fact]
     public void TabsShowTheirOwnPage()
     {
         Garage();
-        Click("GarageGUI/Button(customize)");
+        Click("GarageIcon/Button(customize)");
         Assert.True(Shown("Customize/PlatesPage"));
         Click("Customize/Tabs/Filters");
         Assert.False(Shown("Customize/PlatesPage"));

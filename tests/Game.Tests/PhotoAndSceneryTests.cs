@@ -83,7 +83,7 @@ public class PhotoAndSceneryTests
         World.Reset();
         World.Load("MainmenuGarage");
         World.Frames(5);
-        UICamera.Click(GameObject.Find("UI Root/GarageGUI/Photo"));
+        UICamera.Click(GameObject.Find("UI Root/GarageIcon/Photo"));
         World.Frames(2);
         Assert.NotNull(DirectorGarage.instance);
         UICamera.Click(GameObject.Find("UI Root/GaragePhoto/Photo"));

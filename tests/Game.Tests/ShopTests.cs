@@ -79,9 +79,9 @@ public class ShopTests
         Garage();
         GoogleIAB.OwnedPurchases.Add(new GooglePurchase { productId = "godzilla", orderId = "o1", originalJson = "{\"productId\":\"godzilla\"}" });
         World.Serve("get_purchased_products", "{\"Products\":[{\"ProductID\":\"godzilla\",\"Status\":1}],\"Error\":\"\"}");
-        GameObject restore = Commands.Find("GarageGUI").transform.Find("RestoreInApp").gameObject;
+        GameObject restore = Commands.Find("GarageIcon").transform.Find("RestoreInApp").gameObject;
         restore.SetActive(true);
-        GarageTests.Click("GarageGUI/RestoreInApp");
+        GarageTests.Click("GarageIcon/RestoreInApp");
         World.Until(() => Locked("Godzilla") == "false");
         World.Until(() => World.Server.Received.Any(r => r.Contains("verify_reciepts.jsp") && r.Contains("godzilla")));
         Assert.Equal("true", Locked("BlackPanther"));
@@ -91,7 +91,7 @@ public class ShopTests
     public void AnUnpaidNosPurchaseAddsNoNos()
     {
         Garage();
-        GarageTests.Click("GarageGUI/BuyNos");
+        GarageTests.Click("GarageIcon/BuyNos");
         GarageTests.Click("BuyNosGUI/Buy");
         UntilMessage("Purchase failed");
         Assert.Equal(0, PlayerPrefsWrapper.GetInt("NOS", 0));
@@ -102,10 +102,10 @@ public class ShopTests
     {
         Garage();
         World.Serve("get_product_bundles", "{\"bundles\":[{\"id\":\"monster_pack\",\"items\":[\"Godzilla\",\"BlackPanther\"],\"available\":true}],\"error\":\"\"}");
-        World.Until(() => GarageTests.Shown("GarageGUI/Bundles"));
+        World.Until(() => GarageTests.Shown("GarageIcon/Bundles"));
         GarageTests.Click("CarPanel/Next");
         Assert.True(GarageTests.Shown("Shop/BundleOffer"));
-        GarageTests.Click("GarageGUI/Bundles");
+        GarageTests.Click("GarageIcon/Bundles");
         Assert.True(GarageTests.Shown("table/Bundle(Clone)/Buy"));
         GarageTests.Click("table/Bundle(Clone)/Buy");
         UntilMessage("Purchase failed: unpaid: purchase of monster_pack");
