@@ -64,9 +64,6 @@ public static partial class Scenes
 		Make.Opener("LeaderBoardButton", social, "LeaderBoard");
 		Make.Opener("ScoresButton", social, "telvabex_leaderBoard");
 		Make.Opener("AdminButton", social, "AdminPanel");
-
-		// Reward and prize buttons (CarButton) take clicks only while the garage's camera rotator is there.
-		if (Object.FindObjectOfType<CameraRotate>() == null) Make.Obj("CameraRotate", null, typeof(CameraRotate));
 	}
 
 	static ReviewPage SocialReviewPanel(GameObject parent)
