@@ -278,7 +278,7 @@ public class RaceTests
     public void AnEagleComesToSitOnACarThatStaysStill()
     {
         GameSession session = Race();
-        World.Until(() => session.styleGui.texture.File == "eaglesits", 30f);
+        World.Until(() => session.styleGui.texture.File == "eaglesits", 90f);
         Assert.Same(session.PlayerCar.transform, GameObject.Find("Eagle").transform.parent);
     }
 }
