@@ -1,72 +1,22 @@
 using UnityEngine;
-using System.Collections;
-using System.IO;
-using System;
 
 /// <summary>
 /// A press of the axle button: the car's axle tool (AxleSupport) is switched on or off. The toggle is its own undo, so seeking backwards toggles again.
 /// </summary>
-public class AxleButtonAction : GameAction
+public class AxleButtonAction : CarToggleButtonAction
 {
-    internal int CarId;
-
-    NetworkRigidbody car;
-
     public AxleButtonAction()
     {
         this.TypeId = (ushort)GameActionsId.AXLE;
     }
 
-    public override void Write(BinaryWriter w)
-    {
-        base.Write(w);
-        w.Write(CarId);
-    }
-
-    public override void Read(BinaryReader r, float version)
-    {
-        base.Read(r, version);
-        CarId = r.ReadInt32();
-    }
-
-    public override int GetMemSize()
-    {
-        return base.GetMemSize() + GameSessionUtil.GetMemSize(CarId);
-    }
-
-    public override string WriteDebug()
-    {
-        return base.WriteDebug() + "CarId : " + CarId + Environment.NewLine;
-    }
-
     public override GameAction Copy()
     {
-        return new AxleButtonAction()
-        {
-            TimeStart = TimeStart,
-            TimeEnd = TimeEnd,
-            CarId = CarId,
-        };
+        return CopyTo(new AxleButtonAction());
     }
 
-    public override IEnumerator Apply(GameSession session, bool invokedByUser = true)
+    protected override void Toggle(NetworkRigidbody car)
     {
-        Start(session, true);
-        yield break;
-    }
-
-    public override void Start(GameSession session, bool forward)
-    {
-        if (car == null)
-        {
-            car = session.cars.Find(x => x != null && x.sessionId == CarId);
-        }
-        if (car == null)
-        {
-            Debug.LogError("unable to find car " + CarId);
-            return;
-        }
-
         AxleSupport target = car.GetComponent<AxleSupport>();
         if (target != null)
         {

@@ -1,72 +1,22 @@
 using UnityEngine;
-using System.Collections;
-using System.IO;
-using System;
 
 /// <summary>
 /// A press of the vanish button: the car (CarVanish) disappears or comes back. The toggle is its own undo, so seeking backwards toggles again.
 /// </summary>
-public class VanishButtonAction : GameAction
+public class VanishButtonAction : CarToggleButtonAction
 {
-    internal int CarId;
-
-    NetworkRigidbody car;
-
     public VanishButtonAction()
     {
         this.TypeId = (ushort)GameActionsId.VANISH;
     }
 
-    public override void Write(BinaryWriter w)
-    {
-        base.Write(w);
-        w.Write(CarId);
-    }
-
-    public override void Read(BinaryReader r, float version)
-    {
-        base.Read(r, version);
-        CarId = r.ReadInt32();
-    }
-
-    public override int GetMemSize()
-    {
-        return base.GetMemSize() + GameSessionUtil.GetMemSize(CarId);
-    }
-
-    public override string WriteDebug()
-    {
-        return base.WriteDebug() + "CarId : " + CarId + Environment.NewLine;
-    }
-
     public override GameAction Copy()
     {
-        return new VanishButtonAction()
-        {
-            TimeStart = TimeStart,
-            TimeEnd = TimeEnd,
-            CarId = CarId,
-        };
+        return CopyTo(new VanishButtonAction());
     }
 
-    public override IEnumerator Apply(GameSession session, bool invokedByUser = true)
+    protected override void Toggle(NetworkRigidbody car)
     {
-        Start(session, true);
-        yield break;
-    }
-
-    public override void Start(GameSession session, bool forward)
-    {
-        if (car == null)
-        {
-            car = session.cars.Find(x => x != null && x.sessionId == CarId);
-        }
-        if (car == null)
-        {
-            Debug.LogError("unable to find car " + CarId);
-            return;
-        }
-
         CarVanish target = car.GetComponent<CarVanish>();
         if (target != null)
         {

@@ -17,11 +17,12 @@ public class ReplayTests : IDisposable
     {
         var data = new GameSessionData { name = "every", lastBallHitTime = 3.5f };
         int k = 1;
-        foreach (Type t in typeof(GameAction).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(GameAction))).OrderBy(t => t.Name))
+        foreach (Type t in typeof(GameAction).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(GameAction)) && !t.IsAbstract).OrderBy(t => t.Name))
         {
             var a = (GameAction)Activator.CreateInstance(t);
             a.TimeStart = k; a.TimeEnd = k + 0.5f;
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            for (Type d = t; d != typeof(GameAction); d = d.BaseType)
+            foreach (FieldInfo f in d.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
                 k++;
                 object v = f.FieldType == typeof(int) ? k : f.FieldType == typeof(float) ? k + 0.25f : f.FieldType == typeof(double) ? k + 0.5
