@@ -80,7 +80,8 @@ public static class Commands
         Program.Frames(1);
     }
 
-    /// <summary>The screen as text: the active objects that carry UI, with each label's and input's text.</summary>
+    /// <summary>The screen as text: the active objects that carry UI, with each label's and input's text. Rows the game hides
+    /// by a zero height scale are left out, as they don't show.</summary>
     public static string Show()
     {
         var sb = new StringBuilder();
@@ -92,7 +93,7 @@ public static class Commands
 
     static void Print(Transform t, int depth, StringBuilder sb)
     {
-        if (!t.gameObject.activeInHierarchy) return;
+        if (!t.gameObject.activeInHierarchy || t.localScale.y == 0) return;
         sb.Append(new string(' ', depth * 2)).Append(t.name);
         UILabel label = t.GetComponent<UILabel>();
         if (label != null && label.enabled) sb.Append(" \"").Append(label.text).Append('"');

@@ -97,11 +97,12 @@ namespace GameServer
                 if (parts[0] == "IMLogin" && (user = Field(json, "userID")) != null) users[user] = ws;
                 if (parts[0] == "IMMessage")
                 {
-                    // As the IM server does: stamped with its sender and time (ms), relayed to "to" and echoed to the sender.
+                    // As the IM server does: stamped with its sender and time (ms), echoed to the sender, then relayed to "to"
+                    // (so the sender has it before any answer).
                     string to = Field(json, "to");
                     message = "IMMessage:" + Stamp(json, user);
-                    if (to != null && users.TryGetValue(to, out var target) && target != ws) await Send(target, message);
                     await Send(ws, message);
+                    if (to != null && users.TryGetValue(to, out var target) && target != ws) await Send(target, message);
                 }
                 string answers = Path.Combine(dataDir, "im", parts[0] + ".txt");
                 if (File.Exists(answers))

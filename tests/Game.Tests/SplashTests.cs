@@ -10,16 +10,17 @@ public class SplashTests : IDisposable
     public void Dispose()
     {
         PlayGamesPlatform.TestSignedIn = false;
+        Environment.SetEnvironmentVariable("GAME_PLAYER", null);
         PlayGamesPlatform.Instance.SignOut();
         ConfigFile.UserId = "";
     }
 
     /// <summary>A fresh world, signed out, with the splash's statics as at launch.</summary>
-    static void Start(bool signedIn = false)
+    static void Start()
     {
         World.Reset();
         PlayGamesPlatform.Instance.SignOut();
-        PlayGamesPlatform.TestSignedIn = signedIn;
+        PlayGamesPlatform.TestSignedIn = false;
         NetworkChecker.StartedOffline = false;
         ConfigFile.UserId = "";
         ConfigFile.IOSUnderReview = false;
@@ -94,15 +95,16 @@ public class SplashTests : IDisposable
     }
 
     [Fact]
-    public void ASignedInPlayerHasTheIdTheServerVerifies()
+    public void TheDevicesPlayerSignsInWithTheIdTheServerVerifies()
     {
-        Start(signedIn: true);
+        Start();
+        Environment.SetEnvironmentVariable("GAME_PLAYER", "g0123:Driver");
         World.Serve("verify_id", "{\"userID\":\"g77\"}");
         Boot("{\"Variables\":{}}");
         Run(() => Engine.LoadedLevelName == "MainmenuGarage" && PlayerPrefs.GetInt("lastTimeLoggedIn", 0) == 1);
-        Assert.Contains("token=" + PlayGamesPlatform.TestToken + "&userID=" + PlayGamesPlatform.TestUserId, Received("verify_id.jsp"));
+        Assert.Contains("&userID=g0123&", Received("verify_id.jsp"));
         Assert.Equal("g77", ConfigFile.UserId);
-        Assert.Equal(PlayGamesPlatform.TestUserName, PlayerPrefsWrapper.GetString("playerName"));
+        Assert.Equal("Driver", PlayerPrefsWrapper.GetString("playerName"));
     }
 
     [Fact]

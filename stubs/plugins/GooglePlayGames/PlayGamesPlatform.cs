@@ -1,6 +1,7 @@
 // Stands in for Google Play Games for Unity (namespace GooglePlayGames): PlayGamesPlatform.Activate makes it
-// the Social platform, Instance, SignOut. There is no Google account here: the player is not signed in and
-// Authenticate answers false, unless a test's own call sets TestSignedIn (with TestUserId/TestUserName/TestToken).
+// the Social platform, Instance, SignOut. This device's account comes from the setting GAME_PLAYER ("<id>:<name>"):
+// set, Authenticate signs that player in; unset, there is no account and Authenticate answers false, unless a test's own
+// call sets TestSignedIn (with TestUserId/TestUserName/TestToken).
 // GetToken gives the signed-in player's token, or an empty string while nobody is signed in.
 using System;
 using UnityEngine;
@@ -19,13 +20,19 @@ namespace GooglePlayGames
 		sealed class LocalUser : ILocalUser
 		{
 			public bool signedIn;
-			public string id { get { return signedIn ? TestUserId : string.Empty; } }
-			public string userName { get { return signedIn ? TestUserName : string.Empty; } }
+			public string playerId, playerName, token;
+			public string id { get { return signedIn ? playerId : string.Empty; } }
+			public string userName { get { return signedIn ? playerName : string.Empty; } }
 			public bool authenticated { get { return signedIn; } }
 
 			public void Authenticate(Action<bool> callback)
 			{
-				signedIn = TestSignedIn;
+				string account = Environment.GetEnvironmentVariable("GAME_PLAYER") ?? string.Empty;
+				int colon = account.IndexOf(':');
+				playerId = colon > 0 ? account.Substring(0, colon) : TestUserId;
+				playerName = colon > 0 ? account.Substring(colon + 1) : TestUserName;
+				token = colon > 0 ? "play-games-token-" + playerId : TestToken;
+				signedIn = colon > 0 || TestSignedIn;
 				if (callback != null) callback(signedIn);
 			}
 		}
@@ -48,6 +55,6 @@ namespace GooglePlayGames
 
 		public void SignOut() { user.signedIn = false; }
 
-		public string GetToken() { return user.signedIn ? TestToken : string.Empty; }
+		public string GetToken() { return user.signedIn ? user.token : string.Empty; }
 	}
 }
