@@ -11,6 +11,7 @@ public static partial class Prefabs
         Element("Button1", box, message_button_element.ElementType.Button1).AddComponent<BoxCollider>();
         Element("Button2", box, message_button_element.ElementType.Button2).AddComponent<BoxCollider>();
         Make.Input("Input", box);
+        Make.Input("Days", box);
         return box;
     }
 

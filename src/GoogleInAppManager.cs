@@ -87,6 +87,7 @@ public class GoogleInAppManager : MonoBehaviourGUI
 
 				debugLabel = "product not found: " + pID;
 
+				GuiManager.DestroyLastProgress();
 				GuiManager.DestroyOkMessage();
 				GuiManager.ShowGoogleInAppDebugLabel(gameObject, debugLabel);
 			}

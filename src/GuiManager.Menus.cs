@@ -14,8 +14,8 @@ using UnityEngine;
 /// Message boxes are made from the "MessageBox" prefab: its message_button_element children (or
 /// ok_cancel_message_element children) are the message and the two buttons, and an optional UIInput
 /// takes text. A button press forwards the caller's command(s) to the sender object (with the typed
-/// text for input boxes); message_button_element then closes the box. Waiting popups are made from
-/// the "ProgressMessage" prefab and closed with DestroyLastProgress.
+/// text for input boxes); message_button_element then closes the box. The one waiting popup is made
+/// from the "ProgressMessage" prefab and closed with DestroyLastProgress.
 /// </summary>
 public class GuiManager : MonoBehaviour
 {
@@ -31,7 +31,7 @@ public class GuiManager : MonoBehaviour
 
 	static List<Entry> guiStack = new List<Entry>();
 	static List<Message> messages = new List<Message>();
-	static List<GameObject> progresses = new List<GameObject>();
+	static GameObject progress;
 
 	/// <summary>
 	/// On a message box: keeps who to tell and what, and forwards the button presses.
@@ -193,15 +193,12 @@ public class GuiManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Opens the screen prefab named gui on top of the current ones, placed under the object named
-	/// parent when there is one.
+	/// Opens the screen prefab named gui on top of the current ones (the screen named parent is
+	/// kept under it), as its own root.
 	/// </summary>
 	public static GameObject PushGui(string gui, string parent)
 	{
-		GameObject go = CreatePrefabCommand.Do(new string[] { gui }, AddToPoolProperty.AddType.AddStack, Pool, parent ?? string.Empty);
-		placeUnder(go, findParent(parent));
-		placeUnder(go, uiRoot);
-		return go;
+		return CreatePrefabCommand.Do(new string[] { gui }, AddToPoolProperty.AddType.AddStack, Pool, parent ?? string.Empty);
 	}
 
 	/// <summary>
@@ -290,22 +287,16 @@ public class GuiManager : MonoBehaviour
 	#region progress
 
 	/// <summary>
-	/// A waiting popup with text and no buttons; the same text already showing is reused.
+	/// The waiting popup, text and no buttons: there is one, and a new text replaces the text of
+	/// the one open.
 	/// </summary>
 	public static GameObject ShowProgress(string text)
 	{
-		progresses.RemoveAll(p => p == null);
-		foreach (GameObject p in progresses)
-		{
-			if (p.GetComponentInChildren<UILabel>() != null && p.GetComponentInChildren<UILabel>().text == text)
-				return p;
-		}
-		GameObject go = instantiate(ProgressPrefab, null);
-		if (go == null)
-			return null;
-		setLabel(go, text);
-		progresses.Add(go);
-		return go;
+		if (progress == null)
+			progress = instantiate(ProgressPrefab, null);
+		if (progress != null)
+			setLabel(progress, text);
+		return progress;
 	}
 
 	public static GameObject ShowPleaseWait(GameObject sender)
@@ -351,16 +342,13 @@ public class GuiManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Closes the newest waiting popup still open.
+	/// Closes the waiting popup.
 	/// </summary>
 	public static void DestroyLastProgress()
 	{
-		progresses.RemoveAll(p => p == null);
-		if (progresses.Count == 0)
-			return;
-		GameObject last = progresses[progresses.Count - 1];
-		progresses.RemoveAt(progresses.Count - 1);
-		Destroy(last);
+		if (progress != null)
+			Destroy(progress);
+		progress = null;
 	}
 
 	#endregion
@@ -506,9 +494,9 @@ public class GuiManager : MonoBehaviour
 	// Confirmations: the first button sends the named callback(s) to the sender; a callback a
 	// sender lacks is skipped, so one box serves each of its callers.
 
-	public static GameObject ShowAddFriendMessage(GameObject sender, string name)
+	public static GameObject ShowAddFriendMessage(GameObject sender, string message)
 	{
-		return showYesNo(sender, "Add " + name + " as a friend?", new string[] { "_DoAddFriendOK", "OnAddFriendAccepted" }, "OnAddFriendRejected");
+		return showYesNo(sender, message, new string[] { "_DoAddFriendOK", "OnAddFriendAccepted" }, "OnAddFriendRejected");
 	}
 
 	public static GameObject ShowInviteMessage(GameObject sender, string name)

@@ -378,6 +378,7 @@ void Start(){
 		
 		bool serverOn = EncryptedPlayerPrefs.GetString("IsServerOn", "true") == "true";
 		if(!serverOn)  {
+			GuiManager.DestroyLastProgress();
 			GuiManager.ShowServerNotRespondingTryLater(gameObject);
 			yield break;
 		}

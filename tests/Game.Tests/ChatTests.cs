@@ -238,6 +238,8 @@ public class ChatTests : IDisposable
 
         var cy = new Peer("cy");
         cy.Client.SendPrivateMessage("me", new AddFriendMessage { Sender = "Cy", Message = "Cy wants to add you as friend" });
+        World.Until(() => Box("Cy wants to add you as friend"));
+        Assert.Equal("Cy wants to add you as friend", Commands.Find("MessageBox/Message/Label").GetComponent<UILabel>().text);
         Yes("Cy wants to add you as friend");
         Assert.True(cy.Heard<AddFriendMessage>(m => m.Accept).Message == Chat.UserName + " accepted your friend request");
 

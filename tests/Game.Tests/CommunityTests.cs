@@ -232,6 +232,9 @@ public class CommunityTests : IDisposable
 		Assert.NotNull(Find(shown));
 		Assert.Single(new[] { "Owner", "Member", "Default" }, r => Find("ProfileRewardsGui/ClubReward/" + r + "Reward") != null);
 		if (owner == "me") Assert.Equal(20, Find("ClubReward/Progress").GetComponent<progressBarGUI>().progress);
+		Open("ClubReward/Close");
+		Assert.Null(Find("ProfileRewardsGui"));
+		Assert.NotNull(Find("ProfileButton"));
 	}
 
 	[Fact]
@@ -317,9 +320,10 @@ public class CommunityTests : IDisposable
 		Assert.EndsWith("&playerID=p9&giftBan=true", Sent("player_inspect_action.jsp")[0]);
 		Commands.Click("AdminPanel/PmBan");
 		Commands.Type("MessageBox/Input", "Spam");
+		Commands.Type("MessageBox/Days", "3");
 		Commands.Click("MessageBox/Button1");
 		World.Until(() => Sent("player_inspect_action.jsp").Length == 2);
-		Assert.EndsWith("&playerID=p9&pmBan=true&period=86400000&reason=spam", Sent("player_inspect_action.jsp")[1]);
+		Assert.EndsWith("&playerID=p9&pmBan=true&period=259200000&reason=spam", Sent("player_inspect_action.jsp")[1]);
 		Assert.NotNull(Find("PmBan/enable"));
 
 		Serve("player_inspect", "{'error':'no such player'}");

@@ -40,6 +40,7 @@ public class ShopTests
         GarageTests.Click("CarPanel/Next");
         GarageTests.Click("Shop/Locked/Buy");
         UntilMessage("Purchase failed: unpaid");
+        Assert.Null(Commands.Find("ProgressMessage"));
         Assert.Equal("true", Locked("BlackPanther"));
         Assert.True(GarageTests.Shown("Shop/Locked"));
         Assert.Equal("NissanPatrol", PlayerPrefsWrapper.GetString("car_body_model"));
@@ -53,6 +54,7 @@ public class ShopTests
         GarageTests.Click("CarPanel/Next");
         GarageTests.Click("Shop/Locked/Buy");
         UntilMessage("The server is not responding");
+        Assert.Null(Commands.Find("ProgressMessage"));
         Assert.Empty(GoogleIAB.OwnedPurchases);
     }
 
@@ -94,6 +96,7 @@ public class ShopTests
         GarageTests.Click("GarageIcon/BuyNos");
         GarageTests.Click("BuyNosGUI/Buy");
         UntilMessage("Purchase failed");
+        Assert.Null(Commands.Find("ProgressMessage"));
         Assert.Equal(0, PlayerPrefsWrapper.GetInt("NOS", 0));
     }
 
@@ -109,6 +112,7 @@ public class ShopTests
         Assert.True(GarageTests.Shown("table/Bundle(Clone)/Buy"));
         GarageTests.Click("table/Bundle(Clone)/Buy");
         UntilMessage("Purchase failed: unpaid: purchase of monster_pack");
+        Assert.Null(Commands.Find("ProgressMessage"));
     }
 
     [Fact]
