@@ -80,13 +80,15 @@ public static class Commands
         Program.Frames(1);
     }
 
-    /// <summary>The screen as text: the active objects that carry UI, with each label's and input's text.</summary>
+    /// <summary>The screen as text: the active objects that carry UI, with each label's and input's text; then the sound sources with a clip.</summary>
     public static string Show()
     {
         var sb = new StringBuilder();
         foreach (var root in Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).OrderBy(t => t.name))
             if (root.GetComponentsInChildren<UIWidget>().Length > 0 || root.GetComponentsInChildren<UICamera>().Length > 0)
                 Print(root, 0, sb);
+        foreach (var a in Object.FindObjectsOfType<AudioSource>().Where(a => a.clip != null).OrderBy(a => a.name))
+            sb.Append("sound ").Append(a.name).Append(" \"").Append(a.clip.name).Append("\" at volume ").Append(a.volume.ToString(CultureInfo.InvariantCulture)).AppendLine();
         return sb.ToString();
     }
 

@@ -271,6 +271,11 @@ public class ChatManager : MonoBehaviour, IChatClientListener
 	private bool connected;
 	public void DoSend(string channelName, string msg)
 	{
+		if(ChatFilter.Instance != null)
+		{
+			msg = ChatFilter.Instance.ProcessText(msg);
+		}
+						
 		if(lastMessage != null)
 		{
 			if(lastMessage.Message.Equals(msg) && !msg.Contains("[00FF00]has joined the room!") && !msg.Contains("[FF0000]has left the room!"))
@@ -287,11 +292,6 @@ public class ChatManager : MonoBehaviour, IChatClientListener
 			}
 		}
 		
-		if(ChatFilter.Instance != null)
-		{
-			msg = ChatFilter.Instance.ProcessText(msg);
-		}
-						
 		lastMessage = new ChatHistory()
 		{
 			Message = msg,

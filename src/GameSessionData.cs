@@ -186,6 +186,21 @@ public class GameSessionData
             act.Read(r, version);
             return act;
         }
+        if (type == 22)
+        {
+            act.Read(r, version);
+            return act;
+        }
+        if (type == 23)
+        {
+            act.Read(r, version);
+            return act;
+        }
+        if (type == 24)
+        {
+            act.Read(r, version);
+            return act;
+        }
         if (type == 25)
         {
             act = new FreeWillyWindowAction();
@@ -203,6 +218,30 @@ public class GameSessionData
         if (type == 27)
         {
             act = new TyreHealthAction();
+            act.Read(r, version);
+            return act;
+        }
+
+        if (type == 28)
+        {
+            act.Read(r, version);
+            return act;
+        }
+
+        if (type == 29)
+        {
+            act.Read(r, version);
+            return act;
+        }
+
+        if (type == 30)
+        {
+            act.Read(r, version);
+            return act;
+        }
+
+        if (type == 31)
+        {
             act.Read(r, version);
             return act;
         }

@@ -300,10 +300,11 @@ public class MyClub : MonoBehaviour {
 
 	/// <summary>
 	/// Runs the settings or home step first, then reloads the member leaderboard again at the end.
+	/// The page stays hidden while no club is joined, so a club left is no longer shown.
 	/// </summary>
 	void ShowClubPage(){
 		eventPage.SetActive(false);
-    	clubPage.SetActive(true);
+    	clubPage.SetActive(DriftClubManager.instance.joinedClub != null);
 
 		if(showClubSettings){
 			ShowClubSettings();
