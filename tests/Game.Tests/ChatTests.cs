@@ -157,8 +157,8 @@ public class ChatTests : IDisposable
     {
         Garage();
         var bob = new Peer("bob", "Global");
-        Chat.DoSend("Global", "hi");
-        Chat.DoSend("Global", "hi");
+        Chat.DoSend("Global", "hi stupid");
+        Chat.DoSend("Global", "hi stupid");
         Chat.DoSend("Global", "ho");
         Chat.lastMessage.Time = DateTime.Now.AddSeconds(-6);
         Chat.DoSend("Global", "ho");
@@ -166,7 +166,7 @@ public class ChatTests : IDisposable
         Chat.DoSend("Global", "[00FF00]has joined the room!");
         bob.Heard<ChatMessage>(m => m.Message == "[00FF00]has joined the room!");
         World.Frames(5);
-        Assert.Equal(new[] { 1, 2, 2 }, new[] { bob.Count("hi"), bob.Count("ho"), bob.Count("[00FF00]has joined the room!") });
+        Assert.Equal(new[] { 1, 2, 2 }, new[] { bob.Count("hi ******"), bob.Count("ho"), bob.Count("[00FF00]has joined the room!") });
     }
 
     [Fact]

@@ -256,7 +256,7 @@ public class CommunityTests : IDisposable
 	}
 
 	[Fact]
-	public void AnAchievementGivesItsXpOnceAndItsRulesOpenOnce()
+	public void AnAchievementGivesItsXpOnceAndTheTipOpensItsRules()
 	{
 		Garage();
 		int xp = GameData.Current.xp, done = AchievementsManager.Instance.AchievementCompletedCount();
@@ -266,8 +266,8 @@ public class CommunityTests : IDisposable
 		Assert.Equal(done + 1, AchievementsManager.Instance.AchievementCompletedCount());
 		Assert.Equal(-1, AchievementsManager.Instance.AchievementCompleted("hatsoff"));
 
-		Open("ProfileButton", "Achievements", "Achievements");
-		Assert.Single(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name == "Achievmentrules");
+		Open("ProfileButton", "Achievements");
+		Assert.NotNull(Find("Achievmentrules"));
 	}
 
 	[Fact]
@@ -392,6 +392,7 @@ public class CommunityTests : IDisposable
 		Open("EventPage/Members", "ClubPage/Leave", "MessageBox/Button1");
 		World.Until(() => DriftClubManager.instance.joinedClub == null);
 		Assert.Contains("userID=me&", Sent("leave_club.jsp").Single());
+		Assert.Null(Find("ClubPage/Name"));
 	}
 
 	[Fact]

@@ -46,7 +46,7 @@ public class LanguageTests : IDisposable
         UICamera.Click(GameObject.Find("UI Root/SettingsButton"));
         World.Frames(2);
         var title = GameObject.Find("UI Root/SettingsGUI/Title").GetComponent<UILabelDynamic>();
-        title.TextKey = "Time Trial";
+        Assert.Equal("Settings", title.Label.text);
         Assert.False(title.Label.mFixArabic);
         // A plain label laid out per language by LocalizeContainer.
         var back = GameObject.Find("UI Root/SettingsGUI/Back/Label");
@@ -63,8 +63,8 @@ public class LanguageTests : IDisposable
         skin.fonts = new[] { new UILabelSkin.FontsAtlas { language = LanguageCode.AR, font = "Main" } };
         skin.AssignDataToLabel(news, "Soccer Arena", "");
         Assert.True(news.mFixArabic);
-        Assert.Equal("Soccer Arena", news.text);
-        Assert.Equal("Time Trial", title.Label.text);
+        Assert.Equal("ملعب كرة القدم", news.text);
+        Assert.Equal("الإعدادات", title.Label.text);
         Assert.Equal(UIWidget.Pivot.Right, back.GetComponent<UILabel>().pivot);
         Assert.Equal(200f, back.transform.localPosition.x);
         Assert.Equal("Back", back.GetComponent<UILabel>().text);
@@ -72,6 +72,7 @@ public class LanguageTests : IDisposable
         // A language with no layout of its own falls back to the English one.
         Choose(GameObject.Find("UI Root/SettingsGUI/Language"), "RU");
         Assert.Equal(0f, back.transform.localPosition.x);
+        Assert.Equal("Настройки", title.Label.text);
         Assert.False(GameObject.Find("UI Root/SettingsGUI/Language").GetComponent<UIPopupList>().isOpen);
     }
 
@@ -84,12 +85,11 @@ public class LanguageTests : IDisposable
     public void KeysAndSentencesAreLookedUpInTheTable()
     {
         World.Reset();
-        Assert.Equal("Not Enough Money", Translations.Get("Not Enough Money", LanguageCode.EN));
-        Assert.Equal("Hard", Translations.Get("Hard", LanguageCode.AR));
-        Assert.Equal("Hard", Translations.Get("Hard", LanguageCode.RU));
-        Assert.Equal("Free Mode 3", Translations.Get("_tFree Modet_ _s3s_", LanguageCode.EN));
+        Assert.Equal("لا يكفي المال", Translations.Get("Not Enough Money", LanguageCode.AR));
+        Assert.Equal("Сложно", Translations.Get("Hard", LanguageCode.RU));
+        Assert.Equal("Свободный режим 3", Translations.Get("_tFree Modet_ _s3s_", LanguageCode.RU));
         Assert.Equal("Points : 40", Translations.Get("Points : 40", LanguageCode.EN));
-        Assert.Equal("OK", Translations.Translate("OK", LanguageCode.AR));
+        Assert.Equal("موافق", Translations.Translate("OK", LanguageCode.AR));
     }
 
     [Fact]

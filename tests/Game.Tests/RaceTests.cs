@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -236,11 +237,16 @@ public class RaceTests
         GameSession session = Race();
         int hits = GameData.Current.GetCount("TigerHits");
         Transform tiger = session.PlayerCar.transform.Find("Tiger");
-        Assert.True(tiger.animation.IsPlaying("sit_idle1_Right") || tiger.animation.IsPlaying("sit_idle3_Right") || tiger.animation.isPlaying);
+        // Before any click it idles through its cycle in order.
+        string[] cycle = { "sit_idle1_Right", "sit_idle3_Right", "RightToLeft", "sit_idle1_Left", "sit_idle3_Left", "LeftToRight" };
+        var seen = new List<string>();
+        World.Until(() => { string c = cycle.FirstOrDefault(tiger.animation.IsPlaying); if (c != null && !seen.Contains(c)) seen.Add(c); return seen.Count == 3; });
+        int first = Array.IndexOf(cycle, seen[0]);
+        Assert.Equal(new[] { cycle[(first + 1) % 6], cycle[(first + 2) % 6] }, seen.Skip(1));
         tiger.Find("WindowLeft").SendMessage("OnMouseDown");
         tiger.Find("WindowLeft").SendMessage("OnMouseDown");
-        World.Until(() => tiger.animation.IsPlaying("sit_windowOut_SitToIdle_Left"));
         Assert.Equal("tigerhits", session.styleGui.texture.File);
+        World.Until(() => tiger.animation.IsPlaying("sit_windowOut_SitToIdle_Left"));
         Assert.Equal(hits + 1, GameData.Current.GetCount("TigerHits"));
     }
 

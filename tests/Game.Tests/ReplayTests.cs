@@ -75,7 +75,7 @@ public class ReplayTests : IDisposable
     /// <summary>A cut file, an action id no class has, an empty file: refused with the reader's error, and deleted.</summary>
     [Theory]
     [InlineData("cut", "EndOfStreamException")]
-    [InlineData("unknown id", "not able to read type 22")]
+    [InlineData("unknown id", "not able to read type 32")]
     [InlineData("empty", "EndOfStreamException")]
     public void ADamagedReplayFileIsRefusedWithItsError(string damage, string error)
     {
@@ -84,7 +84,7 @@ public class ReplayTests : IDisposable
         data.actions.AddLast(new SessionStartAction { TimeStart = 1 });
         byte[] bytes = data.Write();
         if (damage == "cut") bytes = bytes.Take(bytes.Length - 3).ToArray();
-        if (damage == "unknown id") bytes[bytes.Length - 10] = 22; // the action's id, before its two times
+        if (damage == "unknown id") bytes[bytes.Length - 10] = 32; // the action's id, before its two times
         if (damage == "empty") bytes = new byte[0];
         string path = Path.Combine(Application.persistentDataPath, "replay0.dat");
         File.WriteAllBytes(path, bytes);

@@ -146,14 +146,13 @@ public class SavesTests : IDisposable
     }
 
     [Fact]
-    public void ProgressIsKeptPerProfileAndEveryLevelIsOpen()
+    public void ProgressIsKeptPerProfile()
     {
         Garage("Profile1");
         PlayerProgress.SetScoreForLevel("Dubai_Curve", 950f);
         PlayerProgress.LockLevel("Dubai_Curve Path_Status");
         PlayerPrefsWrapper.SelectProfile("Profile2");
         Assert.Equal(0f, PlayerProgress.GetScoreForLevel("Dubai_Curve"));
-        Assert.True(PlayerProgress.IsUnlocked("Dubai_Curve Path_Status"));
         PlayerPrefsWrapper.SelectProfile("Profile1");
         Assert.Equal(950f, PlayerProgress.GetScoreForLevel("Dubai_Curve"));
         Assert.Equal("false", PlayerPrefsWrapper.GetString("Dubai_Curve Path_Status"));

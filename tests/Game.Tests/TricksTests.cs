@@ -6,6 +6,9 @@ public class TricksTests
 {
     static string Shown(GameSession session) { return session.styleGui.label.text + " " + session.styleGui.texture.File; }
 
+    /// <summary>Counts the off-road messages the checker forwards to it.</summary>
+    sealed class OutListener : MonoBehaviour { public int times; void OnCarOutTheRoad() { times++; } }
+
     [Fact]
     public void AJumpShowsItsAirTimeAndScoresItOnLanding()
     {
@@ -94,9 +97,12 @@ public class TricksTests
         var check = session.PlayerCar.GetComponent<OutOfRoadChecking>();
         var sand = new GameObject("Sand", typeof(BoxCollider)).collider;
         sand.sharedMaterial = new PhysicMaterial { name = "Sand" };
+        var told = new GameObject("Listener").AddComponent<OutListener>();
+        check.forwardOnOutTo = new[] { told.gameObject };
         foreach (WheelCollider wheel in session.PlayerCar.GetComponentsInChildren<WheelCollider>()) wheel.ground = sand;
-        World.Frames(2);
+        World.Frames(5);
         Assert.True(check.isOutOfRoad);
+        Assert.Equal(1, told.times);
     }
 
     [Fact]
