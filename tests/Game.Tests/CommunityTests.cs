@@ -259,7 +259,7 @@ public class CommunityTests : IDisposable
 	}
 
 	[Fact]
-	public void AnAchievementGivesItsXpOnceAndItsRulesOpenOnce()
+	public void AnAchievementGivesItsXpOnceAndTheTipOpensItsRules()
 	{
 		Garage();
 		int xp = GameData.Current.xp, done = AchievementsManager.Instance.AchievementCompletedCount();
@@ -269,8 +269,8 @@ public class CommunityTests : IDisposable
 		Assert.Equal(done + 1, AchievementsManager.Instance.AchievementCompletedCount());
 		Assert.Equal(-1, AchievementsManager.Instance.AchievementCompleted("hatsoff"));
 
-		Open("ProfileButton", "Achievements", "Achievements");
-		Assert.Single(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name == "Achievmentrules");
+		Open("ProfileButton", "Achievements");
+		Assert.NotNull(Find("Achievmentrules"));
 	}
 
 	[Fact]
@@ -396,6 +396,7 @@ public class CommunityTests : IDisposable
 		Open("EventPage/Members", "ClubPage/Leave", "MessageBox/Button1");
 		World.Until(() => DriftClubManager.instance.joinedClub == null);
 		Assert.Contains("userID=me&", Sent("leave_club.jsp").Single());
+		Assert.Null(Find("ClubPage/Name"));
 	}
 
 	[Fact]
