@@ -69,18 +69,20 @@ public static class Commands
         Program.Frames(1);
     }
 
-    public static void Key(string name)
+    /// <summary>Presses a key, holds it for the seconds given after its name (one frame without), and releases it.</summary>
+    public static void Key(string arg)
     {
+        string[] parts = arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
         KeyCode key;
-        if (!Enum.TryParse(name, true, out key)) { Console.WriteLine("unknown key " + name); return; }
+        if (parts.Length == 0 || !Enum.TryParse(parts[0], true, out key)) { Console.WriteLine("unknown key " + arg); return; }
         Input.SetKey(key, true);
         UICamera.Key(key);
-        Program.Frames(1);
+        Program.Frames(parts.Length > 1 ? Math.Max(1, (int)(float.Parse(parts[1], CultureInfo.InvariantCulture) / Program.FrameTime)) : 1);
         Input.SetKey(key, false);
         Program.Frames(1);
     }
 
-    /// <summary>The screen as text: the active objects that carry UI, with each label's and input's text.</summary>
+    /// <summary>The screen as text: the active objects that carry UI, with each label's and input's text and each body's place.</summary>
     public static string Show()
     {
         var sb = new StringBuilder();
@@ -98,6 +100,7 @@ public static class Commands
         if (label != null && label.enabled) sb.Append(" \"").Append(label.text).Append('"');
         UIInput input = t.GetComponent<UIInput>();
         if (input != null) sb.Append(" [input: ").Append(input.text).Append(']');
+        if (t.GetComponent<Rigidbody>() != null) sb.Append(" at ").Append(t.position).Append(" heading ").Append(Mathf.RoundToInt(t.eulerAngles.y));
         sb.AppendLine();
         foreach (Transform c in t) Print(c, depth + 1, sb);
     }

@@ -1,8 +1,8 @@
 // The race scenes, the tracks of "trackslist" (ParkingDrift, Emirates, AirportDrift, SkiDubaiDrift, SoccerDrift): the
 // session object "MAIN" with its modes, the spawn and cone points, the cameras, the intro countdown, the in-race HUD
 // ("racingSystem"), the controls ("JSInGameMenu", which holds the GUIManager) with the pause menu, the boards
-// ("Scorring"), the performance menu, the timed track, the dune climb, the portal spawner, the supply point, a wall, the
-// AI cars, the eagle, the night's thunder, the arena's football, and the physics step (Unity's part).
+// ("Scorring"), the performance menu, the timed track, the dune climb, the ground, the portal spawner, the supply point, a
+// wall, the AI cars, the eagle, the night's thunder, the arena's football, and the physics step (Unity's part).
 using UnityEngine;
 
 public static partial class Scenes
@@ -50,7 +50,11 @@ public static partial class Scenes
         PerformanceMenu();
         TimedTrack();
         Dunes();
-        Make.Obj("PortalSpawner", null, typeof(PortalSpawner));
+        // The ground the casts hit (the stand-in's plane), on the layer the portals and cone locators drop onto.
+        var ground = Make.Obj("Ground", null, typeof(Collider));
+        ground.layer = Layer("ground");
+        Physics.ground = ground.collider;
+        Make.Obj("PortalSpawner", null, typeof(PortalSpawner)).GetComponent<PortalSpawner>().layerGround = 1 << ground.layer;
         var wall = Make.Obj("Wall", null, typeof(BoxCollider)).At3(new Vector3(12f, 1f, 0f));
         wall.layer = Layer("wall");
         wall.GetComponent<BoxCollider>().size = new Vector3(1f, 2f, 200f);

@@ -1,7 +1,7 @@
 // Stand-in for Physics.Simulate (the physics step), Collider.attachedRigidbody and BoxCollider's box: a plain world with
-// a flat ground at groundHeight and no other contacts. Each step moves every non-kinematic body by its velocity (slowed
-// by its drag) and keeps it on or above the ground; then each enabled box trigger that a solid box overlaps (one of
-// the two on a body) gets OnTriggerEnter (then OnTriggerStay each step, OnTriggerExit when they part), and the solid boxes of two bodies that
+// a flat ground at groundHeight and no other contacts. Each step its grounded wheels drive every non-kinematic body (Drive),
+// which then moves by its velocity (slowed by its drag) and stays on or above the ground; then each enabled box trigger that
+// a solid box overlaps (one of the two on a body) gets OnTriggerEnter (then OnTriggerStay each step, OnTriggerExit when they part), and the solid boxes of two bodies that
 // overlap get OnCollisionEnter/Stay/Exit (no response: they pass through), sent to the scripts of both objects and
 // of their bodies.
 using System.Collections.Generic;
@@ -65,6 +65,7 @@ namespace UnityEngine
             foreach (Rigidbody body in Object.FindObjectsOfType(typeof(Rigidbody)).Cast<Rigidbody>())
             {
                 if (body.isKinematic) continue;
+                Drive(body, step);
                 Vector3 v = body.velocity * (1f / (1f + body.drag * step));
                 Vector3 p = body.position + v * step;
                 if (p.y < groundHeight)
@@ -76,6 +77,29 @@ namespace UnityEngine
                 if (v != Vector3.zero) body.position = p;
             }
             UpdateContacts();
+        }
+
+        // The plainest drive, no tyre, grip or suspension: each grounded wheel's motorTorque pushes the body along its forward
+        // (force = torque / radius) and its brakeTorque holds back the forward speed, down to zero; a steered wheel d ahead of
+        // the body's centre turns it by speed * tan(steerAngle) / 2d a second (a car of wheelbase 2d), shared among the steered wheels.
+        static void Drive(Rigidbody body, float step)
+        {
+            Transform t = body.transform;
+            Vector3 forward = t.forward;
+            float speed = Vector3.Dot(body.velocity, forward), turn = 0f;
+            int steered = 0;
+            foreach (WheelCollider w in body.GetComponentsInChildren<WheelCollider>())
+            {
+                if (!w.enabled || !w.isGrounded) continue;
+                body.velocity += forward * (w.motorTorque / w.radius / body.mass * step);
+                float hold = w.brakeTorque / w.radius / body.mass * step;
+                body.velocity -= forward * Mathf.Clamp(Vector3.Dot(body.velocity, forward), -hold, hold);
+                float ahead = t.InverseTransformPoint(w.transform.position).z;
+                if (w.steerAngle == 0f || ahead == 0f) continue;
+                turn += speed * (float)System.Math.Tan(w.steerAngle * Mathf.Deg2Rad) / (2f * ahead);
+                steered++;
+            }
+            if (steered > 0) body.rotation = Quaternion.AngleAxis(turn / steered * Mathf.Rad2Deg * step, t.up) * body.rotation;
         }
 
         // Boxes of different bodies that overlap: a trigger and a solid box (one of them on a body) fire the trigger

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's physics: Rigidbody, Collider, BoxCollider, Collision, ContactPoint, Physics, ForceMode,
-// RigidbodyInterpolation and LayerMask. No simulation: bodies keep their state, forces change velocity, casts hit nothing.
+// RigidbodyInterpolation and LayerMask. Forces change velocity (the physics step is Physics.Simulate.cs); casts hit nothing
+// but the flat ground.
 using System;
 
 namespace UnityEngine
@@ -69,10 +70,22 @@ namespace UnityEngine
 
     public sealed partial class Physics
     {
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { hitInfo = new RaycastHit(); return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { hitInfo = new RaycastHit(); return false; }
-        public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = new RaycastHit(); return false; }
-        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = new RaycastHit(); return false; }
+        /// <summary>The collider the ground plane (at groundHeight) stands for, which a cast reports; null: the bare ground.</summary>
+        public static Collider ground;
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return SphereCast(ray.origin, 0f, ray.direction, out hitInfo, distance, ~0); }
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return SphereCast(origin, 0f, direction, out hitInfo, distance, ~0); }
+        public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float distance, int layerMask) { return SphereCast(ray.origin, radius, ray.direction, out hitInfo, distance, layerMask); }
+
+        // The only thing a cast can hit is the ground plane, from above: the sphere meets it once its centre is radius above it.
+        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
+        {
+            Vector3 dir = direction.normalized;
+            float along = dir.y < 0f ? (origin.y - radius - groundHeight) / -dir.y : -1f;
+            bool hit = along > 0f && along <= distance && (ground == null || (layerMask & (1 << ground.gameObject.layer)) != 0);
+            hitInfo = hit ? new RaycastHit { point = origin + dir * along - Vector3.up * radius, normal = Vector3.up, collider = ground } : new RaycastHit();
+            return hit;
+        }
     }
 
     public partial struct LayerMask

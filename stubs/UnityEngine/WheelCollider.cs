@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.WheelCollider, WheelHit and PhysicMaterial: no simulation; a wheel keeps its inputs and
-// touches the ground as WheelCollider.Ground.cs says.
+// Stand-in for UnityEngine.WheelCollider, WheelHit and PhysicMaterial: a wheel keeps its inputs, with which the physics
+// step drives its body (Physics.Simulate.cs), and touches the ground as WheelCollider.Ground.cs says.
 namespace UnityEngine
 {
     public sealed partial class PhysicMaterial : Object { }
