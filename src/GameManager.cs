@@ -290,15 +290,15 @@ public class GameManager : MonoBehaviour
         if (Application.loadedLevelName != act.Scene)
         {
             Application.LoadLevel(act.Scene);
+            yield return null;
         }
         else if (ReplayHistory.instance != null)
         {
             Destroy(ReplayHistory.instance.gameObject);
         }
 
-        yield return null;
-
         sessionData.SetTo(session);
+        Seek(Time.deltaTime);
         GuiManager.DestroyLastProgress();
     }
 

@@ -157,6 +157,27 @@ public class RaceTests
         Assert.Equal("-", Text("RaceBoard/BestTime"));
     }
 
+    /// <summary>The host's held keys reach the car through the game's input and car code: UpArrow drives it, RightArrow turns it.</summary>
+    [Fact]
+    public void HoldingUpArrowDrivesTheCarAndHoldingRightArrowTurnsIt()
+    {
+        Transform car = Race().PlayerCar.transform;
+        Commands.Key("UpArrow 1");
+        Assert.True(car.position.z > 2f);
+        Assert.NotEqual("0", car.GetComponentInChildren<speedMeterGUI>().speedLabel.text);
+        Commands.Key("RightArrow 0.3");
+        Assert.InRange(car.eulerAngles.y, 10f, 180f);
+    }
+
+    /// <summary>The spawner's cast from above the car's path drops the gate onto the ground.</summary>
+    [Fact]
+    public void APortalGateStandsOnTheGround()
+    {
+        Race();
+        Click("Portal Button");
+        Assert.Equal(Physics.groundHeight, UnityEngine.Object.FindObjectOfType<PortalEnter>().transform.position.y);
+    }
+
     [Fact]
     public void APortalCarriesTheCarToItsExitAndIsUsedOnce()
     {

@@ -178,6 +178,28 @@ public class ReplayTests : IDisposable
         Assert.False(GameManager.IsFullReplay);
     }
 
+    /// <summary>The cars are replaced while the timed track's clock, started by the driven car, still runs.</summary>
+    [Fact]
+    public void ARaceDrivenIntoTheTimedTrackIsReplayedAlongItsPathWithoutAnError()
+    {
+        GameManager.IsFullReplay = false;
+        GameSession session = RaceTests.Race("time");
+        Input.SetKey(KeyCode.UpArrow, true);
+        World.Until(() => Car().z > 40f);
+        Input.SetKey(KeyCode.UpArrow, false);
+        session.ShowGameOver();
+        GameSessionData race = session.Snapshot;
+        var samples = Samples(race);
+        int errors = Engine.ExceptionCount;
+
+        GameManager.Instance.ShowFullReplay(race);
+        World.Until(() => Object.FindObjectOfType<ReplayGUI>() != null);
+        var seen = new List<Vector3>();
+        World.Until(() => { seen.Add(Car()); return GameSession.instance.isGameOver; });
+        Assert.Equal(errors, Engine.ExceptionCount);
+        Assert.All(samples.Where(s => s.Key > samples[0].Key), s => Assert.Contains(seen, p => Vector3.Distance(p, s.Value) < 1f));
+    }
+
     /// <summary>An applied car or ball state runs from its own position to the next sample's over the time between them.</summary>
     [Theory]
     [InlineData(false)]
