@@ -1,9 +1,9 @@
 // Stand-in for Physics.Simulate (the physics step), Collider.attachedRigidbody and BoxCollider's box: a plain world with
 // a flat ground at groundHeight and no other contacts. Each step its grounded wheels drive every non-kinematic body (Drive),
 // which then moves by its velocity (slowed by its drag) and stays on or above the ground; then each enabled box trigger that
-// a solid box overlaps (one of the two on a body) gets OnTriggerEnter (then OnTriggerStay each step, OnTriggerExit when they part), and the solid boxes of two bodies that
-// overlap get OnCollisionEnter/Stay/Exit (no response: they pass through), sent to the scripts of both objects and
-// of their bodies.
+// a solid box overlaps (one of the two on a body) gets OnTriggerEnter (then OnTriggerStay each step, OnTriggerExit when
+// they part), and the solid boxes of two bodies that overlap get OnCollisionEnter/Stay/Exit (no response: they pass
+// through), sent to the scripts of both objects and of their bodies.
 using System.Collections.Generic;
 using System.Linq;
 
