@@ -60,6 +60,8 @@ public static partial class Prefabs
         command.addToPoolProperty.addType = AddToPoolProperty.AddType.ReplaceLast;
     }
 
+    /// <summary>The tracks of "trackslist"; choosing one opens the difficulty screen, DifficultyButton's "multiplayer_menu",
+    /// in its place.</summary>
     [Prefab("SelectTrack")]
     static GameObject SelectTrack()
     {
@@ -70,11 +72,13 @@ public static partial class Prefabs
         TrackData[] tracks = TrackListData.Get().tracks;
         for (int i = 0; i < tracks.Length; i++)
         {
-            var track = Make.Button(tracks[i].name, items, typeof(TrackButton)).At(i).GetComponent<TrackButton>();
+            var button = Make.Button(tracks[i].name, items, typeof(TrackButton), typeof(CreatePrefabCommand)).At(i);
+            var track = button.GetComponent<TrackButton>();
             track.index = i;
             track.left = last;
             if (last != null) last.right = track;
             last = track;
+            Open(button.GetComponent<CreatePrefabCommand>(), "multiplayer_menu");
         }
         return screen;
     }

@@ -1,6 +1,7 @@
 // The garages (MainmenuGarage and the other garages NetworkChecker.sceneToLoad can name): the car grid that the garage
 // scripts bind under "_Inst_GarageScene/carView/camera", the garage's own GUI (CameraRotate hides it while a screen is
-// open), the menu buttons, the shop (ToggleUnlockButton and the billing), and the NOS, smoke and effect shop pages.
+// open), the menu buttons, the shop (ToggleUnlockButton and the billing), the NOS, smoke and effect shop pages, and the
+// GameManager (kept across levels) that holds the choices of the mode, track and difficulty screens.
 using UnityEngine;
 
 public static partial class Scenes
@@ -28,6 +29,7 @@ public static partial class Scenes
         Make.Obj("BundleManager", null, typeof(BundleManager));
         Make.Obj("CarConfigurationManager", null, typeof(CarConfigurationManager));
         if (AdManager.Instance == null) Make.Obj("AdManager", null, typeof(AdManager));
+        if (Object.FindObjectOfType<GameManager>() == null) Make.Obj("GameManager", null, typeof(GameManager));
 
         // The number plate put on the garage car (NumbersPlatesPrefabs copies it onto the car's "plate" mount).
         var plates = Make.Obj("NumbersPlates", null, typeof(NumbersPlatesPrefabs));

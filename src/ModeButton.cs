@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// A game mode entry (index into the "modesList" asset) of the mode screen, linked to its left and
-/// right neighbours for keyboard moves. Choosing it stores the mode as GameManager.gameMode and as the race's logic type.
+/// right neighbours for keyboard moves. Choosing it starts a single-player game and stores the mode: its readable name as
+/// GameManager.gameMode, its name as the race's logic type.
 /// </summary>
 public class ModeButton : MonoBehaviour
 {
@@ -29,8 +30,9 @@ public class ModeButton : MonoBehaviour
 			Debug.LogError("ModeButton wrong mode data");
 			return;
 		}
-		GameManager.gameMode = data.name;
+		GameManager.gameType = "single player";
+		GameManager.gameMode = data.readableName;
 		GameManager.SetGameLogicType(data.name);
-		PlayerPrefsWrapper.SetString("gameMode", data.name);
+		PlayerPrefsWrapper.SetString("gameMode", data.readableName);
 	}
 }

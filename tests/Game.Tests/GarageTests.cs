@@ -49,7 +49,7 @@ public class GarageTests
         Assert.False(Shown("GarageIcon"));
 
         Click("SelectMode/items/time");
-        Assert.Equal("time", PlayerPrefsWrapper.GetString("gameMode"));
+        Assert.Equal("Time Trial", PlayerPrefsWrapper.GetString("gameMode"));
         Assert.True(Shown("SelectTrack/items/Emirates"));
         Assert.False(Shown("SelectMode"));
 
