@@ -196,7 +196,7 @@ public static partial class Scenes
 
         var menu = Make.Obj("PauseMenu", ui);
         Make.Send("Resume Button", menu, main, "PauseGame");
-        Make.Button("Main Menu Button", menu);
+        Make.Button("Main Menu Button", menu, typeof(MainMenuButton));
         gui.pauseMenuObject = menu;
         menu.SetActive(false);
     }
