@@ -14,23 +14,54 @@ public class ModesTests
         return go;
     }
 
+    /// <summary>Play, a mode, a track and (but in free mode) a difficulty in the garage, up to the race's start.</summary>
+    static GameSession FromTheGarage(string mode, string track, string difficulty = null)
+    {
+        GarageTests.Reset();
+        PlayerPrefsWrapper.SetString("gameLogicType", "path"); // the last start's mode, saved on quit
+        World.Load("MainmenuGarage");
+        World.Frames(60);
+        GarageTests.Click("Button(play)");
+        GarageTests.Click("SelectMode/items/" + mode);
+        GarageTests.Click("SelectTrack/items/" + track);
+        if (difficulty != null)
+        {
+            GarageTests.Click("multiplayer_menu/items/" + difficulty);
+            GarageTests.Click("multiplayer_menu/items/" + difficulty);
+        }
+        World.Until(() => Engine.LoadedLevelName == track && RaceTests.Find("racingSystem/Skip Intro") != null);
+        UICamera.Click(RaceTests.Find("racingSystem/Skip Intro"));
+        World.Until(() => GameSession.instance.gameStarted);
+        return GameSession.instance;
+    }
+
     [Fact]
     public void TheModeChosenInTheGarageIsTheRacesMode()
     {
-        World.Reset();
-        World.Load("MainmenuGarage");
-        World.Frames(60);
-        RaceTests.Click("Button(play)");
-        World.Frames(2);
-        RaceTests.Click("SelectMode/items/free");
-        World.Frames(2);
-        World.Load("SkiDubaiDrift");
-        UICamera.Click(RaceTests.Find("racingSystem/Skip Intro"));
-        World.Until(() => GameSession.instance.gameStarted);
+        FromTheGarage("free", "SkiDubaiDrift");
         Assert.Null(RaceTests.Find("racingSystem/TimeLeft"));
         Assert.Null(GameObject.Find("ConeEasy(Clone)"));
         Assert.NotNull(RaceTests.Find("Nos Button"));
         Assert.Null(RaceTests.Find("EffectButton"));
+    }
+
+    [Fact]
+    public void TheDifficultyChosenAfterTheTrackIsTheTimeTrialsDifficulty()
+    {
+        FromTheGarage("time", "Emirates", "Hard");
+        Assert.NotNull(GameObject.Find("ConeHard(Clone)"));
+        Assert.NotNull(RaceTests.Find("racingSystem/TimeLeft"));
+    }
+
+    [Fact]
+    public void ThePauseMenusMainMenuGoesBackToTheGarage()
+    {
+        RaceTests.Race();
+        GarageTests.Click("JSInGameMenu/Pause Button");
+        GarageTests.Click("PauseMenu/Main Menu Button");
+        World.Until(() => Engine.LoadedLevelName == "MainmenuGarage");
+        World.Frames(2);
+        Assert.True(GarageTests.Shown("GarageIcon/Button(play)"));
     }
 
     [Fact]
