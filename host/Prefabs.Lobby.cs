@@ -1,9 +1,9 @@
 // The multiplayer lobby's screens: the multiplayer menu ("photon_multiplayer_menu": join, create, quick play), the
 // create-game screen with its difficulty grid ("photon_CreateGame", PhotonDifficultyButton; "multiplayer_menu" is the
-// same with DifficultyButton, which pings the master server first), the room list ("photon_AllRooms", one
-// MultiplayerUpdateHostIcon row per room) and the room ("photon_multiplayer_players" / "multiplayer_players": one
-// MultiplayerUpdatePlayerIcon row per player with its kick button, the start button, the countdown, and leave, which
-// goes back to the multiplayer menu).
+// same with DifficultyButton, which pings the master server first, and is also the single-player difficulty screen the
+// track screen opens), the room list ("photon_AllRooms", one MultiplayerUpdateHostIcon row per room) and the room
+// ("photon_multiplayer_players" / "multiplayer_players": one MultiplayerUpdatePlayerIcon row per player with its kick
+// button, the start button, the countdown, and leave, which goes back to the multiplayer menu).
 using UnityEngine;
 
 public static partial class Prefabs
@@ -26,7 +26,8 @@ public static partial class Prefabs
     [Prefab("multiplayer_menu")]
     static GameObject ClassicCreateGame() { return CreateGame("multiplayer_menu", typeof(DifficultyButton)); }
 
-    /// <summary>The difficulties of "difficultiesList" on a draggable camera's grid; the first is chosen at once in multiplayer.</summary>
+    /// <summary>The difficulties of "difficultiesList" on a draggable camera's grid; the first is chosen at once in multiplayer
+    /// (and by DifficultyButton in free mode).</summary>
     static GameObject CreateGame(string name, System.Type button)
     {
         var screen = Make.Obj(name, null);
