@@ -32,13 +32,27 @@ public static class Commands
         return true;
     }
 
-    /// <summary>Finds an active object by its path from the root, or by the end of its path, or by name.</summary>
+    /// <summary>Finds an active object by its path from the root, or by the end of its path, or by name; "path#N" picks
+    /// the Nth (from 1) of the active objects the path reaches, in the order `show` lists them (rows of one name).</summary>
     public static GameObject Find(string path)
     {
+        int hash = path.LastIndexOf('#'), n;
+        if (hash > 0 && int.TryParse(path.Substring(hash + 1), out n))
+        {
+            string end = "/" + path.Substring(0, hash).TrimStart('/');
+            return Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).OrderBy(t => t.name).SelectMany(InOrder)
+                .Where(g => g.activeInHierarchy && ("/" + PathOf(g)).EndsWith(end)).ElementAtOrDefault(n - 1);
+        }
         GameObject go = GameObject.Find(path);
         if (go != null) return go;
         return Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
             .FirstOrDefault(g => PathOf(g).EndsWith("/" + path.TrimStart('/')));
+    }
+
+    static System.Collections.Generic.IEnumerable<GameObject> InOrder(Transform t)
+    {
+        yield return t.gameObject;
+        foreach (Transform c in t) foreach (var g in InOrder(c)) yield return g;
     }
 
     public static string PathOf(GameObject go)

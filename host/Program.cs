@@ -28,6 +28,8 @@ public static class Program
             if (!Commands.Run(line.Trim())) break;
         }
         Engine.Broadcast("OnApplicationQuit", null);
+        // Quitting destroys every object as Unity does (OnDisable, OnDestroy), which stops the scripts' own threads.
+        Engine.Reset();
         return 0;
     }
 

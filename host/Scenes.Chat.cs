@@ -4,6 +4,7 @@
 // plays in her own room and invites the player to it on Global (as her game's ChatManager.DoInvite would), then logs
 // what she hears back. Her room is listed to the player as the server lists rooms (get_game_list.json in the server
 // stand-in's data) when the config turns web rooms on.
+using System.Linq;
 using ExitGames.Client.Photon;
 using ExitGames.Client.Photon.Chat;
 using UnityEngine;
@@ -43,7 +44,8 @@ public class OtherChatUser : MonoBehaviour, IChatClientListener
         // Her room as NetworkLobby.TakeTheToken creates it, with the race under way.
         var props = new Hashtable { { "gameTrack", "ParkingDrift" }, { "playerName", name }, { "RoomType", "Free" }, { "gameIsPlaying", true },
             { "sessionIsBlocked", false }, { "version", NetworkLobby.version }, { "platform", NetworkLobby.DevicePlatform }, { "room_password", "" } };
-        PhotonNetwork.SimulateRemoteRoom(room, new RoomOptions { maxPlayers = 4, CustomRoomProperties = props }, name, new Hashtable { { "gameStarted", false } });
+        var options = new RoomOptions { maxPlayers = 4, CustomRoomProperties = props, CustomRoomPropertiesForLobby = props.Keys.Cast<string>().ToArray() };
+        PhotonNetwork.SimulateRemoteRoom(room, options, name, new Hashtable { { "gameStarted", false } });
         client.Subscribe(new[] { "Global" });
         client.SetOnlineStatus(ChatUserStatus.Playing, room);
         client.SendPrivateMessage(me, new AddFriendMessage { Sender = name, Message = name + " wants to add you as friend" });

@@ -1,5 +1,5 @@
 // The garage's social objects: the news tickers and support chat, the competition button, the rewards checker,
-// the reviews panel, the badges, avatar and captcha services, and the buttons that open the social screens
+// the reviews panel, the badges, avatar, captcha and club services, and the buttons that open the social screens
 // (Prefabs.Social.cs).
 using UnityEngine;
 
@@ -52,8 +52,9 @@ public static partial class Scenes
 		reviews.gui = SocialReviewPanel(social);
 		Make.Field("ReviewsOf", social, reviews.gameObject, "Load");
 
-		// Services the screens call: badges, avatars, captcha.
+		// Services the screens call: badges, avatars, captcha, and the club (kept across scenes, asked for at once).
 		Make.Obj("BadgesSystem", social, typeof(BadgesSystem));
+		if (Object.FindObjectOfType<DriftClubManager>() == null) Make.Obj("DriftClubManager", null, typeof(DriftClubManager));
 		Make.Obj("AvatarManager", social).AddComponent<AvatarManager>().defaultAvatar = new Texture2D(8, 8) { name = "Profile" };
 		var captcha = Make.Obj("Captcha", social, typeof(Captcha));
 		Make.Send("CaptchaButton", social, captcha, "Show");
