@@ -13,7 +13,8 @@ public static partial class Prefabs
 
     static GameObject ChatScreen(string name, ChatRoom.RoomType type)
     {
-        var go = Make.Obj(name, null);
+        // An invite's room is joined from here: a failed join is told (PhotonButtonMultiplayerEnd).
+        var go = Make.Obj(name, null, typeof(PhotonButtonMultiplayerEnd));
         var room = go.AddComponent<ChatRoom>();
         room.roomType = type;
         room.currentChatLabel = Make.DynLabel("Title", go);

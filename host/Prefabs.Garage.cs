@@ -128,6 +128,7 @@ public static partial class Prefabs
         }
         var system = Make.Obj("PlateSystem", page, typeof(NumberPlateSystem)).GetComponent<NumberPlateSystem>();
         system.grid = grid;
+        system.validate = true;
         system.plateCode = PlateInput("Code", system.gameObject, 3);
         system.plateNumber = PlateInput("Number", system.gameObject, 5);
         system.platePrice = Make.DynamicLabel("Price", system.gameObject);

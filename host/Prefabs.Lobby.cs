@@ -16,7 +16,8 @@ public static partial class Prefabs
         Make.Button("Join", screen, typeof(ButtonMultiplayerJoin));
         Make.Button("Create", screen, typeof(PhotonCreateHostButton));
         Make.Button("QuickPlay", screen, typeof(MultiplayerQuickPlay));
-        Make.Button("Back", screen, typeof(BackWhenClicked));
+        // The room list's and quick play's joins are made over this screen: a failed one is told here.
+        Make.Button("Back", screen, typeof(BackWhenClicked), typeof(PhotonButtonMultiplayerEnd));
         return screen;
     }
 

@@ -199,7 +199,8 @@ public static partial class Prefabs
 	[Prefab("DriftClub")]
 	static GameObject SocialDriftClub()
 	{
-		var go = Make.Obj("DriftClub", null);
+		// A club mate's room is joined from here: a failed join is told (PhotonButtonMultiplayerEnd).
+		var go = Make.Obj("DriftClub", null, typeof(PhotonButtonMultiplayerEnd));
 		var ui = go.AddComponent<DriftClubUIHandler>();
 		var clubGo = Make.Obj("Club", go);
 		var club = clubGo.AddComponent<MyClub>();

@@ -1,5 +1,5 @@
-// The start: the CD key screen (build index 0), the splash scene that holds NetworkChecker, and the garage's sign-in
-// and email buttons (LogOut, EnterEmailChecker).
+// The start: the CD key screen (build index 0), the splash scene that holds NetworkChecker and InternetReachableChecker,
+// and the garage's sign-in and email buttons (LogOut, EnterEmailChecker).
 using UnityEngine;
 
 public static partial class Scenes
@@ -8,6 +8,7 @@ public static partial class Scenes
     static void Splash()
     {
         new GameObject("NetworkChecker", typeof(NetworkChecker));
+        new GameObject("InternetReachableChecker", typeof(InternetReachableChecker));
     }
 
     /// <summary>enterCDKey on the OK button reads the key input's label; the wrong-answer label plays its animation.</summary>
