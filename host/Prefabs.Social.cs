@@ -1,5 +1,5 @@
 // The social screens the garage opens: competition board and its prizes, reward claim, profile with badges,
-// weekly rewards and achievements, drift club, leaderboards, admin panel; and the news page of the inbox window. (UILabelDynamic's font "theme1/HD/Main"
+// weekly rewards, return days and achievements, drift club, leaderboards, admin panel; and the news page of the inbox window. (UILabelDynamic's font "theme1/HD/Main"
 // comes from Prefabs.Garage.cs.)
 using UnityEngine;
 
@@ -106,6 +106,15 @@ public static partial class Prefabs
 		Make.Button("Badges", go, typeof(LoadBadgesGui)).GetComponent<LoadBadgesGui>().icon = Make.DynTex("Icon", go);
 		Make.Button("WeeklyRewards", go, typeof(LoadWeeklyRewards));
 		Make.Button("Achievements", go, typeof(OpenAchievementTip));
+		SocialMeter(go);
+		return go;
+	}
+
+	/// <summary>The screen the return-days meter opens; it holds the meter (which does nothing when clicked while it is open).</summary>
+	[Prefab("ProfileCarsGui")]
+	static GameObject SocialProfileCars()
+	{
+		var go = Make.Obj("ProfileCarsGui", null);
 		SocialMeter(go);
 		return go;
 	}
