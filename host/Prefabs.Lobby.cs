@@ -16,8 +16,7 @@ public static partial class Prefabs
         Make.Button("Join", screen, typeof(ButtonMultiplayerJoin));
         Make.Button("Create", screen, typeof(PhotonCreateHostButton));
         Make.Button("QuickPlay", screen, typeof(MultiplayerQuickPlay));
-        // The room list's and quick play's joins are made over this screen: a failed one is told here.
-        Make.Button("Back", screen, typeof(BackWhenClicked), typeof(PhotonButtonMultiplayerEnd));
+        Make.Button("Back", screen, typeof(BackWhenClicked));
         return screen;
     }
 
@@ -70,7 +69,8 @@ public static partial class Prefabs
         filler.roomIcon = row;
         filler.table = list.GetComponent<UITable>();
         filler.table.columns = 1;
-        Make.Button("Back", screen, typeof(BackWhenClicked));
+        // The rows' joins are made here: a failed one is told.
+        Make.Button("Back", screen, typeof(BackWhenClicked), typeof(PhotonButtonMultiplayerEnd));
         return screen;
     }
 
