@@ -60,7 +60,7 @@ public class ChatTests : IDisposable
     static ChatManager Chat { get { return ChatManager.Instance; } }
 
     /// <summary>The garage with the chat client connected on Global (and the country channel when one is saved).</summary>
-    static void Garage(string country = null)
+    static void Garage(string country = null, string club = null)
     {
         World.Reset();
         if (ThreadTasks.instance == null)
@@ -73,6 +73,7 @@ public class ChatTests : IDisposable
         ChatManager.MyCountry = string.Empty;
         if (country != null) EncryptedPlayerPrefs.SetString("Country", country);
         World.Serve("get_word_filter", Words);
+        if (club != null) World.Serve("get_club", club);
         World.Load("MainmenuGarage");
         World.Until(() => Chat.JoinedChannels.Contains("Global") && ChatFilter.Instance.filter.Count > 0 && !NetworkLobby.FindingBestRegion);
     }
@@ -172,7 +173,8 @@ public class ChatTests : IDisposable
     [Fact]
     public void ChannelsGlobalCountryClubAndGameAreSubscribedAndStatusGoesToFriends()
     {
-        Garage("ae");
+        // The garage asks for the player's club at its start.
+        Garage("ae", "{\"club\":{\"club_info\":{\"ID\":3,\"name\":\"Falcons\",\"active\":true},\"members\":[{\"profileID\":\"me\"},{\"profileID\":\"bob\"}]}}");
         Assert.Contains("ae", Chat.JoinedChannels);
         var bob = new Peer("bob", "ae");
         OpenChat();
@@ -190,7 +192,6 @@ public class ChatTests : IDisposable
         Assert.Contains("race1", Chat.JoinedChannels);
 
         // Club chat: the club's channel, whose members become chat friends whose status the player sees.
-        World.Serve("get_club", "{\"club\":{\"club_info\":{\"ID\":3,\"name\":\"Falcons\",\"active\":true},\"members\":[{\"profileID\":\"me\"},{\"profileID\":\"bob\"}]}}");
         World.Until(() => DriftClubManager.instance.joinedClub != null);
         GuiManager.SetGui("ClubChat");
         World.Until(() => Chat.JoinedChannels.Contains("Falcons") && Chat.GetUserStatus("bob") == ChatUserStatus.Online);

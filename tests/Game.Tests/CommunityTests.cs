@@ -224,7 +224,8 @@ public class CommunityTests : IDisposable
 		Garage(("get_club", owner == null ? "{}" : Club(owner)));
 		ConfigFile.UserId = "me";
 		PlayerPrefsWrapper.SetInt("RewardDays", 12);
-		World.Until(() => DriftClubManager.instance.joinedClub != null || owner == null);
+		// The garage holds the club manager from its start (asking DriftClubManager.instance would make one).
+		World.Until(() => UnityEngine.Object.FindObjectOfType<DriftClubManager>() is DriftClubManager m && (m.joinedClub != null || owner == null));
 		Open("ProfileButton", "WeeklyRewards");
 		World.Frames(120);
 		Assert.Equal("12/30", Text("ProfileRewardsGui/RewardMeter/Days"));
@@ -232,6 +233,8 @@ public class CommunityTests : IDisposable
 		Assert.NotNull(Find(shown));
 		Assert.Single(new[] { "Owner", "Member", "Default" }, r => Find("ProfileRewardsGui/ClubReward/" + r + "Reward") != null);
 		if (owner == "me") Assert.Equal(20, Find("ClubReward/Progress").GetComponent<progressBarGUI>().progress);
+		Open("ProfileRewardsGui/RewardMeter");
+		Assert.Equal("12/30", Text("ProfileCarsGui/RewardMeter/Days"));
 	}
 
 	[Fact]

@@ -188,6 +188,18 @@ public class GarageTests
     }
 
     [Fact]
+    public void AnEmptyOrNotNumericPlateIsNotForSale()
+    {
+        Garage();
+        PlayerPrefsWrapper.SetInt("Money", 6000);
+        Click("GarageIcon/Button(customize)");
+        Assert.False(Shown("PlateSystem/Buy"));
+        TypePlate("AB", "12x");
+        Assert.Equal("Enter digits only", Label("PlateSystem/Message"));
+        Assert.False(Shown("PlateSystem/Buy"));
+    }
+
+    [Fact]
     public void TabsShowTheirOwnPage()
     {
         Garage();

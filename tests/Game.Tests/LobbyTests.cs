@@ -171,6 +171,22 @@ public class LobbyTests : IDisposable
     }
 
     [Fact]
+    public void AFailedJoinFromTheRoomListSaysSo()
+    {
+        Garage();
+        NetworkLobby.UseWebRooms = true;
+        World.Serve("get_game_list", "[{'GameId':'gone','ActorNr':1,'Region':'EU','CreateOptions':{'MaxPlayers':6,'CustomProperties':" +
+            "{'playerName':'Ali','gameTrack':'ParkingDrift','version':7.0}}}]");
+        GarageTests.Click("MultiplayerButton");
+        GarageTests.Click("photon_multiplayer_menu/Join");
+        World.Until(() => Find("photon_AllRooms/Rooms/room_0") != null);
+        GarageTests.Click("photon_AllRooms/Rooms/room_0");
+        World.Until(() => Find("MessageBox/Message/Label") != null);
+        Assert.Equal("Failed to join the room.", Text("MessageBox/Message/Label"));
+        Assert.False(PhotonNetwork.inRoom);
+    }
+
+    [Fact]
     public void TheClassicCreateButtonPingsTheMasterServerThenOpensTheRoom()
     {
         Garage();
