@@ -70,7 +70,8 @@ public static partial class Prefabs
         filler.roomIcon = row;
         filler.table = list.GetComponent<UITable>();
         filler.table.columns = 1;
-        Make.Button("Back", screen, typeof(BackWhenClicked));
+        // The rows' joins are made here: a failed one is told.
+        Make.Button("Back", screen, typeof(BackWhenClicked), typeof(PhotonButtonMultiplayerEnd));
         return screen;
     }
 

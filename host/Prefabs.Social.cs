@@ -1,5 +1,5 @@
 // The social screens the garage opens: competition board and its prizes, reward claim, profile with badges,
-// weekly rewards and achievements, drift club, leaderboards, admin panel; and the news page of the inbox window. (UILabelDynamic's font "theme1/HD/Main"
+// weekly rewards, return days and achievements, drift club, leaderboards, admin panel; and the news page of the inbox window. (UILabelDynamic's font "theme1/HD/Main"
 // comes from Prefabs.Garage.cs.)
 using UnityEngine;
 
@@ -110,6 +110,15 @@ public static partial class Prefabs
 		return go;
 	}
 
+	/// <summary>The screen the return-days meter opens; it holds the meter (which does nothing when clicked while it is open).</summary>
+	[Prefab("ProfileCarsGui")]
+	static GameObject SocialProfileCars()
+	{
+		var go = Make.Obj("ProfileCarsGui", null);
+		SocialMeter(go);
+		return go;
+	}
+
 	static void SocialMeter(GameObject parent)
 	{
 		var meter = Make.Obj("RewardMeter", parent, typeof(BoxCollider)).AddComponent<RewardMeter>();
@@ -199,7 +208,8 @@ public static partial class Prefabs
 	[Prefab("DriftClub")]
 	static GameObject SocialDriftClub()
 	{
-		var go = Make.Obj("DriftClub", null);
+		// A club mate's room is joined from here: a failed join is told (PhotonButtonMultiplayerEnd).
+		var go = Make.Obj("DriftClub", null, typeof(PhotonButtonMultiplayerEnd));
 		var ui = go.AddComponent<DriftClubUIHandler>();
 		var clubGo = Make.Obj("Club", go);
 		var club = clubGo.AddComponent<MyClub>();
