@@ -43,6 +43,8 @@ public static class World
     public static void Reset()
     {
         Engine.Reset();
+        // A timed run left mid-way keeps the race HUD's static flag, which would hide the next case's trick readouts.
+        typeof(RaceManager).GetField("HudIsVisible", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
         PhotonNetwork.SimulateServerRestart();
         ExitGames.Client.Photon.Chat.ChatClient.SimulateServerRestart();
         string data = Path.Combine(Root, "data-" + Guid.NewGuid().ToString("N"));
