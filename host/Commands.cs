@@ -41,7 +41,7 @@ public static class Commands
         {
             string end = "/" + path.Substring(0, hash).TrimStart('/');
             return Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).OrderBy(t => t.name).SelectMany(InOrder)
-                .Where(g => g.activeInHierarchy && ("/" + PathOf(g)).EndsWith(end)).ElementAtOrDefault(n - 1);
+                .Where(g => g.activeInHierarchy && g.transform.localScale.y != 0 && ("/" + PathOf(g)).EndsWith(end)).ElementAtOrDefault(n - 1);
         }
         GameObject go = GameObject.Find(path);
         if (go != null) return go;
