@@ -40,13 +40,19 @@ public static class Commands
         if (hash > 0 && int.TryParse(path.Substring(hash + 1), out n))
         {
             string end = "/" + path.Substring(0, hash).TrimStart('/');
-            return Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).OrderBy(t => t.name).SelectMany(InOrder)
+            return Roots().SelectMany(InOrder)
                 .Where(g => g.activeInHierarchy && g.transform.localScale.y != 0 && ("/" + PathOf(g)).EndsWith(end)).ElementAtOrDefault(n - 1);
         }
         GameObject go = GameObject.Find(path);
         if (go != null) return go;
         return Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
             .FirstOrDefault(g => PathOf(g).EndsWith("/" + path.TrimStart('/')));
+    }
+
+    /// <summary>The scene's root objects, in the order `show` lists them.</summary>
+    static System.Collections.Generic.IEnumerable<Transform> Roots()
+    {
+        return Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).OrderBy(t => t.name);
     }
 
     static System.Collections.Generic.IEnumerable<GameObject> InOrder(Transform t)
@@ -101,7 +107,7 @@ public static class Commands
     public static string Show()
     {
         var sb = new StringBuilder();
-        foreach (var root in Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).OrderBy(t => t.name))
+        foreach (var root in Roots())
             if (root.GetComponentsInChildren<UIWidget>().Length > 0 || root.GetComponentsInChildren<UICamera>().Length > 0)
                 Print(root, 0, sb);
         foreach (var a in Object.FindObjectsOfType<AudioSource>().Where(a => a.clip != null).OrderBy(a => a.name))
