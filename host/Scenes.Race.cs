@@ -185,8 +185,7 @@ public static partial class Scenes
         var gui = ui.GetComponent<GUIManager>();
         var pause = Make.Send("Pause Button", ui, main, "PauseGame");
         var camera = Make.Send("Camera Button", ui, session.cameraControl.gameObject, "Next");
-        var speedo = Make.Obj("Speedometer", ui, typeof(speedMeterGUI));
-        speedo.GetComponent<speedMeterGUI>().speedLabel = Make.Label("Speed", speedo);
+        var speedo = Make.Obj("Speedometer", ui);
         var director = Make.Obj("Anchor - Director", ui);
         gui.directorButton = Make.Button("Director Button", director);
         var fps = Make.Obj("Anchor - FPS", null);

@@ -207,6 +207,10 @@ public class RelayGUIInput : MonoBehaviour
         {
             session.checkForLaunchControl();
         }
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            GUIManager.instance.SendMessage("OnEscape");
+        }
 
         CarControl car = session.carControl;
         if (car == null || !enableControls || directorMode || session.gamePaused)

@@ -24,11 +24,9 @@ public class ModesTests
         GarageTests.Click("Button(play)");
         GarageTests.Click("SelectMode/items/" + mode);
         GarageTests.Click("SelectTrack/items/" + track);
-        if (difficulty != null)
-        {
+        // The first click selects, the second confirms; Easy comes selected, so one click confirms it.
+        while (difficulty != null && GarageTests.Shown("multiplayer_menu/items/" + difficulty))
             GarageTests.Click("multiplayer_menu/items/" + difficulty);
-            GarageTests.Click("multiplayer_menu/items/" + difficulty);
-        }
         World.Until(() => Engine.LoadedLevelName == track && RaceTests.Find("racingSystem/Skip Intro") != null);
         UICamera.Click(RaceTests.Find("racingSystem/Skip Intro"));
         World.Until(() => GameSession.instance.gameStarted);
@@ -62,6 +60,31 @@ public class ModesTests
         World.Until(() => Engine.LoadedLevelName == "MainmenuGarage");
         World.Frames(2);
         Assert.True(GarageTests.Shown("GarageIcon/Button(play)"));
+    }
+
+    [Fact]
+    public void EscapePausesTheRaceAndWhenPausedGoesBackToTheGarage()
+    {
+        RaceTests.Race();
+        Input.SetKey(KeyCode.Escape, true);
+        World.Frames(1);
+        Input.SetKey(KeyCode.Escape, false);
+        World.Frames(1);
+        Assert.NotNull(RaceTests.Find("PauseMenu/Main Menu Button"));
+        Input.SetKey(KeyCode.Escape, true);
+        World.Until(() => Engine.LoadedLevelName == "MainmenuGarage");
+        Input.SetKey(KeyCode.Escape, false);
+    }
+
+    [Fact]
+    public void EveryModeOnTheModeScreenLoadsARaceThatRuns()
+    {
+        foreach (ModeData mode in ModeListData.Get().modes)
+        {
+            FromTheGarage(mode.name, "ParkingDrift", mode.name == "free" ? null : "Easy");
+            World.Frames(30);
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
     }
 
     [Fact]

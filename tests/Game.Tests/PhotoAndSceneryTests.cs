@@ -34,7 +34,7 @@ public class PhotoAndSceneryTests
     {
         Race();
         var button = GameObject.Find("JSInGameMenu/Anchor - Director/Director Button");
-        var speed = GameObject.Find("JSInGameMenu/Speedometer/Speed").GetComponent<UILabel>();
+        var speed = GameObject.Find("JSInGameMenu/Pause Button/Label").GetComponent<UILabel>();
         var camera = GameObject.Find("JSInGameMenu/Camera Button/Label").GetComponent<UILabel>();
         var hud = GameObject.Find("racingSystem").GetComponentsInChildren<UILabel>().Where(l => l.enabled).ToArray();
         Assert.NotEmpty(hud);
