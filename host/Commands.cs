@@ -40,8 +40,7 @@ public static class Commands
         if (hash > 0 && int.TryParse(path.Substring(hash + 1), out n))
         {
             string end = "/" + path.Substring(0, hash).TrimStart('/');
-            return Roots().SelectMany(InOrder)
-                .Where(g => g.activeInHierarchy && g.transform.localScale.y != 0 && ("/" + PathOf(g)).EndsWith(end)).ElementAtOrDefault(n - 1);
+            return Roots().SelectMany(InOrder).Where(g => ("/" + PathOf(g)).EndsWith(end)).ElementAtOrDefault(n - 1);
         }
         GameObject go = GameObject.Find(path);
         if (go != null) return go;
@@ -55,8 +54,10 @@ public static class Commands
         return Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).OrderBy(t => t.name);
     }
 
+    /// <summary>The objects `show` lists under t, in its order.</summary>
     static System.Collections.Generic.IEnumerable<GameObject> InOrder(Transform t)
     {
+        if (!Shown(t)) yield break;
         yield return t.gameObject;
         foreach (Transform c in t) foreach (var g in InOrder(c)) yield return g;
     }
@@ -115,9 +116,12 @@ public static class Commands
         return sb.ToString();
     }
 
+    // Rows the game hides by a zero height scale don't show.
+    static bool Shown(Transform t) { return t.gameObject.activeInHierarchy && t.localScale.y != 0; }
+
     static void Print(Transform t, int depth, StringBuilder sb)
     {
-        if (!t.gameObject.activeInHierarchy || t.localScale.y == 0) return;
+        if (!Shown(t)) return;
         sb.Append(new string(' ', depth * 2)).Append(t.name);
         UILabel label = t.GetComponent<UILabel>();
         if (label != null && label.enabled) sb.Append(" \"").Append(label.text).Append('"');

@@ -66,14 +66,10 @@ public class ModesTests
     public void EscapePausesTheRaceAndWhenPausedGoesBackToTheGarage()
     {
         RaceTests.Race();
-        Input.SetKey(KeyCode.Escape, true);
-        World.Frames(1);
-        Input.SetKey(KeyCode.Escape, false);
-        World.Frames(1);
+        Commands.Key("Escape");
         Assert.NotNull(RaceTests.Find("PauseMenu/Main Menu Button"));
-        Input.SetKey(KeyCode.Escape, true);
+        Commands.Key("Escape");
         World.Until(() => Engine.LoadedLevelName == "MainmenuGarage");
-        Input.SetKey(KeyCode.Escape, false);
     }
 
     [Fact]
