@@ -287,8 +287,10 @@ public class HideGuiButton : MonoBehaviour {
 		{
 			Director.instance.AutoRotateCamera = true;
 		}
-		
-		// The back key leaves snapshot mode.
+	}
+
+	void LateUpdate(){
+		// The back key leaves snapshot mode, after every Update has seen that it was on.
 		if(hideToggled && Input.GetKeyDown(KeyCode.Escape)){
 			OnClick();
 		}

@@ -207,7 +207,7 @@ public class RelayGUIInput : MonoBehaviour
         {
             session.checkForLaunchControl();
         }
-        if (Input.GetKeyDown(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape) && !(Director.instance != null && Director.instance.SnapShotMode))
         {
             GUIManager.instance.SendMessage("OnEscape");
         }

@@ -63,9 +63,15 @@ public class ModesTests
     }
 
     [Fact]
-    public void EscapePausesTheRaceAndWhenPausedGoesBackToTheGarage()
+    public void EscapeLeavesPhotoModeThenPausesTheRaceAndWhenPausedGoesBackToTheGarage()
     {
         RaceTests.Race();
+        Assert.True(RaceTests.Click("Director Button"));
+        World.Frames(2);
+        Commands.Key("Escape");
+        Assert.Null(RaceTests.Find("SnapshotExit"));
+        Assert.Null(RaceTests.Find("PauseMenu"));
+        Assert.NotNull(RaceTests.Find("Nos Button"));
         Commands.Key("Escape");
         Assert.NotNull(RaceTests.Find("PauseMenu/Main Menu Button"));
         Commands.Key("Escape");
