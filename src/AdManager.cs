@@ -847,8 +847,10 @@ public class AdManager : MonoBehaviour{
 		
 		switch (result) {
 		case ShowResult.Failed:
+			Instance.nosReward = false;
 			break;
 		case ShowResult.Skipped:
+			Instance.adSkiped = true;
 			break;
 		case ShowResult.Finished:
 			
