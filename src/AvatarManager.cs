@@ -73,6 +73,9 @@ public class AvatarManager : MonoBehaviour
 			GetAvatar(ConfigFile.UserId, AvatarSize.Medium, onDownloadDone);
 			GetAvatar(ConfigFile.UserId, AvatarSize.Large, onDownloadDone);
 		} else {
+			myAvatarSmall = defaultAvatar;
+			myAvatarMedium = defaultAvatar;
+			myAvatarLarge = defaultAvatar;
 			SetAvatar(defaultAvatar);
 		}
 	}
