@@ -46,7 +46,10 @@ public class BadgesUIHandler : MonoBehaviour {
         if (string.IsNullOrEmpty(pinnedBadge) == false)
         {
             var pinned = badgeItems.Find(x => x.id.Equals(pinnedBadge));
-            SelectBadge(pinned);
+            if (pinned != null)
+                SelectBadge(pinned);
+            else
+                pinButton.SetActive( false );
         }
         else
         {
