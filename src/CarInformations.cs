@@ -425,8 +425,9 @@ public class CarInformations : MonoBehaviour
 	void	OnUnSelectItem()
 	{
 		// Keeps the "label" and "locklabel" children and removes all the others immediately.
-		foreach(Transform t in transform)
+		for (int i = transform.childCount - 1; i >= 0; i--)
 		{
+			Transform t = transform.GetChild(i);
 			string name = t.name.ToLower();
 			if (name == "label") continue;
 			if (name == "locklabel") continue;
