@@ -40,9 +40,9 @@ public class CatmullRomSplines {
 		newPoint.distance = currentDistance;
 		pathLength = currentDistance;
 		vp.Add(newPoint);
-		// Uniform parameter step per stored point, used only by GetInterpolatedPoint; with 4
-		// points it is 0.25.
-		delta_t = 1.0f / vp.Count;
+		// Uniform parameter step per segment between stored points, used only by
+		// GetInterpolatedPoint; with 4 points it is 1/3.
+		delta_t = 1.0f / Mathf.Max(1, vp.Count - 1);
 		
 		// Every point's dt is rescaled to distance over total length, so the first point stays 0
 		// and the last becomes 1.
