@@ -482,7 +482,7 @@ public class ChatIcon : MonoBehaviour
     }
     void SetElapsedTime(ChatMessage chatMessage)
     {
-        if (chatMessage.TimeInSeconds == null)
+        if (string.IsNullOrEmpty(chatMessage.TimeInSeconds) || chatMessage.TimeInSeconds == "0")
         {
             Currect.messageTime.text = string.Empty;
         }
