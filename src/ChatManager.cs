@@ -260,7 +260,7 @@ public class ChatManager : MonoBehaviour, IChatClientListener
 		if ( reconnectElapsed > reconnectInterval )
 		{
 			reconnectElapsed = 0f;
-			if ( this.chatClient == null ||!this.chatClient.CanChat)
+			if ( this.chatClient == null ||(!this.chatClient.CanChat && !this.chatClient.IsConnecting))
 			{
 				Init();
 			}
