@@ -519,9 +519,9 @@ public class ChatRoom : MonoBehaviour {
                 sender = item.SenderName;
 			} 
 			
-			// Join and leave notices on any non-Global channel redraw the selected channel. If
-			// that channel also matches, the view is loaded a second time below.
-			if (message.Contains("[00FF00]has joined the room!") || message.Contains("[FF0000]has left the room!")) {
+			// Join and leave notices on the selected non-Global channel redraw it, and the view
+			// is loaded a second time below.
+			if (channelName == selectedChannelName && (message.Contains("[00FF00]has joined the room!") || message.Contains("[FF0000]has left the room!"))) {
 				chatView.LoadChat(selectedChannelName, senders, messages, lastSelectedLanguage);
 			}
 		}	
