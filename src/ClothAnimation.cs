@@ -75,17 +75,17 @@ public class ClothAnimation : MonoBehaviour
 		// blend animation based on model distances
 		float distance = (transform.position - oldPos).magnitude;
 		
-		// Distance per second over 10: moving 0.5 units in 0.05s gives 1. Values above 1 push the
-		// idle weight below zero.
+		// Distance per second over 10: moving 0.5 units in 0.05s gives 1. The weights clamp it
+		// to 1, so the idle weight stays at or above zero; the wave still plays up to 100 times faster.
 		float speed = distance/deltaTime/10;
 		speed = Mathf.Clamp(speed, 0, 100);
 
 		if (flagAnimation_wave) {
-			flagAnimation_wave.weight = speed;
+			flagAnimation_wave.weight = Mathf.Clamp01(speed);
 			flagAnimation_wave.speed = speed;
 		}
 		if (flagAnimation_idle) {
-			flagAnimation_idle.weight = 1-speed;
+			flagAnimation_idle.weight = 1-Mathf.Clamp01(speed);
 			flagAnimation_idle.speed = 1;
 		}
 
