@@ -327,7 +327,7 @@ public class CompetitionManager : MonoBehaviour {
             {
                 lastSuccees = replayTemp;
                 SetCompetitionTime(replayTemp);
-                if (lastSuccees.Detail.Start.Equals("-1"))
+                if (lastSuccees.Detail.Start.Equals("-1") && replayTemp.list.Count > 0)
                 {
                     int last_id = replayTemp.list[replayTemp.list.Count - 1];
                     form.AddField("id", last_id);
@@ -347,7 +347,7 @@ public class CompetitionManager : MonoBehaviour {
                         EncryptedPlayerPrefs.Save();
                     }
                 }
-                else
+                else if (!lastSuccees.Detail.Start.Equals("-1"))
                 {
                     EncryptedPlayerPrefs.SetString("get_competition_2", responseText);
                     EncryptedPlayerPrefs.Save();
