@@ -25,7 +25,11 @@ public class ConnectingTesting : MonoBehaviour {
         message.text = "checking connection";
         ConnectionTesterStatus result = Network.TestConnection();
 
-        yield return new WaitForSeconds(0.1f);
+        while (result == ConnectionTesterStatus.Undetermined)
+        {
+            yield return new WaitForSeconds(0.1f);
+            result = Network.TestConnection();
+        }
         message.text = result.ToString();
         Debug.Log("ConnectingTesting : " + result.ToString());
 

@@ -24,8 +24,8 @@ namespace UnityEngine
     {
         public static bool isClient { get { return false; } }
         public static float sendRate { get; set; } = 15f;
-        // No connection test is run here, so the result is never determined.
-        public static ConnectionTesterStatus TestConnection() { return ConnectionTesterStatus.Undetermined; }
+        // No connection tester can be reached here, so the test ends in Error at once.
+        public static ConnectionTesterStatus TestConnection() { return ConnectionTesterStatus.Error; }
     }
 
     public partial struct NetworkPlayer

@@ -315,7 +315,7 @@ public class PhotoAndSceneryTests
         test.message = Make.Label("Message", test.gameObject);
         Engine.EndBuild();
         World.Frames(5);
-        Assert.Equal("Undetermined", test.message.text);
+        Assert.Equal("Error", test.message.text);
         World.Frames(30);
         Assert.False(test.gameObject.activeSelf);
         Assert.InRange(int.Parse(fps.text), 29, 32); // frames counted over a real second
