@@ -200,7 +200,7 @@ public class CreateCarAction : GameAction {
 
             // In replays, rigidbody interpolation is switched off so the car renders exactly at
             // the poses that are set.
-            if(session.IsReplay)
+            if(session.IsReplay && car != null)
             {
                 car.rigidbody.interpolation = RigidbodyInterpolation.None;
             }
