@@ -8,6 +8,9 @@ using System;
 /// </summary>
 public class EffectButtonAction : GameAction {
 
+    // Set when this action's forward Start took a use, so backward gives back only that one.
+    bool consumed;
+
 	public EffectButtonAction() {
         this.TypeId = (ushort)GameActionsId.EFFECT;
 	}
@@ -121,12 +124,22 @@ public class EffectButtonAction : GameAction {
         float effectDeleteSpeed = 1f;
         float effectFillSpeed = 1f;
 
-        // A use is consumed before the direction is checked, in both directions. With no uses left
-        // nothing else happens at all.
+        // Forward consumes a use; backward gives back the one this action took. Going forward with no
+        // uses left nothing else happens at all.
         int effectLeft = session.availableEffect - session.consumedEffect;
 
-        if (effectLeft > 0)
+        if (forward == false)
         {
+            if (consumed)
+            {
+                session.consumedEffect--;
+                consumed = false;
+                session.effectsButton.SetLabel(Mathf.Max(0, session.availableEffect - session.consumedEffect).ToString());
+            }
+        }
+        else if (effectLeft > 0)
+        {
+            consumed = true;
             session.consumedEffect++;
             GameData.EffectUsed();
             effectLeft = session.availableEffect - session.consumedEffect;
@@ -141,7 +154,7 @@ public class EffectButtonAction : GameAction {
             return;
         }
 
-        // Backward only removes the spawned effect instance.
+        // Backward then removes the spawned effect instance.
         if(forward == false)
         {
             if (session.effectIns != null)
