@@ -15,7 +15,7 @@ public string name;
 
 	private GameSession session = null;
 	private GameObject lastCone = null;
-	private RacingLine lastCreatedPath = null;
+	private playerFollowPath lastCreatedPath = null;
 
 	public class AIPlayerInfo
 	{
@@ -53,7 +53,7 @@ public string name;
 
 		session = GameSession.instance;
 		// Only the first registered instance runs Update; OnDestroy hands this on to the next.
-		enabled = allInstances.Count == 1;
+		enabled = allInstances.IndexOf(this) == 0;
 
 		var listlights = this.gameObject.GetComponentsInChildren<Light>();
 		foreach( Light l in listlights)
@@ -171,6 +171,7 @@ public string name;
 				var sorce = GameObject.Find("carPathScroringObj") as GameObject;
 				var go = Instantiate(sorce as Object) as GameObject;
 				var path = go.GetComponent<playerFollowPath>();
+				f.lastCreatedPath = path;
 				path.playerTransform = f.transform;
 				path.transform.parent = sorce.transform.parent;
 			}
