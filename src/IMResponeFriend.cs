@@ -188,6 +188,7 @@ public class IMResponeFriend
 	{
 		// Memory is updated before the file, so an IO exception leaves the cache ahead of the
 		// disk.
+		LoadOldMessages();
 		cacheMessages.AddRange(myMsgs);
 		if(!File.Exists(msgsFilePath))
 		{
@@ -241,12 +242,13 @@ public class IMResponeFriend
 	internal IEnumerator getProfileInfo(System.Action<IMResponeFriend> onDone )
 	{
 		downloadingProfile = true;
+		string requestID = friendID;
 		if(ConfigFile.UserId == friendID && GameConfig.bundleIdentifier == "com.norvotor.driftwars")
 		{
-			friendID += "_#$_com.norvotor.driftwars";
+			requestID += "_#$_com.norvotor.driftwars";
 		}
 		WWWForm _formProfile = new WWWForm();
-		_formProfile.AddField("userID", friendID);
+		_formProfile.AddField("userID", requestID);
 		WWW www = RequestManager.Get(ConfigFile.SERVER_URL + "profile_info.jsp", _formProfile);
 		// Runs as a coroutine. downloadingProfile stays true until the request ends, and onDone
 		// runs on both success and failure.
