@@ -358,7 +358,7 @@ public class InboxChatRoom : MonoBehaviour
             {
                 statusUpdate = true;
                 // A block that the server reports back closes the chat and deletes its history.
-                if (currentChatUser.isBlocked)
+                if (currentChatUser != null && currentChatUser.isBlocked)
                     BlockConfirmed();
             }
         }
@@ -560,14 +560,14 @@ public class InboxChatRoom : MonoBehaviour
     {
         WebRoomInfo webRoom = NetworkLobby.WebRooms.Find(x => x.GameId.Equals(roomId));
         RoomInfo room = PhotonNetwork.GetRoomList().ToList().Find(x => x.name.Equals(roomId));
-        if (room == null && webRoom == null)
+        if (NetworkLobby.UseWebRooms ? webRoom == null : room == null)
         {
             Debug.LogError("null room");
             return false;
         }
 
-        // UseWebRooms picks the source. When it is true, webRoom must exist. If only the Photon
-        // room was found, this line throws.
+        // UseWebRooms picks the source. The guard above has already returned if that source was
+        // not found.
         int playersCount = NetworkLobby.UseWebRooms ? webRoom.ActorNr : room.playerCount;
         int maxPlayers = NetworkLobby.UseWebRooms ? webRoom.CreateOptions.MaxPlayers : room.maxPlayers;
 
@@ -587,7 +587,7 @@ public class InboxChatRoom : MonoBehaviour
     {
         WebRoomInfo webRoom = NetworkLobby.WebRooms.Find(x => x.GameId.Equals(roomId));
         RoomInfo room = PhotonNetwork.GetRoomList().ToList().Find(x => x.name.Equals(roomId));
-        if (room == null && webRoom == null)
+        if (NetworkLobby.UseWebRooms ? webRoom == null : room == null)
         {
             Debug.LogError("null room");
             return;
