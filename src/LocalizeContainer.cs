@@ -78,6 +78,7 @@ public class LocalizeContainer : MonoBehaviour {
 			password = defaultLabel.password,
 			encoding = defaultLabel.supportEncoding,
 			fixArabic = defaultLabel.mFixArabic,
+			fixHindi = defaultLabel.mFixHindi,
 			symbols= defaultLabel.symbolStyle,
 			effect = defaultLabel.effectStyle,
 			effectColor = defaultLabel.effectColor,
@@ -110,7 +111,7 @@ public class LocalizeContainer : MonoBehaviour {
 			throw new Exception("UILabel Not found on " + gameObject.name);
 		}
 		string text1 = defaultLabel.text;
-		LabelContainer container = containers.Find((x) => x.languageCode == Translations.CurrentLanguage);
+		LabelContainer container = containers.Find((x) => x.languageCode == code);
 		if(container == null) {
 			Debug.LogError(" Not found on " + gameObject.name);
 
