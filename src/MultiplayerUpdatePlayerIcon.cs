@@ -65,25 +65,17 @@ public class MultiplayerUpdatePlayerIcon : MonoBehaviour
             if (info.player == PhotonNetwork.player)
             {
                 pingLabel.TextKey = "-";
+                // Each client measures its own ping and broadcasts it over RPC; rows for other
+                // players read the value the lobby stored from that RPC.
+                // Sends only while the lobby view's prefix is 0.
+                if (lobby.photonView.prefix == 0)
+                {
+                    lobby.photonView.RPC("setPlayerPing", PhotonTargets.All, info.player, info.name, PhotonNetwork.GetPing());
+                }
             }
             else
             {
-                int ping = 0;
-                // Only the master client measures ping and broadcasts it over RPC; other clients
-                // read the value the lobby stored from that RPC.
-                if (PhotonNetwork.isMasterClient)
-                {
-                    ping = PhotonNetwork.GetPing();
-                    // Sends only while the lobby view's prefix is 0.
-                    if (lobby.photonView.prefix == 0)
-                    {
-                        lobby.photonView.RPC("setPlayerPing", PhotonTargets.All, info.player, info.name, ping);
-                    }
-                }
-                else
-                {
-                    ping = lobby.GetPlayerPing(info.player, info.name);
-                }
+                int ping = lobby.GetPlayerPing(info.player, info.name);
                 pingLabel.TextKey = ping.ToString();
             }
             yield return new WaitForSeconds(1);
