@@ -409,8 +409,8 @@ public class MyClub : MonoBehaviour {
 			return;
 
 		if(DriftClubManager.instance.joinedClub.club_event == null){
-    		// Unlike SetupAsCreator, this compares the full ownerId, not its first part.
-    		if(DriftClubManager.instance.joinedClub.club_info.ownerId.Equals(ConfigFile.UserId)){
+    		// Like SetupAsCreator, this compares only the first part of ownerId.
+    		if(utiles.GetFirstPartId(DriftClubManager.instance.joinedClub.club_info.ownerId).Equals(ConfigFile.UserId)){
 				DriftClubUIHandler.instance.EnableTab(DriftClubUIHandler.instance.createEvent.gameObject);
                 DriftClubUIHandler.instance.createEvent.Create();
     		}
@@ -628,7 +628,7 @@ public class MyClub : MonoBehaviour {
 
 	void ToggleLock(){
 		if(DriftClubManager.instance.joinedClub != null && DriftClubManager.instance.joinedClub.club_info != null && 
-			DriftClubManager.instance.joinedClub.club_info.ownerId.Equals(ConfigFile.UserId)){
+			utiles.GetFirstPartId(DriftClubManager.instance.joinedClub.club_info.ownerId).Equals(ConfigFile.UserId)){
 			DriftClubManager.instance.ToggleLockClub();
 		}
 	}
@@ -655,13 +655,12 @@ public class MyClub : MonoBehaviour {
                 if (mStat.status == 6) {
                     string roomid = (string) mStat.message;
                     if (utiles.NotNullOrEmpty(roomid)) {
-                        // With web rooms, the count and name come from ChatView's list but the
-                        // player numbers come from the local webRooms; both lists must match index
-                        // for index.
-                        int totalRooms = NetworkLobby.UseWebRooms ? ChatView.instance.webRooms.Count : rooms.Count;
+                        // With web rooms, the count, name and player numbers all come from the
+                        // local webRooms list.
+                        int totalRooms = NetworkLobby.UseWebRooms ? webRooms.Count : rooms.Count;
                         for (int j=0; j<totalRooms; j++) {
 
-                            string rname = NetworkLobby.UseWebRooms ? ChatView.instance.webRooms[j].GameId : rooms[j].name;
+                            string rname = NetworkLobby.UseWebRooms ? webRooms[j].GameId : rooms[j].name;
                             if (rname == roomid) {
 
                                 int count = NetworkLobby.UseWebRooms ? webRooms[j].ActorNr : rooms[j].playerCount;
@@ -670,8 +669,8 @@ public class MyClub : MonoBehaviour {
                                 // as playing.
                                 if (count < maxPlayers) {
                                     if (NetworkLobby.UseWebRooms) {
-                                        if ((bool) ChatView.instance.webRooms[j].CreateOptions.CustomProperties["gameIsPlaying"]) {
-                                            members[i].webRoom = ChatView.instance.webRooms[j];
+                                        if ((bool) webRooms[j].CreateOptions.CustomProperties["gameIsPlaying"]) {
+                                            members[i].webRoom = webRooms[j];
                                             members[i].room = null;
                                         }
                                     } else if ((bool)rooms[j].customProperties["gameIsPlaying"]) {
