@@ -534,10 +534,10 @@ public class NetworkChecker : MonoBehaviour
 
                         variablesFetched = true;
 
-                        // String.Compare returns -1 when the installed version sorts before the
+                        // CompareVersions returns -1 when the installed version is older than the
                         // server's "AndroidVersion". The update prompt then replaces both sign-in
                         // and the splash ad.
-                        int res = String.Compare(GameConfig.bundleVersion, version);
+                        int res = CompareVersions(GameConfig.bundleVersion, version);
 
                         if (res == -1)
                         {
@@ -602,8 +602,27 @@ public class NetworkChecker : MonoBehaviour
             Debug.Log("------------------Signing in");
             SignIn();
         }
-        else
+        else if (Application.loadedLevelName.Equals("SplashScene"))
             StartCoroutine(GetAd());
+    }
+
+    private static int CompareVersions(string a, string b)
+    {
+        if (a == null || b == null)
+            return String.Compare(a, b);
+
+        string[] pa = a.Split('.');
+        string[] pb = b.Split('.');
+        for (int i = 0; i < Math.Max(pa.Length, pb.Length); i++)
+        {
+            string sa = i < pa.Length ? pa[i] : "0";
+            string sb = i < pb.Length ? pb[i] : "0";
+            int na, nb;
+            int c = (int.TryParse(sa, out na) && int.TryParse(sb, out nb)) ? na.CompareTo(nb) : String.Compare(sa, sb);
+            if (c != 0)
+                return c < 0 ? -1 : 1;
+        }
+        return 0;
     }
 
     public void AskSignIn()
