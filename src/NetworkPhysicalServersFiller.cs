@@ -48,6 +48,8 @@ public class NetworkPhysicalServersFiller : MonoBehaviour
 	{
 		// Stops by name, which only works because DoFill is started by the string name in doFill.
 		StopCoroutine("DoFill");
+		if(Manager.Instance)
+			Manager.Instance.HideLoading("Request Physical Servers");
 	}
 
 	private void doFill()
