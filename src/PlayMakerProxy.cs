@@ -190,7 +190,7 @@ public class PlayMakerProxy : MonoBehaviour
         if(cloohTg)
         {
             cloohTg.enabled = false;
-            cloohTg.transform.localRotation = new Quaternion(0, 0, 0, 0);
+            cloohTg.transform.localRotation = Quaternion.identity;
 
         }
         
