@@ -635,8 +635,8 @@ public class PlayerPrefsWrapper  {
 	}
 
 	/// <summary>
-	/// Only string, int and float types are read here; any other index is logged and gives an empty
-	/// string.
+	/// Only string, int, float and texture types are read here; any other index is logged and gives
+	/// an empty string.
 	/// </summary>
 	public static object GetValue(string profile, string key, int typeIndex)
 	{
@@ -654,6 +654,11 @@ public class PlayerPrefsWrapper  {
 		{
 			return EncryptedPlayerPrefs.GetFloat(profile + key); 
 		}  
+
+		if(typeIndex == (int) DataType.TextureType)
+		{
+			return EncryptedPlayerPrefs.GetString(profile + key); 
+		}
 
 		Debug.LogError("Unknow key type " + key  + " " + typeIndex);
 		return string.Empty; 
