@@ -159,8 +159,8 @@ public class PrepareRacer : MonoBehaviour {
 
 		Material m_flag = new Material(Shader.Find("Mobile/Diffuse"));
         m_flag.mainTexture = (Texture2D)Resources.Load(TexturesReplacerListData.GetAlternativeTextureName(c_flag_t), typeof(Texture2D));
-		// Needs a flag by now; this dereferences it without a null check.
-		SkinnedMeshRenderer smr_flag = flag.GetComponentInChildren<SkinnedMeshRenderer>();
+		// The flag may still be missing here; its renderer is then left null.
+		SkinnedMeshRenderer smr_flag = flag != null ? flag.GetComponentInChildren<SkinnedMeshRenderer>() : null;
 
         if (m_body != null)
         {
@@ -321,7 +321,7 @@ public class PrepareRacer : MonoBehaviour {
         {
             animationState = SetAnimation("right", true);
             //disable flag object itself if flag is not visible(because wont visible in touchable screen,wait for animation)
-            this.flag.gameObject.SetActiveRecursively(flagVisible);
+            if (this.flag != null) this.flag.gameObject.SetActiveRecursively(flagVisible);
             flagAnimationState = SetAnimation("rightFlag", flagVisible);
 
         }
@@ -329,14 +329,14 @@ public class PrepareRacer : MonoBehaviour {
         {
             animationState = SetAnimation("left", true);
 
-            this.flag.gameObject.SetActiveRecursively(flagVisible);
+            if (this.flag != null) this.flag.gameObject.SetActiveRecursively(flagVisible);
             flagAnimationState = SetAnimation("leftFlag", flagVisible);
         }
         else
         {
             animationState = SetAnimation("idle", true);
 
-            this.flag.gameObject.SetActiveRecursively(flagVisible);
+            if (this.flag != null) this.flag.gameObject.SetActiveRecursively(flagVisible);
             flagAnimationState = SetAnimation("idleFlag", flagVisible);
         }
 
