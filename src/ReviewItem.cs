@@ -151,7 +151,8 @@ public class ReviewItem : BetterListItem
 		{
 			Material m = new Material(Shader.Find("Unlit/Transparent Colored"));
 			m.mainTexture = www.texture;
-			tex.material = m;
+			if(r == review)
+				tex.material = m;
 			
 			if(r == review)
 				SetAvatar(www.texture);
