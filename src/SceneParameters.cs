@@ -76,8 +76,8 @@ public class SceneParameters : MonoBehaviour {
 	/// </summary>
 	public static bool ParamExist(string paramName) {
 		
-		// Unlike the other arrays, parameters is not checked for null.
-		for ( int i = 0; i < Instance.parameters.Length; ++i ) {
+		// Like the other arrays, parameters is checked for null.
+		for ( int i = 0; Instance.parameters != null && i < Instance.parameters.Length; ++i ) {
 			if ( Instance.parameters[i].name.Equals( paramName ) ) {
 				return true;
 			}
@@ -116,7 +116,7 @@ public class SceneParameters : MonoBehaviour {
 	/// </summary>
 	public static object ParamValue(string paramName, ParamError paramError = ParamError.DebugError) {
 		
-		for ( int i = 0; i < Instance.parameters.Length; ++i ) {
+		for ( int i = 0; Instance.parameters != null && i < Instance.parameters.Length; ++i ) {
 			if ( Instance.parameters[i].name.Equals( paramName ) ) {
 				return Instance.parameters[i].value;
 			}
