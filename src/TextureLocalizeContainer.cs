@@ -119,7 +119,7 @@ public class TextureLocalizeContainer : MonoBehaviour
             throw new Exception("UITextureDynamic Not found on " + gameObject.name);
         }
 
-        TextureContainer cont = containers.Find(x => x.languageCode == Translations.CurrentLanguage);
+        TextureContainer cont = containers.Find(x => x.languageCode == code);
 
         // In play mode this falls back to the EN entry. In the editor the object is left
         // unchanged.
