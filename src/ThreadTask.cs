@@ -48,7 +48,7 @@ public class ThreadTasks : MonoBehaviour
 
     void Awake()
     {
-        if (ThreadTasks.instance != null)
+        if (ThreadTasks.instance != null && ThreadTasks.instance != this)
         {
             Destroy(this.gameObject);
         }        
@@ -105,19 +105,18 @@ public class ThreadTasks : MonoBehaviour
                     while (toDo.Count > 0)
                     {
                         IThreadTask task = toDo[0];
+                        toDo.RemoveAt(0);
                         lock (task)
                         {
                             task.DoThreadJob();
                         }
-
-                        toDo.RemoveAt(0);
                     }
                 }
             }
             catch (Exception e)
             {
-                // An exception ends the pass before RemoveAt, so the failing task stays at the
-                // head and runs again after the sleep.
+                // An exception ends the pass; the failing task was already removed, so the
+                // remaining tasks run after the sleep.
                 Debug.LogException(e);
             }                     
 
