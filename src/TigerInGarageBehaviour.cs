@@ -310,6 +310,11 @@ public class TigerInGarageBehaviour : TigerTask
                 Owner.StartCoroutine(doRoar());
                 Owner.StartCoroutine(doLoopIdle());
             }
+            else
+            {
+                // Events this behaviour does not handle are dropped so they do not block the queue.
+                Owner.Events.RemoveAt(0);
+            }
         }
     }
 
