@@ -9,6 +9,8 @@ public class TimerLabel : MonoBehaviour {
 	/// </summary>
 	public void Set(string value)
 	{
+		if (label == null)
+			label = GetComponent<UILabel>();
 		if (label.text == value)
 		{
 			return;
