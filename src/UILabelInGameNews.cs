@@ -78,7 +78,7 @@ public class UILabelInGameNews : MonoBehaviour
 
 				// When the skin localizes or fixes Arabic, the current language decides the
 				// shaping; otherwise the text itself does.
-				if (skin.FixArabic || skin.type == UILabelSkin.Type.Localization)
+				if (skin != null && (skin.FixArabic || skin.type == UILabelSkin.Type.Localization))
 				{
 					if (Translations.CurrentLanguage == LanguageCode.AR)
 					{
@@ -174,6 +174,8 @@ public class UILabelInGameNews : MonoBehaviour
 				lineIndex = 0;
 			}
 			
+			text = string.Empty;
+			mProccesedText = string.Empty;
 			Text = DownLoadedList[lineIndex];
 		}
 	}
@@ -287,6 +289,8 @@ public class UILabelInGameNews : MonoBehaviour
 				{             
 					// global static for storage
 					DownLoadedText = www.text;
+					try
+					{
 				
 					
 					NewsRespond reply	= LitJson.JsonMapper.ToObject<NewsRespond>(DownLoadedText);
@@ -295,6 +299,11 @@ public class UILabelInGameNews : MonoBehaviour
 					// NextUpdate becomes the polling interval in seconds; a missing value maps to
 					// 0, which makes the next poll come after the following frame.
 					updateInterval = reply.NextUpdate;
+					}
+					catch (Exception e)
+					{
+						Debug.LogError("news error " + e.Message);
+					}
 				}
 			}
 			www = null;
