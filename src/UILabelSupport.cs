@@ -221,9 +221,23 @@ public class UILabelSupport : MonoBehaviour
 					if (www.text != DownLoadedText)
 					{
 						DownLoadedText = www.text;
-						SupportRespond reply = LitJson.JsonMapper.ToObject<SupportRespond>(DownLoadedText);
-						Text = reply.SupportMessages[0].Text;
-						updateInterval = reply.NextUpdate;
+						try
+						{
+							SupportRespond reply = LitJson.JsonMapper.ToObject<SupportRespond>(DownLoadedText);
+							if (reply != null && reply.SupportMessages != null && reply.SupportMessages.Length > 0)
+							{
+								Text = reply.SupportMessages[0].Text;
+								updateInterval = reply.NextUpdate;
+							}
+							else
+							{
+								Debug.LogError("news error " + (reply != null ? reply.Error : string.Empty));
+							}
+						}
+						catch (System.Exception e)
+						{
+							Debug.LogError("news error " + e.Message);
+						}
 					}
 				}
 			}
