@@ -23,8 +23,8 @@ public class UISlicedTexture : UITexture
 	public Rect innerUV { get { UpdateUVs(false); return mInnerUV; } }
 	public Rect outerUV { get { UpdateUVs(false); return mOuterUV; } }
 
-	public Rect inner { get { UpdateUVs(false); return mInner; } set { UpdateUVs(true); mInner = value; } }
-	public Rect outer { get { UpdateUVs(false); return mOuter; } set { UpdateUVs(true); mOuter = value; } }
+	public Rect inner { get { UpdateUVs(false); return mInner; } set { mInner = value; UpdateUVs(true); } }
+	public Rect outer { get { UpdateUVs(false); return mOuter; } set { mOuter = value; UpdateUVs(true); } }
 	public Vector2 pixelSize { get { UpdateUVs(false); return mPixelSize; } set { UpdateUVs(true); mPixelSize = value; } }
 	
 	public bool fillCenter
