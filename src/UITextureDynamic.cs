@@ -240,8 +240,12 @@ public class UITextureDynamic : MonoBehaviour
 
     public void SetMaterial(Material m)
     {
-       
-        texture.material = m;
+        UITexture ut = texture != null ? texture : gameObject.GetComponent<UITexture>();
+        if (ut == null)
+        {
+            ut = gameObject.AddComponent<UITexture>();
+        }
+        ut.material = m;
     }
 
 	public void SetTexture(Texture2D t)
