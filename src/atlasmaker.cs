@@ -5,7 +5,7 @@ public class atlasmaker : MonoBehaviour {
 	/// <summary>
 	/// Start replaces this texture, and OnGUI calls Start again if it is null.
 	/// </summary>
-	public Texture2D texture = new Texture2D(4096,4096);
+	public Texture2D texture;
 	// Use this for initialization
 	void Start () {
 		texture = new Texture2D(4096,4096);
