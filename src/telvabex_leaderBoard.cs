@@ -205,9 +205,15 @@ public class telvabex_leaderBoard : MonoBehaviour {
 
         yield return new WaitForEndOfFrame();
 
-        // This also stops a changeModeLabels still waiting for its frame, which would leave
-        // isChangeModeLabels true.
+        // This also stops a changeModeLabels still waiting for its frame, so it is started again
+        // here and issues the request itself.
         StopAllCoroutines();
+
+        if (isChangeModeLabels)
+        {
+            StartCoroutine("changeModeLabels");
+            yield break;
+        }
 
         StartCoroutine("Request");
 
