@@ -155,7 +155,8 @@ public class NewsItem : BetterListItem
 		{
 			Material m = new Material(Shader.Find("Unlit/Transparent Colored"));
 			m.mainTexture = www.texture;
-			tex.material = m;
+			if (newsItem == this.news)
+				tex.material = m;
 			// Rows are recycled while scrolling; only touch the icon if this row still shows the
 			// entry that was requested.
 			if (newsItem == this.news)
