@@ -225,8 +225,9 @@ public class PlateInformations : MonoBehaviour {
 		}
 		
 		//------
-		foreach(Transform t in transform)
+		for (int i = transform.childCount - 1; i >= 0; i--)
 		{
+			Transform t = transform.GetChild(i);
 			string name = t.name.ToLower();
 			if(name == "label")
 				continue;
