@@ -393,7 +393,7 @@ public class ChatRoom : MonoBehaviour {
 			
 			if (ChatManager.Instance != null) {
 				bool reconnect = true;
-				if (reconnect && !ChatManager.Instance.chatClient.CanChat) {
+				if (reconnect && !ChatManager.Instance.chatClient.CanChat && !ChatManager.Instance.chatClient.IsConnecting) {
 					ChatManager.Instance.Init();
 					SetState(false);
 				}
