@@ -24,7 +24,7 @@ public class RewardInfo : MonoBehaviour {
   		// If no club manager exists, no view is chosen.
   		if(DriftClubManager.instance != null){
   			if(DriftClubManager.instance.joinedClub != null){
-	  			if(DriftClubManager.instance.joinedClub.club_info.ownerId.Equals(ConfigFile.UserId)){
+	  			if(utiles.GetFirstPartId(DriftClubManager.instance.joinedClub.club_info.ownerId).Equals(ConfigFile.UserId)){
 	  				showOwnerInfo();
 	  			}else{
 	  				showMemberInfo();
