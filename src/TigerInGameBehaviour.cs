@@ -216,6 +216,9 @@ public class TigerInGameBehaviour : TigerTask
 				Owner.StopAllCoroutines();
 				Owner.StartCoroutine(doHandOutRight());
 				Owner.StartCoroutine(start());
+			} else {
+				// Events this behaviour does not handle are dropped so they do not block the queue.
+				Owner.Events.RemoveAt(0);
 			}
 		}
 	}
