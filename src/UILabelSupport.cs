@@ -48,7 +48,7 @@ public class UILabelSupport : MonoBehaviour
                 text = value;
                 textIsArabic = utiles.IsArabic(text);
                 string t = Text;
-                if (skin.FixArabic || skin.type == UILabelSkin.Type.Localization)
+                if (skin != null && (skin.FixArabic || skin.type == UILabelSkin.Type.Localization))
                 {
                     if (Translations.CurrentLanguage == LanguageCode.AR)
                     {

@@ -90,7 +90,7 @@ public class UILabelNews : MonoBehaviour
 				textIsArabic = IsArabic(text);
 				string txt = Text;
 				Direction = AnimationDirection == AnimationDir.LeftToRight;
-				if (skin.FixArabic || skin.type == UILabelSkin.Type.Localization)
+				if (skin != null && (skin.FixArabic || skin.type == UILabelSkin.Type.Localization))
 				{
 					if (Translations.CurrentLanguage == LanguageCode.AR)
 					{
@@ -309,12 +309,17 @@ public class UILabelNews : MonoBehaviour
 				if (www.text != DownLoadedText)
 				{             
 					DownLoadedText = www.text;
-				
-					
-					NewsRespond reply	= LitJson.JsonMapper.ToObject<NewsRespond>(DownLoadedText);
-					DownLoadedList 		= reply.News != null ? reply.News.Split('\n') : null;
-					LineIndex = 0;
-					updateInterval = reply.NextUpdate;
+					try
+					{
+						NewsRespond reply	= LitJson.JsonMapper.ToObject<NewsRespond>(DownLoadedText);
+						DownLoadedList 		= reply.News != null ? reply.News.Split('\n') : null;
+						LineIndex = 0;
+						updateInterval = reply.NextUpdate;
+					}
+					catch (Exception e)
+					{
+						Debug.LogError("news error " + e.Message);
+					}
 				}
 			}
 			www = null;
