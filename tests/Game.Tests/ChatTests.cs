@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using ExitGames.Client.Photon;
 using ExitGames.Client.Photon.Chat;
 using UnityEngine;
@@ -125,11 +126,23 @@ public class ChatTests : IDisposable
         Assert.Null(Commands.Find("Chat/View/Table/msg_000/ltr/pm"));
         var empty = Chat.ChatMessageDeserialize(null);
         World.Until(() => empty.GetIsLoaded());
+        // A payload that is not JSON does not hold up the messages decoded after it.
+        Chat.ChatMessageDeserialize(Encoding.UTF8.GetBytes("{bad"));
+        var ok = Chat.ChatMessageDeserialize(Chat.ChatMessageSerialize(Said("bob", "fine")));
+        World.Until(() => ok.GetIsLoaded());
+        Assert.Equal("fine", ok.Message);
 
         bob.Client.PublishMessage("Global", Said("bob", "hi all"));
         World.Until(() => Row(1) != null);
         Assert.Equal("bob[#FFFFF] : hi all", Row(1));
         Assert.NotNull(Commands.Find("Chat/View/Table/msg_001/ltr/pm"));
+
+        // A message without a time shows a blank time, and the rows after it are drawn.
+        bob.Client.PublishMessage("Global", new ChatMessage { SenderId = "bob", SenderName = "bob", Message = "early", TimeInSeconds = "" });
+        bob.Client.PublishMessage("Global", Said("bob", "later"));
+        World.Until(() => Row(3) != null);
+        Assert.Equal("bob[#FFFFF] : later", Row(3));
+        Assert.Equal("", Commands.Find("Chat/View/Table/msg_002/ltr/time").GetComponent<UILabel>().text);
     }
 
     [Fact]
