@@ -287,6 +287,24 @@ public class RaceTests
         AnimationState right = driver.animation["right"];
         Assert.True(right.enabled);
         Assert.Equal(0.6f, right.normalizedTime, 2);
+
+        // A driver with no flag is still dressed and still leans.
+        driver.flag = null;
+        int exceptions = Engine.ExceptionCount;
+        driver.Init("theme1/HD/body_blue", string.Empty, "ghutrahelmet", "theme1/HD/flags/flag_ae");
+        Assert.Equal("body_blue", driver.bodies[0].material.mainTexture.name);
+        World.Frames(3);
+        Assert.Equal(exceptions, Engine.ExceptionCount);
+    }
+
+    [Fact]
+    public void TheSnowOfTheSkiTrackIsLeftBehindInTheGarage()
+    {
+        Race(scene: "SkiDubaiDrift");
+        Assert.True(SceneParameters.ParamExist("Snow"));
+        World.Load("MainmenuGarage");
+        Assert.False(SceneParameters.ParamExist("Snow"));
+        Assert.Null(SceneParameters.ParamValue("Snow", ParamError.None));
     }
 
     [Fact]
