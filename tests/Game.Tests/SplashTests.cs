@@ -95,6 +95,21 @@ public class SplashTests : IDisposable
     }
 
     [Fact]
+    public void WithNoAutoSignInChosenTheRetryInARaceShowsNoAdAndKeepsTheRace()
+    {
+        Start();
+        PlayerPrefs.SetInt("defaultSignIn", 1);
+        Boot(null);
+        Run(() => Engine.LoadedLevelName == "MainmenuGarage");
+        World.Load("ParkingDrift");
+        World.Serve("get_config", "{\"Variables\":{}}");
+        World.Until(() => !NetworkChecker.StartedOffline, 30f);
+        World.Frames(60);
+        Assert.Null(Received("get_ad.jsp"));
+        Assert.Equal("ParkingDrift", Engine.LoadedLevelName);
+    }
+
+    [Fact]
     public void TheDevicesPlayerSignsInWithTheIdTheServerVerifies()
     {
         Start();
@@ -121,6 +136,16 @@ public class SplashTests : IDisposable
         World.Frames(30);
         Assert.Equal(ConfigFile.GooglePlayUrl, Application.lastOpenedURL);
         Assert.Equal("SplashScene", Engine.LoadedLevelName);
+    }
+
+    [Fact]
+    public void TheSameVersionWithATwoDigitPartAsksForNoUpdateAndTheGarageLoads()
+    {
+        Start();
+        Boot("{\"Variables\":{\"AndroidVersion\":\"1.0.00\"}}");
+        Run(() => GameObject.Find("UpdateGUI") != null || Engine.LoadedLevelName == "MainmenuGarage");
+        Assert.Null(GameObject.Find("UpdateGUI"));
+        Assert.Equal("MainmenuGarage", Engine.LoadedLevelName);
     }
 
     [Fact]
