@@ -64,6 +64,15 @@ public class CommunityTests : IDisposable
 	}
 
 	[Fact]
+	public void TheSupportChatStillSendsWhatIsTypedAfterANewsReplyWithoutSupportMessages()
+	{
+		Garage(("get_news", "{'News':'Season starts','NextUpdate':60}"));
+		World.Until(() => Text("NewsBar/NewsLabel") == "Season starts" && Sent("get_news.jsp").Any(r => r.Contains("userId=")));
+		Commands.Type("SupportInput", "My car is gone\n");
+		World.Until(() => Sent("get_news.jsp").Any(r => r.Contains("msgText=My+car+is+gone")));
+	}
+
+	[Fact]
 	public void TheInboxNewsPageListsTheNewsOfTheImSocketNewestFirstAndOpensOne()
 	{
 		World.Reset();
@@ -400,6 +409,15 @@ public class CommunityTests : IDisposable
 		World.Until(() => DriftClubManager.instance.joinedClub == null);
 		Assert.Contains("userID=me&", Sent("leave_club.jsp").Single());
 		Assert.Null(Find("ClubPage/Name"));
+	}
+
+	[Fact]
+	public void AnOwnerWhoseIdHasMorePartsLocksTheClub()
+	{
+		OpenClub("me" + utiles.IdSeparator + "x");
+		Commands.Click("ClubPage/Lock");
+		World.Until(() => Sent("lock_club.jsp").Length == 1);
+		Assert.Contains("isPublic=true", Sent("lock_club.jsp")[0]);
 	}
 
 	[Fact]
