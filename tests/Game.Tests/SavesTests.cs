@@ -94,6 +94,7 @@ public class SavesTests : IDisposable
         UICamera.Click(settings.transform.Find("Stability").gameObject);
         PlayerPrefsWrapper.SetFloat("lap_time", 61.25f);
         PlayerPrefsWrapper.SetInt("Money", 700);
+        PlayerPrefsWrapper.SetIconToProfile("Profile1", "icon", new Texture2D(16, 16));
         string exported = PlayerPrefsWrapper.Dump("Profile1");
         Assert.True(PlayerPrefsWrapper.Validate("Profile1", exported));
 
@@ -108,6 +109,8 @@ public class SavesTests : IDisposable
             Assert.Equal("true", PlayerPrefsWrapper.GetStringFromProfile(profile, "CarStability"));
             Assert.Equal(exported, PlayerPrefsWrapper.Dump(profile));
         }
+        PlayerPrefsWrapper.SelectProfile("Profile3");
+        Assert.Equal(16, PlayerPrefsWrapper.GetIcon("icon").width);
         Assert.False(PlayerPrefsWrapper.HasKeyInProfile("Profile2", "Money"));
     }
 
