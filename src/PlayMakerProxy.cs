@@ -186,11 +186,11 @@ public class PlayMakerProxy : MonoBehaviour
     {
         Debug.Log("EnableCamera");
 
-        var cloohTg = utiles.findChildByName<LookAtTheTarget>(session.interiorCam.transform, "MainCamera", false);
-        if(cloohTg)
+        var lookAtTarget = utiles.findChildByName<LookAtTheTarget>(session.interiorCam.transform, "MainCamera", false);
+        if(lookAtTarget)
         {
-            cloohTg.enabled = false;
-            cloohTg.transform.localRotation = Quaternion.identity;
+            lookAtTarget.enabled = false;
+            lookAtTarget.transform.localRotation = Quaternion.identity;
 
         }
         
