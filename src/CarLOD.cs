@@ -73,9 +73,6 @@ public class CarLOD : MonoBehaviour {
 		}
 	}
 	
-	static System.Predicate<Projector> dar;
-	static System.Predicate<Projector> das;
-
 	// Update is called once per frame
 	void Update () 
 	{

@@ -20,7 +20,6 @@ public class HideGuiButtonWatcher : MonoBehaviour {
 	bool 			      hideToggled = false;	
 	float				  elapsed;
 	float 				  oldTime;
-	static System.Action<string> ees;
 	
 	// Use this for initialization.
 	void Awake() 
@@ -169,7 +168,7 @@ public class HideGuiButtonWatcher : MonoBehaviour {
 		}
 	}
 	
-	static void eet(string imagePath) {
+	static void SaveScreenshotToGallery(string imagePath) {
 			
 			Debug.Log("Screenshot taken and saved to: " + imagePath);
 			bool didSave = EtceteraAndroid.saveImageToGallery(imagePath, "DubaiDriftSnap");

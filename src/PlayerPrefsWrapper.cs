@@ -74,7 +74,6 @@ public class PlayerPrefsWrapper  {
 	/// </summary>
 	static private DataChunk onLockedData = new DataChunk ("onLockedData", DataChunk.SaveType.SaveMemory);
 	public int[] profileSizes = new int[4]; 
-  	static Dictionary<string, int> ejs;
 
     /// <summary>
     /// Exported text joins entries with "-key-", and each entry is "name.type.N=value=V", e.g.

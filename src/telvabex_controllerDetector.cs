@@ -65,7 +65,6 @@ public class telvabex_controllerDetector : MonoBehaviour {
 		PlayerPrefsWrapper.Save();
 	}
 	
-	static Dictionary<string, int> est;
 	void detect(){
 		string controlType = RelayGUIInput.GetControllerType();
 		
