@@ -254,25 +254,25 @@ public class CarInformations : MonoBehaviour
 			if (carModelHI) {
 				// carModelHI is NonSerialized, so unless something sets it at runtime the
 				// asset-name branch is used.
-				UnityEngine.Object car95       = Resources.Load<GameObject>("InGarage/"+carModelHI.name);
-				if (car95 == null) {
+				UnityEngine.Object carPrefab       = Resources.Load<GameObject>("InGarage/"+carModelHI.name);
+				if (carPrefab == null) {
 					Debug.LogError ("Can not load " + carModelHI.name);
 					yield break;
 				}
-				carInstance = loadedCar = (GameObject)Instantiate(car95);
+				carInstance = loadedCar = (GameObject)Instantiate(carPrefab);
 				model = loadedCar;
 				
 				utiles.ExecludeFromBlur(carInstance);
 			}
 			else
 			{
-				UnityEngine.Object car95       = Resources.Load<GameObject>("InGarage/"+carModelHIAsset);
-				if (car95 == null) {
+				UnityEngine.Object carPrefab       = Resources.Load<GameObject>("InGarage/"+carModelHIAsset);
+				if (carPrefab == null) {
 					Debug.LogError ("Can not load "+carModelHIAsset);
 					yield break;
 				}
 				
-				carInstance = loadedCar = (GameObject)Instantiate(car95);
+				carInstance = loadedCar = (GameObject)Instantiate(carPrefab);
 				
 				model = loadedCar;
 				
