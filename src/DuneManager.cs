@@ -28,8 +28,8 @@ public class DuneManager : MonoBehaviour
     private bool _startTimer;
     private int _fixedUpdateCount;
     private int _recordCount;
-    private Vector3[] _recordPos = new Vector3[100];
-    private Vector3[] _recordVel = new Vector3[100];
+    private Vector3[] _recordPos = new Vector3[RecordCountMax];
+    private Vector3[] _recordVel = new Vector3[RecordCountMax];
     private RelayGUIInput relay;
     private bool hasEntered;
     private bool hasStayed;
