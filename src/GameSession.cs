@@ -2241,15 +2241,12 @@ public class GameSession : Photon.MonoBehaviour
 			return;
 		}
 
-		var tvelox = 2.5f;
-		var velox = 2f;
-
 		// The boost action lasts nosTankMax/2 + nosTankMax/2.5. With a tank of 5 that is 2.5 + 2 =
 		// 4.5 s.
 		var action = new NosButtonAction()
 		{
 			TimeStart = CurrentTime,
-			TimeEnd = CurrentTime + nosTankMax / velox + nosTankMax / tvelox
+			TimeEnd = CurrentTime + nosTankMax / NosButtonAction.burnVelox + nosTankMax / NosButtonAction.fillVelox
 		};
 		actions.AddLast(action);
 		StartCoroutine(action.Apply(this));

@@ -10,8 +10,8 @@ using System;
 /// </summary>
 public class NosButtonAction : GameAction
 {
-    const float burnVelox = 2f;
-    const float fillVelox = 2.5f;
+    internal const float burnVelox = 2f;
+    internal const float fillVelox = 2.5f;
 
     bool consumed;
 
