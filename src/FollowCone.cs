@@ -168,12 +168,12 @@ public string name;
 
 				// Each car gets its own copy of the scoring path object, placed beside the
 				// template.
-				var sorce = GameObject.Find("carPathScroringObj") as GameObject;
-				var go = Instantiate(sorce as Object) as GameObject;
+				var pathTemplate = GameObject.Find("carPathScroringObj");
+				var go = Instantiate(pathTemplate as Object) as GameObject;
 				var path = go.GetComponent<playerFollowPath>();
 				f.lastCreatedPath = path;
 				path.playerTransform = f.transform;
-				path.transform.parent = sorce.transform.parent;
+				path.transform.parent = pathTemplate.transform.parent;
 			}
 		}
 	}

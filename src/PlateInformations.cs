@@ -203,14 +203,13 @@ public class PlateInformations : MonoBehaviour {
 		// Only an unlocked plate is saved as the chosen "plate_model".
 		if(!isLocked)
 		{
-			string pmodel = string.Empty;
-			pmodel = plateData.model;
+			string plateModel = plateData.model;
 			
-			PlayerPrefsWrapper.SetString("plate_model",pmodel);
+			PlayerPrefsWrapper.SetString("plate_model",plateModel);
 			PlayerPrefsWrapper.Save();
 			
 			if(!Manager.Instance.Release)
-				Debug.Log("plate_model: " + pmodel);
+				Debug.Log("plate_model: " + plateModel);
 		}	
 	}
 	//-------------
