@@ -223,7 +223,7 @@ public class ChatIcon : MonoBehaviour
                 float val = elapsed / periods[i];
                 if (val >= 1)
                 {
-                    int rval = (int)Mathf.RoundToInt(val);
+                    int rval = Mathf.RoundToInt(val);
                     return rval + " " + txtPeriods[i];
                 }
             }

@@ -455,7 +455,7 @@ public class ChatManager : MonoBehaviour, IChatClientListener
 		if(PhotonNetwork.room.customProperties.ContainsKey("RoomType"))
 		{
 			string roomType = (string)PhotonNetwork.room.customProperties["RoomType"];
-			bool freeRoom = (roomType == "Free") ? true : false;
+			bool freeRoom = roomType == "Free";
 			
 			if(freeRoom)
 			{

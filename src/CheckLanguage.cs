@@ -12,7 +12,7 @@ public class CheckLanguage : MonoBehaviour {
             Application.LoadLevel("SplashScene");
         } else {
             GameObject chooseLanguageGUI = Resources.Load<GameObject>("select_language_gui");
-            GameObject guiCGO = (GameObject)Instantiate(chooseLanguageGUI);
+            Instantiate(chooseLanguageGUI);
         }
     }
 }

@@ -121,9 +121,6 @@ public class EffectButtonAction : GameAction {
 
     public override void Start(GameSession session, bool forward) {
 
-        float effectDeleteSpeed = 1f;
-        float effectFillSpeed = 1f;
-
         // Forward consumes a use; backward gives back the one this action took. Going forward with no
         // uses left nothing else happens at all.
         int effectLeft = session.availableEffect - session.consumedEffect;

@@ -110,7 +110,6 @@ public class LocalizeContainer : MonoBehaviour {
 		if(defaultLabel == null) {
 			throw new Exception("UILabel Not found on " + gameObject.name);
 		}
-		string text1 = defaultLabel.text;
 		LabelContainer container = containers.Find((x) => x.languageCode == code);
 		if(container == null) {
 			Debug.LogError(" Not found on " + gameObject.name);

@@ -329,13 +329,13 @@ public class NetworkChecker : MonoBehaviour
                         string AdAsEntryFee = GVariable.Get("AdAsEntryFee");
                         if (!string.IsNullOrEmpty(AdAsEntryFee))
                         {
-                            AdManager.AdAsEntryFee = AdAsEntryFee.ToLower() == "true" ? true : false;
+                            AdManager.AdAsEntryFee = AdAsEntryFee.ToLower() == "true";
                         }
 
                         string AdsForGameExit = GVariable.Get("AdsForGameExit");
                         if (!string.IsNullOrEmpty(AdsForGameExit))
                         {
-                            AdManager.AdsForGameExit = AdsForGameExit.ToLower() == "true" ? true : false;
+                            AdManager.AdsForGameExit = AdsForGameExit.ToLower() == "true";
 
                         }
 
@@ -348,19 +348,19 @@ public class NetworkChecker : MonoBehaviour
                         string EnableEveryplayInSolo = GVariable.Get("EnableEveryplayInSolo");
                         if (!string.IsNullOrEmpty(EnableEveryplayInSolo))
                         {
-                            EveryplayManager.EnableInSolo = (EnableEveryplayInSolo.ToLower() == "true" ? true : false);
+                            EveryplayManager.EnableInSolo = EnableEveryplayInSolo.ToLower() == "true";
                         }
 
                         string EnableEveryplayInMultiplayer = GVariable.Get("EveryplayInMultiplayer");
                         if (!string.IsNullOrEmpty(EnableEveryplayInMultiplayer))
                         {
-                            EveryplayManager.EnableInMultiplayer = (EnableEveryplayInMultiplayer.ToLower() == "true" ? true : false);
+                            EveryplayManager.EnableInMultiplayer = EnableEveryplayInMultiplayer.ToLower() == "true";
                         }
 
                         string EnableSwitchMasterServer = GVariable.Get("EnableSwitchMasterServer");
                         if (!string.IsNullOrEmpty(EnableSwitchMasterServer))
                         {
-                            NetworkLobby.EnableSwitchMasterServer = (EnableSwitchMasterServer.ToLower() == "true" ? true : false);
+                            NetworkLobby.EnableSwitchMasterServer = EnableSwitchMasterServer.ToLower() == "true";
                         }
 
 
@@ -368,7 +368,7 @@ public class NetworkChecker : MonoBehaviour
                         string EnableSaveHistory = GVariable.Get("EnableSaveHistory");
                         if (!string.IsNullOrEmpty(EnableSaveHistory))
                         {
-                            GameData.Enable = (EnableSaveHistory.ToLower() == "true" ? true : false);
+                            GameData.Enable = EnableSaveHistory.ToLower() == "true";
                         }
 
                         string EOH = GVariable.Get("EnableOfflineHack");

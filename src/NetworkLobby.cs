@@ -412,8 +412,8 @@ public class NetworkLobby : Photon.MonoBehaviour
             roomProps["rank3"] = (int)(rank / Range3);
 
 
-            roomProps["hasClub"] = (DriftClubManager.instance != null && DriftClubManager.instance.joinedClub != null) ? true : false;
-            roomProps["proMode"] = (isPro) ? true : false;
+            roomProps["hasClub"] = DriftClubManager.instance != null && DriftClubManager.instance.joinedClub != null;
+            roomProps["proMode"] = isPro;
 
 
             roomProps["room_password"] = PlayerPrefsWrapper.GetString("room_password", string.Empty);
@@ -1216,7 +1216,7 @@ public class NetworkLobby : Photon.MonoBehaviour
             {
                 if (!PhotonNetwork.playerList[i].customProperties.ContainsKey("ping"))
                 {
-                    PhotonNetwork.playerList[i].customProperties["ping"] = (int)0;
+                    PhotonNetwork.playerList[i].customProperties["ping"] = 0;
                 }
                 int ping = (int)PhotonNetwork.playerList[i].customProperties["ping"];
                 return ping;
@@ -1234,7 +1234,7 @@ public class NetworkLobby : Photon.MonoBehaviour
         if (PhotonNetwork.isMasterClient)
         {
             if (!player.customProperties.ContainsKey("version")) {
-                player.customProperties["version"] = (double)0.1;
+                player.customProperties["version"] = 0.1;
             }
             if ((double)player.customProperties["version"] != version)
             {
