@@ -153,10 +153,6 @@ public class NewsItem : BetterListItem
 		yield return www;
 		if (string.IsNullOrEmpty(www.error))
 		{
-			Material m = new Material(Shader.Find("Unlit/Transparent Colored"));
-			m.mainTexture = www.texture;
-			if (newsItem == this.news)
-				tex.material = m;
 			// Rows are recycled while scrolling; only touch the icon if this row still shows the
 			// entry that was requested.
 			if (newsItem == this.news)

@@ -149,11 +149,6 @@ public class ReviewItem : BetterListItem
 		yield return www;
 		if(string.IsNullOrEmpty(www.error))
 		{
-			Material m = new Material(Shader.Find("Unlit/Transparent Colored"));
-			m.mainTexture = www.texture;
-			if(r == review)
-				tex.material = m;
-			
 			if(r == review)
 				SetAvatar(www.texture);
 			r.setImageTexture(www.texture);
