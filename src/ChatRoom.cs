@@ -501,30 +501,14 @@ public class ChatRoom : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Every entry in messages is cast to ChatMessage, so callers must pass that type.
+	/// Messages, join and leave notices included, are shown only when they arrive on the selected
+	/// channel.
 	/// </summary>
 	void OnReceiveChatMessage(string channelName, string[] senders, object[] messages) {	
 		if (chatView == null) {
 			Debug.LogError("chatView == null");
 			return;
 		}
-			
-		if (channelName != "Global") {
-			string message = String.Empty;
-			string sender = String.Empty;
-			
-			if (messages != null && messages.Length > 0) {
-				ChatMessage item = (ChatMessage)messages[messages.Length - 1];
-				message = item.Message;
-                sender = item.SenderName;
-			} 
-			
-			// Join and leave notices on the selected non-Global channel redraw it, and the view
-			// is loaded a second time below.
-			if (channelName == selectedChannelName && (message.Contains("[00FF00]has joined the room!") || message.Contains("[FF0000]has left the room!"))) {
-				chatView.LoadChat(selectedChannelName, senders, messages, lastSelectedLanguage);
-			}
-		}	
 		
 		if (!string.IsNullOrEmpty(selectedChannelName) && selectedChannelName.Equals(channelName)) {
 			chatView.LoadChat(selectedChannelName, senders, messages, lastSelectedLanguage);
