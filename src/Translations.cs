@@ -479,8 +479,8 @@ public static class Translations
                 if (current.Count > 1)
                 {
                     translation.translations[0] = current[1];
-                    // keys maps raw cell text to the trimmed key; the indexes are offset by one
-                    // from the translation columns, so the last column's text is not mapped.
+                    // keys maps the raw key cell and each translation column's text to the
+                    // trimmed key.
                     keys[current[0]] = key;
                 }
                 if (current.Count > 2)
@@ -492,6 +492,7 @@ public static class Translations
                 {
                     translation.translations[2] = current[3];
                     keys[current[2]] = key;
+                    keys[current[3]] = key;
                 }
             }
         }
@@ -810,9 +811,9 @@ public static class Translations
         {
             if (!string.IsNullOrEmpty(st.text))
             {
-                // Remaining text after the last marker is appended at the list end, not at
-                // position i.
-                subTranslation.Add(new SubTranslate()
+                // Remaining text after the last marker takes the next position, after the pieces
+                // inserted above.
+                subTranslation.Insert(i++, new SubTranslate()
                 {
                     text = st.text.Trim(' '),
                     translate = true
@@ -939,8 +940,11 @@ public static class Translations
 	/// <param name="code">Code.</param>
 	public static string Translate(string sentence, LanguageCode code)
 	{
-		// Throws KeyNotFoundException when the sentence is not a mapped table cell.
-		string key = keys[sentence];
+		// A sentence that is not a mapped table cell comes back unchanged, as Get returns an
+		// unknown key.
+		string key;
+		if (!keys.TryGetValue(sentence, out key))
+			return sentence;
 		string result = Get(key, code);
 
 		return result;

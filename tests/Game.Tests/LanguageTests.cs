@@ -88,8 +88,11 @@ public class LanguageTests : IDisposable
         Assert.Equal("لا يكفي المال", Translations.Get("Not Enough Money", LanguageCode.AR));
         Assert.Equal("Сложно", Translations.Get("Hard", LanguageCode.RU));
         Assert.Equal("Свободный режим 3", Translations.Get("_tFree Modet_ _s3s_", LanguageCode.RU));
+        Assert.Equal("2 Готов Отмена", Translations.Get("_s2s_ Ready _tCancelt_", LanguageCode.RU));
         Assert.Equal("Points : 40", Translations.Get("Points : 40", LanguageCode.EN));
         Assert.Equal("موافق", Translations.Translate("OK", LanguageCode.AR));
+        Assert.Equal("OK", Translations.Translate("ОК", LanguageCode.EN));
+        Assert.Equal("Points : 40", Translations.Translate("Points : 40", LanguageCode.AR));
     }
 
     [Fact]
