@@ -769,7 +769,7 @@ public class NetworkLobby : Photon.MonoBehaviour
 
         //network related with ping
         if (PhotonNetwork.isMasterClient)
-            photonView.RPC("changeSendRate", PhotonTargets.AllBuffered, float.Parse(str));
+            photonView.RPC("changeSendRate", PhotonTargets.AllBuffered, (int)float.Parse(str));
     }
 
 
@@ -1945,7 +1945,7 @@ public class NetworkLobby : Photon.MonoBehaviour
             {
                 Debug.LogError("FindBestRegion is Canceled");
                 FindingBestRegion = false;
-                break;
+                yield break;
             }
             yield return new WaitForSeconds(2);
         }

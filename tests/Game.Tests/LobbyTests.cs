@@ -69,6 +69,8 @@ public class LobbyTests : IDisposable
         Assert.InRange((double)room["sessionTime"], 1700000000.0, 1700000100.0);
         Assert.Equal("tok-me", PhotonNetwork.player.customProperties["SessionToken"]);
         World.Until(() => Rows().SequenceEqual(new[] { "player" }));
+        NetworkLobby.Instance.SendMessage("OnSendRateChanged", "send rate 15");
+        Assert.Equal(15, PhotonNetwork.sendRate);
 
         GarageTests.Click("Guest");
         World.Until(() => Rows().Length == 2);
@@ -184,6 +186,12 @@ public class LobbyTests : IDisposable
         World.Until(() => Find("MessageBox/Message/Label") != null);
         Assert.Equal("Failed to join the room.", Text("MessageBox/Message/Label"));
         Assert.False(PhotonNetwork.inRoom);
+
+        // Back in the garage while still in the lobby, the region search is called off and the lobby kept.
+        World.Until(() => PhotonNetwork.connectionStateDetailed == ClientState.JoinedLobby);
+        World.Load("MainmenuGarage");
+        World.Frames(60);
+        Assert.Equal(ClientState.JoinedLobby, PhotonNetwork.connectionStateDetailed);
     }
 
     [Fact]
