@@ -240,11 +240,11 @@ public class PlayerPrefsWrapper  {
 	//set Int value
 	public static void SetInt(string key, int value)
 	{
-		// There is no return here, so the value is written to storage now and the buffered copy is
-		// written again by Merge on unlock.
+		// While locked the value is only buffered; Merge writes it on unlock.
 		if(_locked)
 		{
 			onLockedData.SetInt (key, value); 
+			return;
 		}
 
 		string currentProfile = GetCurrentProfile(); 
@@ -295,6 +295,7 @@ public class PlayerPrefsWrapper  {
 		if(_locked) {
 			Debug.LogWarning("you tring to write on locked state ... please do unlock ");
 			onLockedData.SetFloat (key, value); 
+			return;
 		}
 
 		string currentProfile = GetCurrentProfile(); 
@@ -332,6 +333,7 @@ public class PlayerPrefsWrapper  {
 	{
 		if(_locked) {
 					onLockedData.SetString (key, value); 
+					return;
 		}
 			
 		
@@ -374,6 +376,7 @@ public class PlayerPrefsWrapper  {
 		if(_locked) {
 			Debug.LogWarning("you tring to write on locked state ... please do unlock ");
 			onLockedData.SetIcon(key, image);
+			return;
 		}
 
 		string currentProfile = GetCurrentProfile();

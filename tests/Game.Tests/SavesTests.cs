@@ -139,12 +139,13 @@ public class SavesTests : IDisposable
         PlayerPrefsWrapper.SetInt("NOS", 3);
         PlayerPrefsWrapper.SetFloat("best", 12.5f);
         PlayerPrefsWrapper.SetString("car_body_model", "Godzilla");
+        Assert.Equal(0, PlayerPrefsWrapper.GetInt("NOS"));
         PlayerPrefsWrapper.SelectProfile("Profile2");
         PlayerPrefsWrapper.Lock = false;
         Assert.Equal(3, PlayerPrefsWrapper.GetInt("NOS"));
         Assert.Equal(12.5f, PlayerPrefsWrapper.GetFloat("best"));
         Assert.Equal("Godzilla", PlayerPrefsWrapper.GetString("car_body_model"));
-        Assert.Equal(3, PlayerPrefsWrapper.GetIntFromProfile("Profile1", "NOS"));
+        Assert.False(PlayerPrefsWrapper.HasKeyInProfile("Profile1", "NOS"));
         Assert.Contains("NOS.type.2=value=3", PlayerPrefsWrapper.Dump("Profile2"));
     }
 
