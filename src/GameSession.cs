@@ -1768,12 +1768,12 @@ public class GameSession : Photon.MonoBehaviour
 			return;
 		}
 
-		// deltaTime is measured between the previous frame's end time and this frame's start time,
-		// and is clamped to 0..1 so a long stall cannot give a large step.
-		deltaTime = Mathf.Clamp01(CurrentTime - lastCurrentTime);
 		// CurrentTime advances only while this is not a replay, and every recorded action takes
 		// its TimeStart from it. For example, after 600 frames at 0.016 s it reads 9.6.
 		CurrentTime += Time.deltaTime;
+		// deltaTime is measured from the previous frame's end time to this frame's end time, and
+		// is clamped to 0..1 so a long stall cannot give a large step.
+		deltaTime = Mathf.Clamp01(CurrentTime - lastCurrentTime);
 		lastCurrentTime = CurrentTime;
 		// Popup timers and trick text run only when this object has a rigidbody.
 		if (rigidbody == null)
