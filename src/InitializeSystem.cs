@@ -35,6 +35,7 @@ public class InitializeSystem : MonoBehaviour
     private void Start()
     {
         if (enabled == false) return;
+        session = GameSession.instance;
 
         Debug.LogError("====================== is this used ======================== ", gameObject);
     }
